@@ -1,0 +1,18 @@
+using WelveRex.Mobile.Fensatro.Dto.Interfaces;
+
+namespace WelveRex.Mobile.Fensatro.Services.UserRights.Interfaces
+{
+    /// <summary>
+    /// Rights that decide which entry points the dashboard shows to a user.
+    /// </summary>
+    public interface IDashboardUserRightsService
+    {
+        bool CanAccessSaisieDepense(IUtilisateurDto utilisateur);
+
+        bool CanAccessSaisieMO(IUtilisateurDto utilisateur);
+
+        bool CanAccessSaisieML(IUtilisateurDto utilisateur);
+
+        bool CanAccessGED(IUtilisateurDto utilisateur);
+    }
+}

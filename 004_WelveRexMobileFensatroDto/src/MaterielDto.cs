@@ -1,0 +1,46 @@
+namespace WelveRex.Mobile.Fensatro.Dto
+{
+    /// <summary>
+    /// Equipment item with an optional photo, stored as raw bytes.
+    /// </summary>
+    public class MaterielDto : ObjectDto
+    {
+        private byte[] _photo;
+        public byte[] Photo
+        {
+            get => _photo;
+            set
+            {
+                // The array is compared by reference, so a new array with the same bytes still
+                // notifies. Changing the bytes inside the array raises nothing.
+                if (Equals(_photo, value))
+                    return;
+
+                _photo = value;
+                // HasPhoto is computed from Photo, so it is notified here.
+                RaisePropertyChanged("HasPhoto");
+                RaisePropertyChanged("Photo");
+            }
+        }
+
+        private int _natureMl;
+
+        public int NatureML
+        {
+            get =>  _natureMl;
+            set
+            {
+                if (_natureMl == value)
+                    return;
+
+                _natureMl = value;
+                RaisePropertyChanged("NatureML");
+            }
+        }
+
+        /// <summary>
+        /// True for any non-null array, including an empty one.
+        /// </summary>
+        public bool HasPhoto => Photo != null;
+    }
+}
