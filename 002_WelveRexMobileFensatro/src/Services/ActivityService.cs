@@ -7,7 +7,6 @@ using WelveRex.Mobile.Fensatro.Dto;
 using WelveRex.Mobile.Fensatro.Enum;
 using WelveRex.Mobile.Fensatro.Exceptions;
 using WelveRex.Mobile.Fensatro.Interfaces;
-using WelveRex.Mobile.Fensatro.Logger;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Services.API;
 

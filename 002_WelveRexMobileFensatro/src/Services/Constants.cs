@@ -1,5 +1,4 @@
 using System;
-using WelveRex.Mobile.Fensatro.Settings;
 
 namespace WelveRex.Mobile.Fensatro.Services
 {

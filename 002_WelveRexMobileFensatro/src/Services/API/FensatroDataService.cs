@@ -25,7 +25,7 @@ namespace WelveRex.Mobile.Fensatro.Services.API
         {
             var answer = new QueryAnswer<T>();
             string cacheKey = GetCacheKey(new object[] { url, param });
-            if (!Barrel.Current.IsExpired(cacheKey) && loadType == LoadType.LoadFromCache)
+            if (!Barrel.Current.IsExpired(cacheKey) && loadType == LoadType.UseCache)
             {
                 var result = Barrel.Current.Get<T>(cacheKey);
                 if (result != null)

@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using WelveRex.Mobile.Fensatro.Services.HttpHandlers;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Interfaces;
+using WelveRex.Mobile.Fensatro.Interfaces.Model.Parameters;
 using WelveRex.Mobile.Fensatro.Converters;
 using WelveRex.Mobile.Fensatro.Exceptions.RestException;
 using ResponseStatus = WelveRex.Mobile.Fensatro.Models.ResponseStatus;
