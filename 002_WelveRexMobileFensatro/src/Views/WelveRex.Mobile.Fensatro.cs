@@ -6,7 +6,7 @@ using Xamarin.Forms.Internals;
 namespace WelveRex.Mobile.Fensatro.Views {
     
     
-    public partial class ViewListeTache : WelveRex.Mobile.Fensatro.AwaitableRgPopup {
+    public partial class ViewListeTache : AwaitableRgPopup {
         
         /// <summary>
         /// Builds the popup in code; the back button shows everywhere except Android.
