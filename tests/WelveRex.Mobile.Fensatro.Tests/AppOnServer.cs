@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using FensatroServer;
+using Microsoft.Extensions.DependencyInjection;
+using WelveRex.Mobile.Fensatro.Interfaces;
+using WelveRex.Mobile.Fensatro.Models;
+using WelveRex.Mobile.Fensatro.Services;
+using WelveRex.Mobile.Fensatro.Services.Communication;
+using WelveRex.Mobile.Fensatro.Services.Interfaces;
+using Xamarin.Essentials;
+using Xunit;
+
+namespace WelveRex.Mobile.Fensatro.Tests
+{
+    /// <summary>The tests that set the app's server address run one at a time.</summary>
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class ServerCollection
+    {
+        public const string Name = "FensatroServer";
+    }
+
+    /// <summary>What the Android head would register as ILoggerService.</summary>
+    class TestLogger : LoggerService
+    {
+    }
+
+    static class ApiServices
+    {
+        /// <summary>
+        /// The lines of DependencyInjectionContainer.ConfigureApiService. Replace this method by
+        /// the real call once DependencyInjectionContainer.cs is in the build.
+        /// </summary>
+        public static IServiceCollection ConfigureApiService(this IServiceCollection services)
+        {
+            services.AddScoped<IUniteDataService, UniteDataService>();
+            services.AddScoped<ISupplierDataService, SupplierDataService>();
+            services.AddScoped(FamilyService, typeof(FamilyDataService)); // IFamilyDataService is internal
+            services.AddScoped<IDossierDataService, DossierDataService>();
+            services.AddScoped<IUserDataService, UserDataService>();
+            services.AddScoped<IResourcesDataService, ResourcesDataService>();
+            services.AddScoped<IWorksiteDataService, WorksiteDataService>();
+            services.AddScoped<IDocumentGedDataService, DocumentGedDataService>();
+            services.AddScoped<IDeliveryOrderDataService, DeliveryOrderDataService>();
+            services.AddScoped<IRestClientService, RestClientService>();
+            services.AddScoped<IInputLaborDataService, InputLaborDataService>();
+            services.AddScoped<IInputEquipmentDataService, InputEquipmentDataService>();
+            services.AddScoped<IEmployeeDataService, EmployeeDataService>();
+            services.AddScoped<IEquipmentDataService, EquipmentDataService>();
+            services.AddScoped<IInputRubricDataService, InputRubricDataService>();
+            services.AddScoped<IActivityService, ActivityService>();
+            services.AddScoped<IDepotDataService, DepotDataService>();
+            services.AddScoped<IRapportJournalierChantierDataService, RapportJournalierChantierDataService>();
+            return services;
+        }
+
+        public static readonly Type FamilyService = typeof(FamilyDataService).GetInterfaces().Single(i => i.Name == "IFamilyDataService");
+    }
+
+    /// <summary>
+    /// The app's data services and RestClientService, registered as the app does, talking to a
+    /// fresh FensatroServer on loopback, with a token store of their own.
+    /// </summary>
+    sealed class AppOnServer : IDisposable
+    {
+        readonly RunningServer server;
+        readonly ServiceProvider services;
+        readonly string storage;
+
+        public AppOnServer(TimeSpan? tokenLifetime = null)
+        {
+            TestEnvironment.Init();
+            server = Server.Start(0, tokenLifetime);
+            storage = Directory.CreateTempSubdirectory("fensatro-tests-").FullName;
+            EssentialsStandIn.StorageFolder = storage;
+            Settings.IpAddr = "http://127.0.0.1";
+            Settings.Port = server.Port;
+            services = new ServiceCollection().ConfigureApiService().AddScoped<ILoggerService, TestLogger>().BuildServiceProvider();
+        }
+
+        public T Get<T>() => services.GetRequiredService<T>();
+
+        public FamilyDataService Families => (FamilyDataService)services.GetRequiredService(ApiServices.FamilyService);
+
+        public IRestClientService Rest => Get<IRestClientService>();
+
+        public async Task LoginAsync(string user = "MARTIN", string password = "martin", string dossier = "D01")
+        {
+            ILoginAnswer answer = await Rest.LoginAsync(user, password, dossier);
+            Assert.True(answer.Status == ConnectionStatus.Ok, answer.Error);
+        }
+
+        public void Dispose()
+        {
+            services.Dispose();
+            server.Dispose();
+            Directory.Delete(storage, true);
+        }
+    }
+}
