@@ -1,5 +1,8 @@
 // Stands in for the firm's web service: the command line that starts it.
+// Seed users (user/password): MARTIN/martin (every right; dossiers D01, D02), DURAND/durand (labour
+// only; D01), PETIT/petit (equipment and expenses; D01, D02).
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 namespace FensatroServer
 {
@@ -35,8 +38,8 @@ namespace FensatroServer
             using RunningServer server = Server.Start(port, TimeSpan.FromMinutes(minutes), seed);
             Console.WriteLine($"FensatroServer: {server.Url}{Server.Prefix} (tokens of {minutes} min); Ctrl+C stops it.");
             var stop = new ManualResetEventSlim();
-            Console.CancelKeyPress += (_, e) => { e.Cancel = true; stop.Set(); };
-            AppDomain.CurrentDomain.ProcessExit += (_, _) => stop.Set();
+            using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, signal => { signal.Cancel = true; stop.Set(); });
+            using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, signal => { signal.Cancel = true; stop.Set(); });
             stop.Wait();
             return 0;
         }

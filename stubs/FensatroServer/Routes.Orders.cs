@@ -59,7 +59,7 @@ namespace FensatroServer
         /// The matching: a line's QuantiteRapprochee is the sum of the quantities of the lines made
         /// from it (GuidLigneARapprocher = its Guid); it is fully matched when that reaches its quantity.
         /// </summary>
-        static void Rematch(Store store, string dossier)
+        internal static void Rematch(Store store, string dossier)
         {
             var lines = store.Rows("BonsLivraison", dossier).SelectMany(LinesOf).ToList();
             var matched = lines.Where(l => !string.IsNullOrEmpty((string)l["GuidLigneARapprocher"]))

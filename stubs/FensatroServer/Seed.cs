@@ -30,6 +30,8 @@ namespace FensatroServer
                     store.Table(kind.Table).Add(line);
                 }
             }
+            foreach (JObject dossier in store.Table("Dossiers").OfType<JObject>())
+                Routes.Rematch(store, (string)dossier["Code"]);
             foreach (JObject report in store.Table("Rapports").OfType<JObject>())
                 report["Date"] = Day(report["Date"], 1).ToString("yyyy-MM-dd");
             foreach (JObject document in store.Table("Documents").OfType<JObject>())

@@ -9,6 +9,7 @@ using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json.Linq;
 
@@ -58,8 +59,10 @@ namespace FensatroServer
             string code = value ?? Q("Dossier") ?? TokenDossier;
             if (code == null)
                 throw new ApiError(400, "Le paramètre Dossier est manquant.");
-            return Store.Find("Dossiers", null, code) is JObject dossier ? (string)dossier["Code"]
-                : throw new ApiError(409, $"Le dossier {code} n'existe pas sur ce serveur.");
+            JObject dossier = Store.Find("Dossiers", null, code) ?? throw new ApiError(409, $"Le dossier {code} n'existe pas sur ce serveur.");
+            if (User != null && !(User["Dossiers"] ?? new JArray()).Any(d => Store.Same(d, (string)dossier["Code"])))
+                throw new ApiError(403, $"Le dossier {dossier["Code"]} n'est pas ouvert à {User["Code"]}.");
+            return (string)dossier["Code"];
         }
     }
 
@@ -83,6 +86,12 @@ namespace FensatroServer
         }
     }
 
+    sealed class NoLifetime : IHostLifetime
+    {
+        public Task WaitForStartAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+        public Task StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+    }
+
     public static class Server
     {
         public const string Prefix = "/api/FensatroWebService";
@@ -101,6 +110,7 @@ namespace FensatroServer
 
             var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.Logging.ClearProviders();
+            builder.Services.AddSingleton<IHostLifetime, NoLifetime>(); // the caller decides when it stops (no console signal handlers)
             builder.WebHost.ConfigureKestrel(k =>
             {
                 k.Listen(IPAddress.Loopback, port);

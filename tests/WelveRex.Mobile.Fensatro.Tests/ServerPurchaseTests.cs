@@ -57,7 +57,9 @@ namespace WelveRex.Mobile.Fensatro.Tests
             using var app = new AppOnServer();
             await app.LoginAsync();
             var orders = app.Get<IDeliveryOrderDataService>();
-            LigneBLDto ordered = (await orders.GetDeliveryOrderByCode(Order("BC-0001"))).Value.LignesDetail[1];
+            var source = (await orders.GetDeliveryOrderByCode(Order("BC-0001"))).Value.LignesDetail;
+            Assert.Equal((20.0, false), (source[0].QuantiteRapprochee, source[0].IsTotalementRapprochee)); // matched by BL-0001
+            LigneBLDto ordered = source[1];
             var delivery = new BonLivraisonDto { CodeChantier = "CH001", CodeFournisseur = "F001" };
             delivery.LignesDetail.Add(new LigneBLDto { Code = ordered.Code, Description = ordered.Description, PrixU = 1.35, Quantite = 600, Unite = ordered.Unite, GuidLigneARapprocher = ordered.Guid });
             async Task<LigneBLDto> Ordered() => (await orders.GetDeliveryOrderByCode(Order("BC-0001"))).Value.LignesDetail[1];

@@ -52,7 +52,10 @@ namespace WelveRex.Mobile.Fensatro.Tests
             using var app = await LoggedIn();
             var labour = app.Get<IInputLaborDataService>();
             ChantierDto site = (await app.Get<IWorksiteDataService>().GetWorksiteAsync(new ChantierParameters { Code = "CH001" })).Value;
-            var employees = await app.Get<IEmployeeDataService>().GetSalariesAsync(new SalarieListParameters(new List<string> { "S001", "S002" }));
+            var employeeService = app.Get<IEmployeeDataService>();
+            Assert.Equal(3, (await employeeService.GetKeysAsync(new KeySalarieParameters("D01"), Fresh)).Value.Count);
+            Assert.Equal("S003", Assert.Single((await employeeService.GetKeysByNatureAsync(new KeySalarieNatureParameters(1), Fresh)).Value).Code);
+            var employees = await employeeService.GetSalariesAsync(new SalarieListParameters(new List<string> { "S001", "S002" }));
             foreach (SalarieDto employee in employees.Value)
             {
                 var line = new WebLigneSaisieSalarie { Chantier = site, Salarie = employee, GuidChefChantier = Chef, DateDebutSemaine = Thursday.AddDays(-3) };
