@@ -10,7 +10,7 @@ namespace WelveRex.Mobile.Fensatro.Interfaces
     /// <summary>
     /// Définit l'interface de communication entre l'application est le service fensatro concernant les familles
     /// </summary>
-    internal interface IFamilyDataService
+    public interface IFamilyDataService
     {
         /// <summary>
         /// Demande la liste des familles dans le fichier de paramètres
