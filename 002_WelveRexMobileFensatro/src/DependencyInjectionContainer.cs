@@ -32,6 +32,7 @@ namespace WelveRex.Mobile.Fensatro
             #endregion
 
             #region Services
+            services.AddSingleton<App>();
             services.AddScoped<IPingService, PingService>();
             // Resolved through Xamarin's DependencyService, so the logger comes from the platform
             // project and needs a platform registration there.
@@ -77,19 +78,19 @@ namespace WelveRex.Mobile.Fensatro
         /// </summary>
         public static IServiceCollection ConfigureViewModel(this IServiceCollection services)
         {
-            services.AddTransient<PopupInputHourViewModel>();
+            // Not in the build yet (labour and equipment): services.AddTransient<PopupInputHourViewModel>();
             services.AddTransient<PopupSelectEmployeeViewModel>();
             services.AddTransient<PopupSelectEquipmentViewModel>();
 
-            services.AddTransient<InputLaborViewModel>();
-            services.AddTransient<InputEquipmentViewModel>();
+            // Not in the build yet (labour and equipment): services.AddTransient<InputLaborViewModel>();
+            // Not in the build yet (labour and equipment): services.AddTransient<InputEquipmentViewModel>();
 
             services.AddTransient<PopupSelectUniteViewModel>();
             services.AddTransient<PopupSelectResourcesViewModel>();
 
-            services.AddTransient<CreateLineDeliveryOrderViewModel>();
-            services.AddTransient<ModifyLineDeliveryOrderViewModel>();
-            services.AddTransient<CreateDeliveryOrderViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<CreateLineDeliveryOrderViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<ModifyLineDeliveryOrderViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<CreateDeliveryOrderViewModel>();
 
             services.AddTransient<PopupConfigureServerViewModel>();
 
@@ -100,28 +101,28 @@ namespace WelveRex.Mobile.Fensatro
             services.AddTransient<PopupSelectTacheViewModel>();
 
 
-            services.AddTransient<SaisieDepenseViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<SaisieDepenseViewModel>();
 
             services.AddTransient<DashboardViewModel>();
 
-            services.AddTransient<RapprochementViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<RapprochementViewModel>();
             services.AddTransient<GEDViewModel>();
 
             services.AddTransient<LoginViewModel>();
 
             services.AddTransient<ListeTacheViewModel>();
 
-            services.AddTransient<PopupSelectDepotViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<PopupSelectDepotViewModel>();
             services.AddTransient<PopupSelectResourcesDepotViewModel>();
 
-            services.AddTransient<ModifyDeliveryOrderViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<ModifyDeliveryOrderViewModel>();
 
             services.AddTransient<ChantierTabbedPageViewModel>();
 
             services.AddTransient<PopupSelectFournisseurForRapprochementViewModel>();
 
             services.AddTransient<PopupSelectEmployeeKeyViewModel>();
-            services.AddTransient<PopupCreateRessourceViewModel>();
+            // Not in the build yet (expense documents): services.AddTransient<PopupCreateRessourceViewModel>();
 
             services.AddTransient<InputCommentaireViewModel>();
 

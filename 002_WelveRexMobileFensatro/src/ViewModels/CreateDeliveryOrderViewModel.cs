@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Rg.Plugins.Popup.Services;
 using WelveRex.Mobile.Fensatro.Dto;
 using WelveRex.Mobile.Fensatro.Exceptions;
-using WelveRex.Mobile.Fensatro.Exceptions.Services;
 using WelveRex.Mobile.Fensatro.Interfaces;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Models.DTO;
@@ -187,7 +186,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
                 QueryAnswer<BonLivraisonCreateModel> result = await this.deliveryOrderDataService.CreateDeliveryOrderAsync(deliveryOrderToCreate);
 
-                if (result.Status == QueryAnswerStatus.SUCCESS)
+                if (result.Status == ResponseStatus.Ok)
                 {
                     // Once the order exists on the server, supplier and type are locked. The local
                     // order is replaced by the server's copy, which also refreshes the total and

@@ -1,7 +1,6 @@
 using Rg.Plugins.Popup.Contracts;
 using System;
 using System.Threading.Tasks;
-using WelveRex.Mobile.Fensatro.Annotations;
 using WelveRex.Mobile.Fensatro.Dto;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Services.UserRights.Interfaces;

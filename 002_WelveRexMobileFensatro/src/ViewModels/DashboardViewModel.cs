@@ -74,7 +74,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 var queryParameters = new KeyChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.UserConnected.Code);
                 var response = await worksiteDataService.GetWorksiteKeysAsync(queryParameters, loadType);
-                if (response.Status == ResponseStatus.Successful)
+                if (response.Status == ResponseStatus.Ok)
                 {
                     // Two distinct collections are built from the same response, so changes to the
                     // displayed list leave the source list untouched.
@@ -125,7 +125,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
             // On failure the active work site stays as it was; the caller gets the full answer
             // back to check its status.
-            if (worksite.Status == ResponseStatus.Successful)
+            if (worksite.Status == ResponseStatus.Ok)
                 GlobaleContext.WorkSite = worksite.Value;
             else
                 LastException = worksite.Exception;

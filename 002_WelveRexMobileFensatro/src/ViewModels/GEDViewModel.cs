@@ -65,7 +65,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             var strCodeChantier = GlobaleContext.WorkSite.Code;
             var response = await documentGedService.GetListeDocuments(strCodeDossier, strCodeChantier, loadType);
 
-            if (response.Status == QueryAnswerStatus.Ok)
+            if (response.Status == ResponseStatus.Ok)
             {
                 ListDocumentChantier = response.Value;
             }
@@ -87,7 +87,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 //Le fichier n'est pas sur le téléphone. On en fait doncmla demande au serveur
                 var response = await documentGedService.GetRenduFromGuid(oDocument.RenduGUID);
-                if (response.Status == QueryAnswerStatus.Ok)
+                if (response.Status == ResponseStatus.Ok)
                 {
                     // An Ok answer with a null value ends silently: nothing is written, opened or
                     // reported.
@@ -232,7 +232,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
                 // After a successful add the list is reloaded from the server, so the new document
                 // appears with the data the server gave it.
-                if (resultAdd.Status == QueryAnswerStatus.Ok)
+                if (resultAdd.Status == ResponseStatus.Ok)
                 {
                     //Le document est créé dans la base de données. On peut donc rafraîchir la liste
                     await RefreshList(LoadType.LoadFromServer);
@@ -255,7 +255,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             DocumentDeleteParameters oDocumentDeleteParameter = new DocumentDeleteParameters(oDocument.guid);
             var response = await documentGedService.DeleteDocument(oDocumentDeleteParameter);
 
-            if (response.Status == QueryAnswerStatus.Ok)
+            if (response.Status == ResponseStatus.Ok)
             {
                 // The list is reloaded from the server rather than changed locally, so the view
                 // shows the server's state after the delete.
@@ -290,7 +290,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     DocumentRenameParameters oDocumentRenameParameters = new DocumentRenameParameters(oDocument.guid, strNouveauNom);
 
                     var response = await documentGedService.RenameDocument(oDocumentRenameParameters);
-                    if (response.Status == QueryAnswerStatus.Ok)
+                    if (response.Status == ResponseStatus.Ok)
                     {
                         await RefreshList(LoadType.LoadFromServer);
                     }

@@ -3,7 +3,6 @@ using WelveRex.Mobile.Fensatro.Enum;
 using WelveRex.Mobile.Fensatro.Interfaces;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Models.Parameters;
-using WelveRex.Mobile.Fensatro.ViewModels.Behaviors;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -175,7 +174,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // loadType selects where the data comes from. The refresh command and day
                 // navigation always pass LoadFromServer.
                 var answer = await serviceRapportJournalierChantier.GetAsync(parameters, loadType);
-                if (answer.Status == TypeAnswerStatus.Success)
+                if (answer.Status == ResponseStatus.Ok)
                 {
                     Guid = answer.Value.Guid;
                     CommentaireJournal = answer.Value.CommentaireJournal;
@@ -270,7 +269,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             var parameters = new RapportJournalierChantierCreateParameters(GlobaleContext.WorkSite.Code, GetDateString(CurrentDate), CommentaireJournal, CommentaireMeteo);
             var answer = await serviceRapportJournalierChantier.CreateAsync(parameters);
-            if (answer.Status == TypeAnswerStatus.Success)
+            if (answer.Status == ResponseStatus.Ok)
             {
                 // The server's answer replaces both the edited and the initial values, so after
                 // saving they match the stored report.
@@ -293,7 +292,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // Updates identify the report only by Guid. The site and date are not sent.
             var parameters = new RapportJournalierChantierUpdateParameters(Guid, CommentaireJournal, CommentaireMeteo);
             var answer = await serviceRapportJournalierChantier.UpdateAsync(parameters);
-            if (answer.Status == TypeAnswerStatus.Success)
+            if (answer.Status == ResponseStatus.Ok)
             {
                 Guid = answer.Value.Guid;
                 CommentaireJournal = answer.Value.CommentaireJournal;

@@ -405,7 +405,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // The nature and the current user's Guid filter the lines returned. On failure the
                 // previous list stays on screen.
                 QueryAnswer<ObservableCollection<WebLigneSaisieMateriel>> oResult = await inputEquipmentDataService.GetInputEquipmentLinesAsync(GlobaleContext.Dossier.Code, CurrentDate, GlobaleContext.WorkSite.Code, NatureML, GlobaleContext.UserConnected.Guid, string.Empty, loadType);
-                if (oResult.Status == QueryAnswerStatus.Ok)
+                if (oResult.Status == ResponseStatus.Ok)
                     ListInputEquipmentLines = oResult.Value;
                 else
                     LastException = oResult.Exception;
@@ -448,7 +448,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     QueryAnswer<DeletePointageModel<WebLigneSaisieMateriel>> oResult = await inputEquipmentDataService.RemoveInputEquipmentLineAsync(oModel);
                     // The list is reloaded only after a successful delete. On failure the removed
                     // line stays visible.
-                    if (oResult.Status == QueryAnswerStatus.Ok)
+                    if (oResult.Status == ResponseStatus.Ok)
                         await LoadInputEquipmentLineList(LoadType.LoadFromServer);
                     else
                         LastException = oResult.Exception;
@@ -492,7 +492,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // Full equipment details are fetched for the selected codes. On failure the
                 // collection stays empty and nothing is added.
                 QueryAnswer<ObservableCollection<MaterielDto>> oResult = await equipmentDataService.GetMaterielsAsync(oParameters);
-                if (oResult.Status == QueryAnswerStatus.Ok)
+                if (oResult.Status == ResponseStatus.Ok)
                     oMateriels = oResult.Value;
                 else
                     LastException = oResult.Exception;
@@ -514,7 +514,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         QueryAnswer<AddPointageModel<WebLigneSaisieMateriel>> oResultAddPointage = await inputEquipmentDataService.AddInputEquipmentLineAsync(oAddModel);
                         // A failed add does not stop the remaining ones. Only the last error is
                         // kept.
-                        if (oResultAddPointage.Status != QueryAnswerStatus.Ok)
+                        if (oResultAddPointage.Status != ResponseStatus.Ok)
                             LastException = oResultAddPointage.Exception;
                     }
                     oMateriels.Clear();
@@ -573,7 +573,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                             UpdateWeekHour(webLigneTarget);
                             UpdatePointageModel<WebLigneSaisieMateriel> oModel = new UpdatePointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, oWebLigneToUpdate = webLigneTarget };
                             QueryAnswer<UpdatePointageModel<WebLigneSaisieMateriel>> oResult = await inputEquipmentDataService.UpdateInputEquipmentLineAsync(oModel);
-                            if (oResult.Status != QueryAnswerStatus.Ok)
+                            if (oResult.Status != ResponseStatus.Ok)
                                 LastException = oResult.Exception;
                         }
         }
@@ -628,7 +628,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // Only the parent line is sent. The sub-lines travel inside it through ListeLigne.
                 UpdatePointageModel<WebLigneSaisieMateriel> oModel = new UpdatePointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, oWebLigneToUpdate = oLineMat };
                 QueryAnswer<UpdatePointageModel<WebLigneSaisieMateriel>> oResult = await inputEquipmentDataService.UpdateInputEquipmentLineAsync(oModel);
-                if (oResult.Status == QueryAnswerStatus.Ok)
+                if (oResult.Status == ResponseStatus.Ok)
                     await LoadInputEquipmentLineList(LoadType.LoadFromServer);
                 else
                     LastException = oResult.Exception;
@@ -663,7 +663,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     // loop, and LastException keeps only the latest error.
                     UpdatePointageModel<WebLigneSaisieMateriel> oModel = new UpdatePointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, oWebLigneToUpdate = oLigneToUpdate };
                     QueryAnswer<UpdatePointageModel<WebLigneSaisieMateriel>> OResultUpdatePointage = await inputEquipmentDataService.UpdateInputEquipmentLineAsync(oModel);
-                    if (OResultUpdatePointage.Status != QueryAnswerStatus.Ok)
+                    if (OResultUpdatePointage.Status != ResponseStatus.Ok)
                         LastException = OResultUpdatePointage.Exception;
                 }
                 // The list is reloaded once after all updates so the screen shows the server's
@@ -687,7 +687,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // day index. Nothing is changed locally.
                 CopyPointageModel<WebLigneSaisieMateriel> oModel = new CopyPointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, webLigneOrigin = oLine, day = iDayIndex };
                 QueryAnswer<CopyPointageModel<WebLigneSaisieMateriel>> oResult = await inputEquipmentDataService.CopyInputEquipmentLineAsync(oModel);
-                if (oResult.Status != QueryAnswerStatus.Ok)
+                if (oResult.Status != ResponseStatus.Ok)
                     LastException = oResult.Exception;
                 // The list is reloaded even when the copy fails, so any partial result on the
                 // server is shown.
@@ -730,7 +730,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     }
                     var oModel = new UpdatePointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, oWebLigneToUpdate = webLigne };
                     var oResult = await inputEquipmentDataService.UpdateInputEquipmentLineAsync(oModel);
-                    if (oResult.Status == QueryAnswerStatus.Ok)
+                    if (oResult.Status == ResponseStatus.Ok)
                     {
                         await LoadInputEquipmentLineList(LoadType.LoadFromServer);
                     }

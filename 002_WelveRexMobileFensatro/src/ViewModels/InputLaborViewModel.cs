@@ -7,7 +7,6 @@ using WelveRex.Mobile.Fensatro.Dto;
 using WelveRex.Mobile.Fensatro.Dto.Interfaces;
 using WelveRex.Mobile.Fensatro.Enum;
 using WelveRex.Mobile.Fensatro.Exceptions;
-using WelveRex.Mobile.Fensatro.Helpers.ExceptionHelper;
 using WelveRex.Mobile.Fensatro.Interfaces;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Models.DTO;
@@ -207,7 +206,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             QueryAnswer<ObservableCollection<WebLigneSaisieSalarie>> answer = await _laborDataService.GetInputLaborLinesAsync(GlobaleContext.Dossier.Code, CurrentDate, GlobaleContext.WorkSite.Code, NatureMO, GlobaleContext.UserConnected.Guid, "", loadType);
 
             // si pas d'erreurs, on met a jour la liste
-            if (answer.Status == QueryAnswerStatus.Success)
+            if (answer.Status == ResponseStatus.Ok)
                 ListInputLaborLines = answer.Value;
             else
                 LastException = answer.Exception;
@@ -272,7 +271,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             var ssp = new SalarieListParameters(GetListEmployeeCodes());
 
             var getListEmployeeAnswer = await _employeeDataService.GetSalariesAsync(ssp);
-            if (getListEmployeeAnswer.Status == QueryAnswerStatus.Success)
+            if (getListEmployeeAnswer.Status == ResponseStatus.Ok)
                 //  récupérer les informations en lecture seule
                 listTargetEmployee = getListEmployeeAnswer.Value;
             else
@@ -306,7 +305,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         oWebLigneToAdd = ligne
                     };
                     QueryAnswer<AddPointageModel<WebLigneSaisieSalarie>> addAnswer = await _laborDataService.AddInputLaborLineAsync(addLigneSaisieLinge);
-                    if (addAnswer.Status != QueryAnswerStatus.Success)
+                    if (addAnswer.Status != ResponseStatus.Ok)
                         LastException = addAnswer.Exception;
                 }
             }
@@ -358,7 +357,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 };
 
                 var answer = await _laborDataService.RemoveInputLaborLineAsync(deleteLigneSaisieLinge);
-                if (answer.Status == QueryAnswerStatus.Success)
+                if (answer.Status == ResponseStatus.Ok)
                 {
                     // IsBusy is reset before the removal, presumably leaving the busy indicator to
                     // the LoadingIndicator attribute.
@@ -439,7 +438,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 };
 
                 var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
-                if (answer.Status != QueryAnswerStatus.Success)
+                if (answer.Status != ResponseStatus.Ok)
                     LastException = answer.Exception;
             }
         }
@@ -492,7 +491,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 };
 
                 var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
-                if (answer.Status == QueryAnswerStatus.Success)
+                if (answer.Status == ResponseStatus.Ok)
                     await LoadInputLaborLineListAsync(LoadType.LoadFromServer);
                 else
                     LastException = answer.Exception;
@@ -567,7 +566,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                             };
 
                             var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
-                            if (answer.Status != QueryAnswerStatus.Success)
+                            if (answer.Status != ResponseStatus.Ok)
                             {
                                 LastException = answer.Exception;
                             }
@@ -639,7 +638,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 };
 
                 var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
-                if (answer.Status == QueryAnswerStatus.Success)
+                if (answer.Status == ResponseStatus.Ok)
                     await LoadInputLaborLineListAsync(LoadType.LoadFromServer);
                 else
                     LastException = answer.Exception;
@@ -680,7 +679,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // The copy to the other employees is done by the server from the origin line and
                 // the day, and the list is then reloaded whether or not the copy succeeded.
                 var answer = await _laborDataService.CopyInputLaborLineAsync(copyLigneSaisieLinge);
-                if (answer.Status != QueryAnswerStatus.Success)
+                if (answer.Status != ResponseStatus.Ok)
                     LastException = answer.Exception;
 
                 // recharger les informations

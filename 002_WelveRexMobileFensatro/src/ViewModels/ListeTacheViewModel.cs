@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using WelveRex.Mobile.Fensatro.Businesses;
 using WelveRex.Mobile.Fensatro.Helpers;
 using WelveRex.Mobile.Fensatro.Interfaces;
 using WelveRex.Mobile.Fensatro.Models;

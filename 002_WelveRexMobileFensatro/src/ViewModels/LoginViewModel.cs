@@ -240,7 +240,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 QueryAnswer<VersionDto> answer = await restClientService.GetVersions<VersionDto>();
 
-                if (answer.Status == ConnectionStatus.Ok)
+                if (answer.Status == ResponseStatus.Ok)
                 {
                     WebServiceVersionNumber = "API : " + answer.Value.APIVersion;
 
@@ -335,7 +335,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
             QueryAnswer<UtilisateurDto> answer = await userDataService.GetUserAsync(parameters);
 
-            if (answer.Status == ConnectionStatus.Ok)
+            if (answer.Status == ResponseStatus.Ok)
             {
                 CurrentUtilisateur = answer.Value;
                 return;
@@ -358,7 +358,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
             QueryAnswer<UtilisateurDto> answerUtilisateur = await userDataService.GetUserAsync(parametersUtilisateur);
 
-            if (answerUtilisateur.Status != ConnectionStatus.Ok)
+            if (answerUtilisateur.Status != ResponseStatus.Ok)
             {
                 LastException = answerUtilisateur.Exception;
                 return;
@@ -370,7 +370,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
             QueryAnswer<DossierDto> answerDossier = await dossierDataService.GetDossierAsync(parametersDossier, Enum.LoadType.LoadFromServer);
 
-            if (answerDossier.Status == ConnectionStatus.Ok)
+            if (answerDossier.Status == ResponseStatus.Ok)
             {
                 GlobaleContext.Dossier = answerDossier.Value;
             }

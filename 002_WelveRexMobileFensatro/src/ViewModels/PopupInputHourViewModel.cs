@@ -480,7 +480,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 };
                 queryAnswer = await rubricDataService.GetRubricListAsync(parameters, loadType);
             }
-            if (queryAnswer.Status == QueryStatus.Success)
+            if (queryAnswer.Status == ResponseStatus.Ok)
             {
                 var oListRubriqueDto = queryAnswer.Value;
                 var saisieRubrique = TargetDay?.SaisieRubrique;
@@ -520,7 +520,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             var queryAnswer = await activityService.GetActivityListAsync(GlobaleContext.Dossier.Code, loadType);
 
-            if (queryAnswer.Status == QueryStatus.Success)
+            if (queryAnswer.Status == ResponseStatus.Ok)
             {
                 var listeActivity = queryAnswer.Value;
                 ObservableCollection<WebRubriqueImpl> saisieActivite = TargetDay.SaisieActivite;

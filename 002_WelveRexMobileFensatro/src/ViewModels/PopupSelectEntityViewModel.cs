@@ -59,7 +59,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // request.
             var ep = new KeyDossierParameters(CodeUtilisateur);
             var result = await dossierService.GetKeysByUser(ep, loadType);
-            if (result.Status == QueryReadOperationStatusEnum.Success)
+            if (result.Status == ResponseStatus.Ok)
             {
                 ListEntities = result.Value;
             }

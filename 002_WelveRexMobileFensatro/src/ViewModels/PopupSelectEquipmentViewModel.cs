@@ -93,7 +93,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 var ep = new KeyMaterielNatureParameters(NatureML);
                 QueryAnswer<ObservableCollection<KeyDto>> result = await equipmentDataService.GetKeysByNatureAsync(ep, loadType);
 
-                if (result.Status == QueryReadOperationStatusEnum.Success)
+                if (result.Status == ResponseStatus.Ok)
                 {
                     ListEquipmentKeys = result.Value;
                 }

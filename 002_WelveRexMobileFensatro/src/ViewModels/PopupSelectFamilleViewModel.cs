@@ -48,7 +48,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // null check.
             var ep = new KeyFamilleParameters(GlobaleContext.Dossier.Code);
             QueryAnswer<ObservableCollection<KeyDto>> result = await familyService.GetFamilyKeysAsync(ep, loadType);
-            if (result.Status == QueryReadOperationStatusEnum.Success)
+            if (result.Status == ResponseStatus.Ok)
             {
                 ListElement = result.Value;
             }

@@ -94,7 +94,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             KeyFournisseurRapprochementParameters KeyFournisseurRapprochementParameters = new KeyFournisseurRapprochementParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code, TypeBon);
             QueryAnswer<ObservableCollection<KeyDto>> answer = await _supplierService.GetSupplierForRapprochementKeysAsync(KeyFournisseurRapprochementParameters, loadType);
 
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 ListFournisseurs = answer.Value;
             }

@@ -121,7 +121,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // depot.
             KeyRessourceDepotParameters KeyRessourceParameters = new KeyRessourceDepotParameters(GlobaleContext.Dossier.Code, CodeDepot);
             QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourceDepotAsync(KeyRessourceParameters, loadType);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesDepot = answer.Value;
             }
@@ -141,7 +141,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             RessourceDepotParameters RessourceParameters = new RessourceDepotParameters(GlobaleContext.Dossier.Code, CodeDepot, key.Code);
             QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceDepotAsync(RessourceParameters);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 Ressource = answer.Value;
             }

@@ -245,7 +245,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // The base catalogue depends only on the dossier, not on the current site.
             KeyRessourceParameters KeyRessourceParameters = new KeyRessourceParameters(GlobaleContext.Dossier.Code);
             QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourcesBBaseAsync(KeyRessourceParameters, loadType);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesBase = answer.Value;
             }
@@ -267,7 +267,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // Site resources are filtered by both dossier and current work site.
             RessourceChantierParameters ressourcesChantiersParameters = new RessourceChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code);
             QueryAnswer<ObservableCollection<RessourceDto>> answer = await serviceRessources.GetResourcesListChantierAsync(ressourcesChantiersParameters, loadType);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesSite = answer.Value;
             }
@@ -288,7 +288,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // different service call.
             KeyRessourceParameters KeyRessourceParameters = new KeyRessourceParameters(GlobaleContext.Dossier.Code);
             QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourcesBUAsync(KeyRessourceParameters, loadType);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesLibrary = answer.Value;
             }
@@ -309,7 +309,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // runs.
             RessourceBudgetChantierParameters ressourcesChantiersParameters = new RessourceBudgetChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code, EmplacementBudget);
             QueryAnswer<ObservableCollection<RessourceDto>> answer = await serviceRessources.GetResourcesListBudgetAsync(ressourcesChantiersParameters, loadType);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesBudget = answer.Value;
             }
@@ -330,7 +330,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             RessourceParameters RessourceParameters = new RessourceParameters(GlobaleContext.Dossier.Code, key.Code);
             QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceBBaseAsync(RessourceParameters);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 Ressource = answer.Value;
             }
@@ -344,7 +344,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             RessourceParameters RessourceParameters = new RessourceParameters(GlobaleContext.Dossier.Code, key.Code);
             QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceBUAsync(RessourceParameters);
-            if (answer.Status == (QueryAnswer.StatusCode.OK))
+            if (answer.Status == (ResponseStatus.Ok))
             {
                 Ressource = answer.Value;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using Syncfusion.ListView.XForms;
 using WelveRex.Mobile.Fensatro.Models;
-using WelveRex.Mobile.Fensatro.Resources.Localization;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

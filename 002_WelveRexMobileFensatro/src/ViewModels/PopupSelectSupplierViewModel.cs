@@ -83,7 +83,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 			// GlobaleContext.
 			KeyFournisseurParameters parameter = new KeyFournisseurParameters(GlobaleContext.Dossier.Code);
 			QueryAnswer<ObservableCollection<KeyDto>> resultat = await _supplierDataService.GetSupplierKeysAsync(parameter, loadType);
-			if (resultat.Status == QueryStatus.SUCCESS)
+			if (resultat.Status == ResponseStatus.Ok)
 			{
 				SupplierList = resultat.Value;
 			}

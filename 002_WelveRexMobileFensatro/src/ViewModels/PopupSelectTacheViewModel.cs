@@ -163,7 +163,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 			// An empty budget location requests the top-level tasks of the current worksite.
 			TacheEmplacementBudgetParameters parameter = new TacheEmplacementBudgetParameters(GlobaleContext.WorkSite.Code, string.Empty);
 			QueryAnswer<ObservableCollection<WebTache>> resultat = await WorksiteDataService.GetTacheAsync(parameter, loadType);
-			if (resultat.Status == QueryStatus.SUCCESS)
+			if (resultat.Status == ResponseStatus.Ok)
 			{
 				// The full result is kept apart so later filters always start from the complete
 				// list.
@@ -183,7 +183,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
 			// Child tasks always come from the server, whatever load type the top level used.
 			QueryAnswer<ObservableCollection<WebTache>> queryResult = await WorksiteDataService.GetTacheAsync(parameter, LoadType.LoadFromServer);
-			if (queryResult.Status == QueryStatus.SUCCESS)
+			if (queryResult.Status == ResponseStatus.Ok)
 			{
 				ListeTacheChildren = queryResult.Value;
 

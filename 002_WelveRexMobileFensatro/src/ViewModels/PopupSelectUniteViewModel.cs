@@ -67,7 +67,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             var answer = await serviceUnite.GetKeysAsync(parameters, loadType);
 
             // On failure the previous list is kept and only the error is recorded.
-            if (answer.Status == QueryAnswer.States.OK)
+            if (answer.Status == ResponseStatus.Ok)
                 ListUnite = answer.Value;
             else
                 LastException = answer.Exception;
@@ -86,7 +86,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
             var answer = await serviceUnite.GetUniteAsync(parameters);
 
-            if(answer.Status == QueryAnswer.States.OK)
+            if(answer.Status == ResponseStatus.Ok)
             {
                 Unite = answer.Value;
             }

@@ -59,7 +59,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         public async Task<QueryAnswer> LoadUserList()
         {
             var ans = await userDataService.GetKeys();
-            if (ans.Status == QueryAnswer.States.OK)
+            if (ans.Status == ResponseStatus.Ok)
             {
                 UserListRaw = ans.Value;
                 // The grouping is rebuilt from the raw list so that FilterUser can later regroup

@@ -243,7 +243,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     IsFilterByRapprochement = true
                 };
                 serverAnswer = await serviceBonLivraison.GetDeliveryOrderListAsync(deliveryOrderParameters, cacheUsage);
-                if (serverAnswer.Status == eAnswerType.Success)
+                if (serverAnswer.Status == ResponseStatus.Ok)
                 {
                     // Ticked items are cleared before the new list is assigned, so no line from
                     // the previous list stays checked. The setter also refreshes BonCanBeCreated.
@@ -307,7 +307,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             QueryAnswer<BonLivraisonDto> serverAnswer = await serviceBonLivraison.GetDeliveryOrderByCode(deliveryOrderParameters);
             // On failure the alert is shown and Value is still returned. The caller treats a null
             // value as "nothing to expand".
-            if (serverAnswer.Status != eAnswerType.Success)
+            if (serverAnswer.Status != ResponseStatus.Ok)
             {
                 await Application.Current.MainPage.DisplayAlert("Erreur", serverAnswer.Exception.Message, "OK");
             }

@@ -72,7 +72,7 @@ namespace WelveRex.Mobile.Fensatro.Views
                     this.SaisieDepenseRappro.IsVisible = true;
                 }
 
-                if (viewModel.CanAccessSaisieMO)
+                if (viewModel.CanAccessGED)
                 {
                     tabCount++;
                     this.SaisieGED.IsVisible = true;

@@ -1,12 +1,5 @@
 #pragma warning disable RG0010
 using Syncfusion.Data.Extensions;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.DataGrids;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.DataGrids.ReceptionItems;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.Requests.Shared;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.Responses;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.Responses.Shared;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.Responses.Fensatro;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.ViewModels;
 using WelveRex.Mobile.Fensatro.Exceptions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

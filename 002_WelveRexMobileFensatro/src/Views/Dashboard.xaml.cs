@@ -42,8 +42,8 @@ namespace WelveRex.Mobile.Fensatro.Views
             DashboardButtonParameter param = (sender as SfButton)?.CommandParameter as DashboardButtonParameter;
             // The worksite is set before the tabbed page is built so the tabs see it.
             await viewModel.SetChantier(param.Chantier);
-            ChantierTabbedPage tabbed = new ChantierTabbedPage(param.TabValue);
-            await Device.InvokeOnMainThreadAsync(() => Navigation.PushAsync(tabbed));
+            // Not in the build yet (the worksite tabs): ChantierTabbedPage tabbed = new ChantierTabbedPage(param.TabValue);
+            // Not in the build yet (the worksite tabs): await Device.InvokeOnMainThreadAsync(() => Navigation.PushAsync(tabbed));
         }
 
         private void SearchTextChanged(object sender, TextChangedEventArgs e) {

@@ -7,9 +7,7 @@ using WelveRex.Mobile.Fensatro.Exceptions;
 using WelveRex.Mobile.Fensatro.Services;
 using System;
 using System.Reflection;
-using WelveRex.Mobile.Fensatro.Manager;
 using WelveRex.Mobile.Fensatro.Models;
-using WelveRex.Mobile.Fensatro.Views.Popup;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,11 +1,7 @@
 using Syncfusion.ListView.XForms;
-using WelveRex.Mobile.Fensatro.Framework;
 using WelveRex.Mobile.Fensatro.Models;
 using WelveRex.Mobile.Fensatro.Services;
-using WelveRex.Mobile.Fensatro.Services.MsDynWebService;
-using WelveRex.Mobile.Fensatro.Resources;
 using WelveRex.Mobile.Fensatro.ViewModels;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

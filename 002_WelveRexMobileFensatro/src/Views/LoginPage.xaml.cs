@@ -97,7 +97,7 @@ namespace WelveRex.Mobile.Fensatro.Views
                     {
                         var result = await viewModel.Login();
 
-                        if (result == ConnectionStatus.Success)
+                        if (result == ConnectionStatus.Ok)
                         {
                             var dashboard = new Dashboard();
 

@@ -1,7 +1,6 @@
 using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.XForms.TextInputLayout;
 using WelveRex.Mobile.Fensatro.Controls;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -61,7 +61,7 @@ namespace WelveRex.Mobile.Fensatro.Views
                 {
                     var key = e.AddedItems.FirstOrDefault() as KeyDto;
 
-                    if (viewModel.CurrentTab == TabSelected.Base)
+                    if (viewModel.CurrentTab == TabSelected.BBase)
                         await viewModel.LoadRessourceBBase(key);
                     else
                         await viewModel.LoadRessourceBU(key);

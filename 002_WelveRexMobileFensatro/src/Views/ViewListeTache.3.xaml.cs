@@ -5,7 +5,6 @@ namespace WelveRex.Mobile.Fensatro.Views
     using Syncfusion.XForms.Buttons;
     using WelveRex.Mobile.Fensatro.Converters.Fensatro;
     using WelveRex.Mobile.Fensatro.Dto;
-    using WelveRex.Mobile.Fensatro.ViewModels.Fensatro;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
@@ -16,6 +15,9 @@ namespace WelveRex.Mobile.Fensatro.Views
     {
         private sealed partial class fm
         {
+            internal object[] parentValues;
+            internal ViewListeTache root;
+
             /// <summary>
             /// Builds one task row: a header with budget level and site line, then a swipeable
             /// frame holding seven day columns. Each call creates fresh views and a fresh

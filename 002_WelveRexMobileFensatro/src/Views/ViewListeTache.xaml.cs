@@ -18,6 +18,8 @@ namespace WelveRex.Mobile.Fensatro.Views
         public Task<System.Collections.Generic.IList<WebLigneSaisie>> PopupClosedTask => _taskCompletionSource.Task;
 
         private readonly ListeTacheViewModel viewModel;
+        private AwaitableRgPopup SelectTaskList;
+        private SearchBar searchBox;
 
         public ViewListeTache()
         {

@@ -1,6 +1,5 @@
 using Rg.Plugins.Popup.Extensions;
 using WelveRex.Mobile.Fensatro.Interfaces;
-using WelveRex.Mobile.Fensatro.Dto.Interfaces.Pointage.ManagerRules;
 using WelveRex.Mobile.Fensatro.ViewModels;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using WelveRex.Mobile.Fensatro.ViewModels.Rapprochement;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,4 @@
 using Syncfusion.TreeView.Engine;
-using WelveRex.Mobile.Fensatro.ViewModels.RapprochementBL;
-using WelveRex.Mobile.Fensatro.Views.Template.BonLivraison;
 using Xamarin.Forms;
 
 namespace WelveRex.Mobile.Fensatro.Views.Template.RapprochementBonLivraison
