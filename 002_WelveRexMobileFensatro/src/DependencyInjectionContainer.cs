@@ -88,9 +88,9 @@ namespace WelveRex.Mobile.Fensatro
             services.AddTransient<PopupSelectUniteViewModel>();
             services.AddTransient<PopupSelectResourcesViewModel>();
 
-            // Not in the build yet (expense documents): services.AddTransient<CreateLineDeliveryOrderViewModel>();
-            // Not in the build yet (expense documents): services.AddTransient<ModifyLineDeliveryOrderViewModel>();
-            // Not in the build yet (expense documents): services.AddTransient<CreateDeliveryOrderViewModel>();
+            services.AddTransient<CreateLineDeliveryOrderViewModel>();
+            services.AddTransient<ModifyLineDeliveryOrderViewModel>();
+            services.AddTransient<CreateDeliveryOrderViewModel>();
 
             services.AddTransient<PopupConfigureServerViewModel>();
 
@@ -101,28 +101,28 @@ namespace WelveRex.Mobile.Fensatro
             services.AddTransient<PopupSelectTacheViewModel>();
 
 
-            // Not in the build yet (expense documents): services.AddTransient<SaisieDepenseViewModel>();
+            services.AddTransient<SaisieDepenseViewModel>();
 
             services.AddTransient<DashboardViewModel>();
 
-            // Not in the build yet (expense documents): services.AddTransient<RapprochementViewModel>();
+            services.AddTransient<RapprochementViewModel>();
             services.AddTransient<GEDViewModel>();
 
             services.AddTransient<LoginViewModel>();
 
             services.AddTransient<ListeTacheViewModel>();
 
-            // Not in the build yet (expense documents): services.AddTransient<PopupSelectDepotViewModel>();
+            services.AddTransient<PopupSelectDepotViewModel>();
             services.AddTransient<PopupSelectResourcesDepotViewModel>();
 
-            // Not in the build yet (expense documents): services.AddTransient<ModifyDeliveryOrderViewModel>();
+            services.AddTransient<ModifyDeliveryOrderViewModel>();
 
             services.AddTransient<ChantierTabbedPageViewModel>();
 
             services.AddTransient<PopupSelectFournisseurForRapprochementViewModel>();
 
             services.AddTransient<PopupSelectEmployeeKeyViewModel>();
-            // Not in the build yet (expense documents): services.AddTransient<PopupCreateRessourceViewModel>();
+            services.AddTransient<PopupCreateRessourceViewModel>();
 
             services.AddTransient<InputCommentaireViewModel>();
 

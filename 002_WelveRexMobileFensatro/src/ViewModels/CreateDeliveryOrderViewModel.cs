@@ -526,7 +526,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
             if (popup.BindingContext is ModifyLineDeliveryOrderViewModel popupViewModel)
             {
-                ((ObjectDto)this.DeliveryOrder).CanBeUpdated = true;
+                // A new order is always editable; an existing one keeps the user's rights on it.
+                if (string.IsNullOrEmpty(this.DeliveryOrder.Code))
+                    ((ObjectDto)this.DeliveryOrder).CanBeUpdated = true;
                 popupViewModel.DeliveryOrder = this.DeliveryOrder;
                 popupViewModel.Line = ligne;
             }

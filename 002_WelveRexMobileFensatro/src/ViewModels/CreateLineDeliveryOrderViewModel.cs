@@ -57,9 +57,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         }
 
         /// <summary>
-        /// A line can be saved once its code is not the empty string and it has a family key.
+        /// A line can be saved once it has a code and a family key.
         /// </summary>
-        public bool LineCanBeCreated => Line?.Code != "" && Line.ClefFamille != null;
+        public bool LineCanBeCreated => !string.IsNullOrEmpty(Line?.Code) && Line.ClefFamille != null;
 
         public bool CanCreateRessource => saisieDepenseUserRightsService.CanCreateRessource(GlobaleContext.UserConnected);
 

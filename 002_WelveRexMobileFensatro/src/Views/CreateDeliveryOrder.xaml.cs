@@ -18,6 +18,7 @@ namespace WelveRex.Mobile.Fensatro.Views
         public CreateDeliveryOrder(BonLivraisonDto bonLivraison)
         {
             InitializeComponent();
+            dataGrid.LeftSwipeTemplate = CreateLeftSwipeTemplate();
 
             BindingContext = viewModel = Dependencies.ServiceProvider.GetService<CreateDeliveryOrderViewModel>();
 

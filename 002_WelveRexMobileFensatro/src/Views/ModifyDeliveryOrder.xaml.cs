@@ -40,9 +40,9 @@ namespace WelveRex.Mobile.Fensatro.Views
 
             if (!string.IsNullOrEmpty(viewModel.CodeBon))
             {
-                // Runs off the calling thread so appearing is not held up; fields show current
-                // values until DeliveryOrder is replaced.
-                Task.Run(() => UpdateBonFromServer(viewModel.CodeBon));
+                // Not awaited, so appearing is not held up; fields show current values until
+                // DeliveryOrder is replaced, on the UI thread like the alert and the close.
+                _ = UpdateBonFromServer(viewModel.CodeBon);
             }
 
             SetDatePickerDateLivraisonPreveueTextColor();

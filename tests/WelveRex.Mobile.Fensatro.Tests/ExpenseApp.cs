@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FensatroServer;
+using FormsHost;
+using Microsoft.Extensions.DependencyInjection;
+using MonkeyCache.FileStore;
+using Newtonsoft.Json.Linq;
+using Rg.Plugins.Popup.Pages;
+using Syncfusion.ListView.XForms;
+using Syncfusion.TreeView.Engine;
+using Syncfusion.XForms.TreeView;
+using WelveRex.Mobile.Fensatro.Dto;
+using WelveRex.Mobile.Fensatro.Enum;
+using WelveRex.Mobile.Fensatro.Interfaces;
+using WelveRex.Mobile.Fensatro.Models;
+using WelveRex.Mobile.Fensatro.Models.Parameters;
+using WelveRex.Mobile.Fensatro.Services.Interfaces;
+using WelveRex.Mobile.Fensatro.ViewModels;
+using WelveRex.Mobile.Fensatro.Views;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+namespace WelveRex.Mobile.Fensatro.Tests
+{
+    /// <summary>
+    /// The real App under FormsHost against a fresh FensatroServer, on a phone with nothing cached:
+    /// a seed user logged in on dossier D01 and worksite CH001 (what LoginViewModel and
+    /// DashboardViewModel leave in GlobaleContext), and the worksite's tabs hosted in a page as
+    /// ChantierTabbedPage hosts them.
+    /// </summary>
+    sealed class ExpenseApp : IDisposable
+    {
+        readonly string storage;
+
+        public RunningServer Server { get; }
+
+        public ExpenseApp(string user = "MARTIN", Action<JObject> seed = null)
+        {
+            TestEnvironment.Init();
+            Host.RegisterPlatformServices(() => DependencyService.Register<ILoggerService, HostLoggerService>());
+            Server = FensatroServer.Server.Start();
+            if (seed != null)
+                Server.Store.Edit(seed);
+            storage = Directory.CreateTempSubdirectory("fensatro-expense-").FullName;
+            EssentialsStandIn.StorageFolder = storage;
+            EssentialsStandIn.ClearRecords();
+            Settings.IpAddr = "http://127.0.0.1";
+            Settings.Port = Server.Port;
+            Barrel.Current.IsExpired("-");
+            foreach (string file in Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Barrel.ApplicationId, "MonkeyCache")))
+                File.Delete(file);
+            Host.Start(() => Dependencies.Init());
+            Host.ClearDialogs();
+            Host.Run(async () =>
+            {
+                Assert.Equal(ConnectionStatus.Ok, (await Get<IRestClientService>().LoginAsync(user, user.ToLowerInvariant(), "D01")).Status);
+                GlobaleContext.UserConnected = (await Get<IUserDataService>().GetUserAsync(new UtilisateurParameters { Code = user })).Value;
+                GlobaleContext.Dossier = (await Get<IDossierDataService>().GetDossierAsync(new DossierParameters("D01"), LoadType.LoadFromServer)).Value;
+                await Get<DashboardViewModel>().SetChantier(new KeyDto { Code = "CH001" });
+            });
+        }
+
+        public static T Get<T>() => Dependencies.ServiceProvider.GetService<T>();
+
+        /// <summary>A tab of the worksite page: shown in a page pushed on the app, then LoadTab as on a tab change.</summary>
+        public static T OpenTab<T>(Func<T> create) where T : View
+        {
+            T tab = Host.Invoke(() =>
+            {
+                T view = create();
+                Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = view });
+                (view as Views.Components.FensatroContentView)?.LoadTab();
+                return view;
+            });
+            Idle(tab);
+            return tab;
+        }
+
+        /// <summary>Waits until the UI thread is idle and the view model of the element is not busy.</summary>
+        public static void Idle(BindableObject element = null)
+        {
+            Host.WaitUntil(() => !(element?.BindingContext is BaseViewModel vm && (vm.IsBusy || vm.RefreshingList)));
+            Host.WaitIdle();
+        }
+
+        public static P Popup<P>() where P : PopupPage
+        {
+            Host.WaitUntil(() => Host.TopPopup is P);
+            Idle(Host.TopPopup);
+            return (P)Host.TopPopup;
+        }
+
+        public static void Tap(Button button) => Host.Invoke(button.SendClicked);
+
+        /// <summary>Taps the item of that code in the list of the popup on top (when it shows it).</summary>
+        public static void Pick(string code)
+        {
+            PopupPage popup = Host.TopPopup;
+            SfListView list = null;
+            object item = null;
+            Host.WaitUntil(() =>
+            {
+                list = All<SfListView>(popup).FirstOrDefault(l => l.IsVisible && (item = CodeIn(l.DataSource.Items, code)) != null);
+                return list != null;
+            });
+            Host.Invoke(() => list.Tap(item));
+            Host.WaitUntil(() => Host.TopPopup != popup);
+            Host.WaitIdle();
+        }
+
+        /// <summary>Taps the node of that code in the task tree of the popup on top, expanding the nodes on its path.</summary>
+        public static void PickTask(string code)
+        {
+            PopupPage popup = Popup<PopupSelectTache>();
+            SfTreeView tree = All<SfTreeView>(popup).Single();
+            TreeViewNode node = null;
+            Host.WaitUntil(() =>
+            {
+                var shown = Shown(tree.Nodes).ToList();
+                node = shown.FirstOrDefault(n => ((IWebTache)n.Content).Code == code);
+                var parent = shown.LastOrDefault(n => code.StartsWith(((IWebTache)n.Content).Code + ".") && !n.IsExpanded);
+                if (node == null && parent != null)
+                    tree.Expand(parent);
+                return node != null;
+            });
+            Host.Invoke(() => tree.Tap(node));
+            Host.WaitIdle();
+        }
+
+        public static IEnumerable<TreeViewNode> Shown(IEnumerable<TreeViewNode> nodes) =>
+            nodes.SelectMany(n => n.IsExpanded ? new[] { n }.Concat(Shown(n.ChildNodes)) : new[] { n });
+
+        public static object CodeIn(IEnumerable items, string code) =>
+            items.Cast<object>().FirstOrDefault(i => (string)i.GetType().GetProperty("Code")?.GetValue(i) == code);
+
+        /// <summary>The elements of type T under root, as the page holds them.</summary>
+        public static IEnumerable<T> All<T>(Element root) where T : Element =>
+            Host.Invoke(() => Tree(root).OfType<T>().ToList());
+
+        static IEnumerable<Element> Tree(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Tree));
+
+        /// <summary>The text of every label and button under root.</summary>
+        public static string Text(Element root) =>
+            Host.Invoke(() => string.Join("|", Tree(root).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => !string.IsNullOrEmpty(t))));
+
+        public static JObject Order(RunningServer server, string code) =>
+            server.Store.Read(data => (JObject)data["BonsLivraison"].FirstOrDefault(o => (string)o["Code"] == code)?.DeepClone());
+
+        public void Dispose()
+        {
+            Server.Dispose();
+            Directory.Delete(storage, true);
+        }
+    }
+}
