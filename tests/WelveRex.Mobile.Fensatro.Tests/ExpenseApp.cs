@@ -128,6 +128,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
                 return node != null;
             });
             Host.Invoke(() => tree.Tap(node));
+            Host.WaitUntil(() => Host.TopPopup != popup);
             Host.WaitIdle();
         }
 
@@ -147,6 +148,19 @@ namespace WelveRex.Mobile.Fensatro.Tests
         /// <summary>The text of every label and button under root.</summary>
         public static string Text(Element root) =>
             Host.Invoke(() => string.Join("|", Tree(root).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => !string.IsNullOrEmpty(t))));
+
+        /// <summary>The swipe view of the card of that document in the expense list.</summary>
+        public static SwipeView Card(SaisieDepense tab, string code) =>
+            All<SwipeView>(tab).Single(s => ((BonLivraisonEnteteDto)s.BindingContext).Code == code);
+
+        /// <summary>A finger swiping a card far enough to run its swipe item (left: "Envoyer", right: "Supprimer").</summary>
+        public static void Swipe(SaisieDepense tab, string code, bool right)
+        {
+            var item = (SwipeItem)(right ? Card(tab, code).RightItems : Card(tab, code).LeftItems)[0];
+            Assert.True(Host.Invoke(() => item.IsVisible), "The swipe item is hidden.");
+            Host.Invoke(item.OnInvoked);
+            Idle(tab);
+        }
 
         public static JObject Order(RunningServer server, string code) =>
             server.Store.Read(data => (JObject)data["BonsLivraison"].FirstOrDefault(o => (string)o["Code"] == code)?.DeepClone());
