@@ -46,10 +46,11 @@ namespace Syncfusion.SfNumericTextBox.XForms
         public ValueChangeMode ValueChangeMode { get => (ValueChangeMode)GetValue(ValueChangeModeProperty); set => SetValue(ValueChangeModeProperty, value); }
         public TextAlignment TextAlignment { get => HorizontalTextAlignment; set => HorizontalTextAlignment = value; }
 
-        /// <summary>Gesture: a finger types text into the box and leaves it.</summary>
+        /// <summary>Gesture: a finger types text into the box and leaves it (a disabled box, or one inside a disabled layout, takes no touch).</summary>
         public void TypeValue(string text)
         {
-            if (!IsEnabled) return;
+            for (Element element = this; element != null; element = element.Parent)
+                if (element is VisualElement visual && !visual.IsEnabled) return;
             formatting = true;
             Text = text;
             formatting = false;

@@ -10,6 +10,7 @@ using MonkeyCache.FileStore;
 using Newtonsoft.Json.Linq;
 using Rg.Plugins.Popup.Pages;
 using Syncfusion.ListView.XForms;
+using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.TreeView.Engine;
 using Syncfusion.XForms.TreeView;
 using WelveRex.Mobile.Fensatro.Dto;
@@ -20,6 +21,7 @@ using WelveRex.Mobile.Fensatro.Models.Parameters;
 using WelveRex.Mobile.Fensatro.Services.Interfaces;
 using WelveRex.Mobile.Fensatro.ViewModels;
 using WelveRex.Mobile.Fensatro.Views;
+using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -83,6 +85,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         /// <summary>Waits until the UI thread is idle and the view model of the element is not busy.</summary>
         public static void Idle(BindableObject element = null)
         {
+            Host.WaitIdle();
             Host.WaitUntil(() => !(element?.BindingContext is BaseViewModel vm && (vm.IsBusy || vm.RefreshingList)));
             Host.WaitIdle();
         }
@@ -94,7 +97,11 @@ namespace WelveRex.Mobile.Fensatro.Tests
             return (P)Host.TopPopup;
         }
 
-        public static void Tap(Button button) => Host.Invoke(button.SendClicked);
+        public static void Tap(Button button)
+        {
+            Host.Invoke(button.SendClicked);
+            Host.WaitIdle();
+        }
 
         /// <summary>Taps the item of that code in the list of the popup on top (when it shows it).</summary>
         public static void Pick(string code)
@@ -148,6 +155,19 @@ namespace WelveRex.Mobile.Fensatro.Tests
         /// <summary>The text of every label and button under root.</summary>
         public static string Text(Element root) =>
             Host.Invoke(() => string.Join("|", Tree(root).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => !string.IsNullOrEmpty(t))));
+
+        public static string Glass => (string)Application.Current.Resources["MagnifyingGlassIcon"];
+
+        /// <summary>A finger typing text into the first or last numeric box of the page, and leaving it.</summary>
+        public static void TypeIn(Element page, string text, bool last = true) =>
+            Host.Invoke(() => (last ? All<SfNumericTextBox>(page).Last() : All<SfNumericTextBox>(page).First()).TypeValue(text));
+
+        /// <summary>A finger tapping the card of that document: ModifyDeliveryOrder opens.</summary>
+        public static ModifyDeliveryOrder OpenOrder(SaisieDepense tab, string code)
+        {
+            Host.Invoke(() => TouchEffect.SendTouch(All<Frame>(Card(tab, code)).First()));
+            return Popup<ModifyDeliveryOrder>();
+        }
 
         /// <summary>The swipe view of the card of that document in the expense list.</summary>
         public static SwipeView Card(SaisieDepense tab, string code) =>

@@ -4,7 +4,6 @@ using System.Text;
 using FormsHost;
 using Syncfusion.SfDataGrid.XForms;
 using WelveRex.Mobile.Fensatro.Dto;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using WelveRex.Mobile.Fensatro.Views;
 using Xunit;
@@ -96,7 +95,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
                 Tap(resource.FindByName<Button>("btnOpenUnite"));
                 Popup<PopupUniteSelect>();
                 Pick("J");
-                Host.Invoke(() => All<Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox>(resource).Single().TypeValue("45"));
+                TypeIn(resource, "45");
                 Tap(resource.FindByName<Button>("btnValidate"));
                 Host.WaitUntil(() => Host.TopPopup == line);
             }, "2", null);
@@ -104,7 +103,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.Contains("Total : 185", Text(create));
             Host.Invoke(() => grid.TapRow(1));
             var modify = Popup<PopupModifyLigneBL>();
-            Host.Invoke(() => All<Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox>(modify).Last().TypeValue("12"));
+            TypeIn(modify, "12");
             Tap(modify.FindByName<Button>("btnValidate"));
             Assert.Contains("Total : 204", Text(create));
             Host.Invoke(() => grid.SwipeRow(2, 250));
@@ -123,15 +122,13 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.NotNull(app.Server.Store.Read(data => data["Ressources"].FirstOrDefault(r => (string)r["Code"] == "ECHAF")));
         }
 
-        static string Glass => (string)Application.Current.Resources["MagnifyingGlassIcon"];
-
         /// <summary>"Ajouter une ligne": the resource chosen by pick, the quantity typed, a budget location picked, ✓.</summary>
         static void AddLine(CreateDeliveryOrder create, System.Action<PopupCreateLigneBL> pick, string quantity, string task)
         {
             Tap(All<Button>(create).Single(b => b.Text == "Ajouter une ligne"));
             var line = Popup<PopupCreateLigneBL>();
             pick(line);
-            Host.Invoke(() => All<Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox>(line).Last().TypeValue(quantity));
+            TypeIn(line, quantity);
             if (task != null)
             {
                 Tap(line.FindByName<Button>("btnEmplacementBudget"));
@@ -147,13 +144,12 @@ namespace WelveRex.Mobile.Fensatro.Tests
             using var app = new ExpenseApp();
             var tab = OpenTab(() => new SaisieDepense());
 
-            Host.Invoke(() => TouchEffect.SendTouch(All<Frame>(Card(tab, "BC-0001")).First()));
-            var modify = Popup<ModifyDeliveryOrder>();
+            var modify = OpenOrder(tab, "BC-0001");
             var grid = All<SfDataGrid>(modify).Single();
             Assert.Equal(2, grid.View.Records.Count);
             Host.Invoke(() => grid.TapRow(2));
             var line = Popup<PopupModifyLigneBL>();
-            Host.Invoke(() => All<Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox>(line).Last().TypeValue("700"));
+            TypeIn(line, "700");
             Tap(All<Button>(line).Single(b => b.Text == "✓"));
             Host.Invoke(() => All<Picker>(modify).Single(p => p.Title == "Etat").SelectedItem = "Clôturé");
             Tap(All<Button>(modify).Single(b => b.Text == "✓"));
@@ -194,6 +190,172 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Host.Invoke(() => tree.Expand(tree.Nodes[0]));
             Host.WaitUntil(() => tree.Nodes[0].ChildNodes.Count == 1);
             Assert.Equal("PARP20", ((LigneBLDto)tree.Nodes[0].ChildNodes[0].Content).Code);
+        }
+    }
+
+    /// <summary>The rules the expense jobs rest on: rights per user and document, matched lines, types with their suppliers or depots.</summary>
+    [Collection(ServerCollection.Name)]
+    public class ExpenseRulesTests
+    {
+        [Fact]
+        public void EachUserSeesOnlyWhatTheirExpenseRightsAllow()
+        {
+            using (var app = new ExpenseApp("DURAND"))
+            {
+                var tab = OpenTab(() => new SaisieDepense());
+                Assert.Empty(tab.ViewModel.ListeDeliveryOrder);
+                Assert.Contains("Aucun bon à afficher", Text(tab));
+                Assert.All(new[] { "BC", "BL", "FA", "SS", "RS", "DA", "DP", "FiltreIsTotalementRapproche", "FiltreDateLivraison" }, name => Assert.False(tab.FindByName<Button>(name).IsVisible));
+                Assert.False(All<ImageButton>(tab).Single().IsVisible);
+            }
+            using (var app = new ExpenseApp("PETIT"))
+            {
+                var tab = OpenTab(() => new SaisieDepense());
+                Assert.True(tab.FindByName<Button>("DP").IsVisible && tab.FindByName<Button>("FiltreDateLivraison").IsVisible && All<ImageButton>(tab).Single().IsVisible);
+                Assert.False(((SwipeItem)Card(tab, "BL-0001").RightItems[0]).IsVisible);
+                Assert.True(((SwipeItem)Card(tab, "BL-0001").LeftItems[0]).IsVisible);
+            }
+        }
+
+        [Fact]
+        public void OnlyAFullModificationRightClosesADocument()
+        {
+            using var app = new ExpenseApp("PETIT");
+            var tab = OpenTab(() => new SaisieDepense());
+            var modify = OpenOrder(tab, "BC-0001");
+            var etat = All<Picker>(modify).Single(p => p.Title == "Etat");
+
+            Host.Invoke(() => etat.SelectedItem = "Clôturé");
+            Tap(modify.FindByName<Button>("btnValidate"));
+            Host.WaitUntil(() => Host.LastDialog != null);
+            Assert.Equal("Vous avez dépassé votre seuil de validation", Host.LastDialog.Message);
+            Assert.Equal(1, (int)Order(app.Server, "BC-0001")["Etat"]);
+
+            Host.Invoke(() => etat.SelectedItem = "En cours");
+            Tap(modify.FindByName<Button>("btnValidate"));
+            Host.WaitUntil(() => Host.TopPopup == null);
+            Assert.Equal(0, (int)Order(app.Server, "BC-0001")["Etat"]);
+        }
+
+        [Fact]
+        public void WithoutTheModificationRightAnOpenedOrderAndItsLinesStayReadOnly()
+        {
+            using var app = new ExpenseApp("PETIT", data => data["Utilisateurs"][2]["ModificationCSaisieDepense"] = 0);
+            var tab = OpenTab(() => new SaisieDepense());
+            var modify = OpenOrder(tab, "BC-0001");
+            Assert.False(modify.FindByName<Button>("btnValidate").IsEnabled);
+
+            Host.Invoke(() => modify.FindByName<SfDataGrid>("dataGrid").TapRow(2));
+            var line = Popup<PopupModifyLigneBL>();
+            Assert.False(line.FindByName<Button>("btnValidate").IsVisible);
+            TypeIn(line, "999");
+            Assert.Equal(600, ((LigneBLDto)modify.FindByName<SfDataGrid>("dataGrid").View.Records[1]).Quantite);
+        }
+
+        [Fact]
+        public void TheUnitPriceOfAMatchedLineIsLocked()
+        {
+            using var app = new ExpenseApp();
+            var tab = OpenTab(() => new SaisieDepense());
+            var modify = OpenOrder(tab, "BC-0001");
+            var grid = modify.FindByName<SfDataGrid>("dataGrid");
+
+            foreach (int row in new[] { 1, 2 })
+            {
+                Host.Invoke(() => grid.TapRow(row));
+                var line = Popup<PopupModifyLigneBL>();
+                TypeIn(line, "2", last: false);
+                Tap(line.FindByName<Button>("btnValidate"));
+                Host.WaitUntil(() => Host.TopPopup == modify);
+            }
+
+            Assert.Equal(new[] { 9.5, 2 }, grid.View.Records.Cast<LigneBLDto>().Select(l => l.PrixU));
+        }
+
+        [Fact]
+        public void CancellingTheMatchedCreationLeavesTheRemainingQuantityAsItWas()
+        {
+            using var app = new ExpenseApp();
+            var tab = OpenTab(() => new RapprochementBonLivraison());
+            Tap(All<Button>(tab).Single(b => b.Text == Glass));
+            Popup<PopupFournisseurForRapprochementSelect>();
+            Pick("F001");
+            var tree = All<Syncfusion.XForms.TreeView.SfTreeView>(tab).Single();
+            Host.WaitUntil(() => tree.Nodes.Count == 1);
+            Host.Invoke(() => tree.Expand(tree.Nodes[0]));
+            Host.WaitUntil(() => tree.Nodes[0].ChildNodes.Count == 2);
+            Host.Invoke(() => tree.Check(tree.Nodes[0].ChildNodes[0], true));
+
+            foreach (int attempt in new[] { 1, 2 })
+            {
+                Host.Invoke(((IButtonController)All<ImageButton>(tab).Single(b => b.IsVisible)).SendClicked);
+                var create = Popup<CreateDeliveryOrder>();
+                Assert.Equal(30, ((LigneBLDto)create.FindByName<SfDataGrid>("dataGrid").View.Records.Single()).Quantite);
+                Tap(All<Button>(create).First(b => b.Text == (string)Application.Current.Resources["ArrowLeftIcon"]));
+                Host.WaitUntil(() => Host.TopPopup == null);
+            }
+            Assert.Null(Order(app.Server, "BL-0002"));
+        }
+
+        [Fact]
+        public void StockDocumentsTakeADepotItsStockAndAReceiver()
+        {
+            using var app = new ExpenseApp();
+            var tab = OpenTab(() => new SaisieDepense());
+            Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
+            var create = Popup<CreateDeliveryOrder>();
+            var type = create.FindByName<Picker>("DeliveryOrderTypePicker");
+            var supplier = All<Button>(create).First(b => b.Text == Glass);
+            Host.Invoke(() => type.SelectedItem = "Bon de livraison");
+            Tap(supplier);
+            Popup<PopupSupplierSelect>();
+            Pick("F001");
+            Assert.True(create.FindByName<Button>("btnValidate").IsEnabled);
+
+            Host.Invoke(() => type.SelectedItem = "Sortie de stock");
+            Assert.Empty(((ViewModels.CreateDeliveryOrderViewModel)create.BindingContext).DeliveryOrder.CodeFournisseur);
+            Assert.Equal("Code dépot", create.FindByName<Syncfusion.XForms.TextInputLayout.SfTextInputLayout>("InputCodeFournisseur").Hint);
+            Assert.False(create.FindByName<Button>("btnValidate").IsEnabled);
+            Tap(supplier);
+            Popup<PopupDepotSelect>();
+            Pick("DEP02");
+            Tap(create.FindByName<Button>("btnCodeReceptionneur"));
+            Popup<PopupSelectEmployeeKey>();
+            Pick("S002");
+            Tap(All<Button>(create).Single(b => b.Text == "Ajouter une ligne"));
+            var line = Popup<PopupCreateLigneBL>();
+            Tap(line.FindByName<Button>("btnOpenRessource"));
+            var stock = Popup<PopupResourcesDepotSelect>();
+            Host.WaitUntil(() => All<Syncfusion.ListView.XForms.SfListView>(stock).Single().DataSource.Items.Count == 1);
+            Pick("CIM35");
+            TypeIn(line, "5");
+            Tap(line.FindByName<Button>("btnValidate"));
+            Host.WaitUntil(() => Host.TopPopup == create);
+            Tap(create.FindByName<Button>("btnValidate"));
+            Host.WaitUntil(() => Host.TopPopup == null);
+
+            var saved = Order(app.Server, "SS-0001");
+            Assert.Equal(("DEP02", "S002", 47.5), ((string)saved["CodeFournisseur"], (string)saved["CodeReceptionneur"], (double)saved["TotalFRF"]));
+        }
+
+        [Fact]
+        public void ALineNeedsAResourceCodeAsWellAsAFamily()
+        {
+            using var app = new ExpenseApp();
+            var tab = OpenTab(() => new SaisieDepense());
+            Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
+            var create = Popup<CreateDeliveryOrder>();
+            Tap(All<Button>(create).Single(b => b.Text == "Ajouter une ligne"));
+            var line = Popup<PopupCreateLigneBL>();
+            Tap(line.FindByName<Button>("btnOpenFamily"));
+            Popup<PopupListFamille>();
+            Pick("MAT");
+
+            Tap(line.FindByName<Button>("btnValidate"));
+
+            Assert.Equal("Impossible d'ajouter cette ligne: Le code ou la famille est manquant", Host.LastDialog.Message);
+            Assert.Same(line, Host.TopPopup);
+            Assert.Empty(create.FindByName<SfDataGrid>("dataGrid").View.Records);
         }
     }
 }
