@@ -91,7 +91,7 @@ namespace WelveRex.Mobile.Fensatro.Views
             // filled in.
             if (!viewModel.IsBusy)
             {
-                if (string.IsNullOrEmpty(viewModel.KeyUtilisateur.Code) == false)
+                if (string.IsNullOrEmpty(viewModel.KeyUtilisateur?.Code) == false)
                 {
                     if (string.IsNullOrEmpty(viewModel.KeyDossier?.Code) == false)
                     {
