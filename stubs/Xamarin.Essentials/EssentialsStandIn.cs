@@ -56,6 +56,12 @@ namespace Xamarin.Essentials
         /// <summary>What DeviceInfo.Platform reports: Unknown (the host is no phone) unless set.</summary>
         public static DevicePlatform Platform { get; set; } = DevicePlatform.Unknown;
 
+        /// <summary>
+        /// The file extensions (".dwg", ...) that no app of the phone opens: Launcher.OpenAsync
+        /// throws for them, as it does on a phone.
+        /// </summary>
+        public static ISet<string> UnopenableExtensions { get; } = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
         /// <summary>Every Launcher.OpenAsync(OpenFileRequest) so far, oldest first.</summary>
         public static IReadOnlyList<OpenFileRequest> OpenedFiles
         {

@@ -26,6 +26,8 @@ namespace Xamarin.Essentials
                 throw new ArgumentNullException(nameof(request));
             if (request.File == null || !File.Exists(request.File.FullPath))
                 throw new FileNotFoundException("The file to open does not exist.", request.File?.FullPath);
+            if (EssentialsStandIn.UnopenableExtensions.Contains(Path.GetExtension(request.File.FullPath)))
+                throw new NotSupportedException("No app of this phone opens this kind of file.");
 
             EssentialsStandIn.Record(request);
             return Task.CompletedTask;

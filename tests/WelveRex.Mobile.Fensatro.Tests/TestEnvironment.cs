@@ -6,7 +6,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
 {
     /// <summary>
     /// What the Android head does before the app runs, reduced to what the core services need;
-    /// the app's files (settings, cache) go to a folder of this test run.
+    /// the app's files (settings, cache, documents) go to a folder of this test run.
     /// </summary>
     static class TestEnvironment
     {
@@ -15,6 +15,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public static void Init()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
+            Environment.SetEnvironmentVariable("HOME", DataFolder);
             FormsHost.Host.Init(typeof(Settings).Assembly);
             Barrel.ApplicationId = "WelveRex.Mobile.Fensatro";
         }

@@ -93,7 +93,34 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
         public static void PressToolbar(string text) => Host.Invoke(() => ((IMenuItemController)Host.ShownPage.ToolbarItems.First(t => t.Text == text)).Activate());
 
+        /// <summary>
+        /// A finger's swipe in that direction over the view that takes it.
+        /// </summary>
+        public static void Swipe(Element root, SwipeDirection direction) => Host.Invoke(() =>
+        {
+            View view = All<View>(root).First(v => v.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any(g => g.Direction == direction));
+            view.GestureRecognizers.OfType<SwipeGestureRecognizer>().First(g => g.Direction == direction).SendSwiped(view, direction);
+        });
+
         public static bool Shows(string text) => Host.Invoke(() => All<Label>(Host.TopPopup ?? (Element)Host.ShownPage).Any(l => l.Text == text && l.IsVisible));
+
+        /// <summary>
+        /// From the dashboard, opens a tab of a worksite as its card's button does: the worksite
+        /// is loaded, then the tab is shown and loaded.
+        /// </summary>
+        public static T OpenTab<T>(string worksite) where T : Views.Components.FensatroContentView, new()
+        {
+            Host.WaitUntil(() => Host.ShownPage is Dashboard dashboard && ((ViewModels.DashboardViewModel)dashboard.BindingContext).ListConstructionSites?.Count > 0);
+            var model = (ViewModels.DashboardViewModel)Host.ShownPage.BindingContext;
+            Host.Run(() => model.SetChantier(model.ListConstructionSites.First(k => k.Code == worksite)));
+            return Host.Run(async () =>
+            {
+                var tab = new T();
+                await Host.ShownPage.Navigation.PushAsync(new ContentPage { Content = tab });
+                tab.LoadTab();
+                return tab;
+            });
+        }
 
         static ImageButton MagnifierOf(Page page, string entryName) =>
             Find<ImageButton>((Element)page.FindByName<Entry>(entryName).Parent);

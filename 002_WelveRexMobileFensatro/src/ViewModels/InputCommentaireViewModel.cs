@@ -100,11 +100,10 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         /// </summary>
         public DateTime MaxDateTime => DateTime.MaxValue;
         /// <summary>
-        /// The comparison is strict. If the site starts on day S, this is false on S+1 as well, so
-        /// it becomes true only from S+2 on. Any time-of-day part of the start date also counts in
-        /// the comparison.
+        /// The previous day can be shown down to the site's start day, as the date picker allows.
+        /// Any time-of-day part of the start date also counts in the comparison.
         /// </summary>
-        public bool PreviousDayValid => CurrentDate.AddDays(-1) > MinDateTime;
+        public bool PreviousDayValid => CurrentDate.AddDays(-1) >= MinDateTime;
         public string Guid
         {
             get => guid;
