@@ -78,12 +78,12 @@ namespace WelveRex.Mobile.Fensatro
         /// </summary>
         public static IServiceCollection ConfigureViewModel(this IServiceCollection services)
         {
-            // Not in the build yet (labour and equipment): services.AddTransient<PopupInputHourViewModel>();
+            services.AddTransient<PopupInputHourViewModel>();
             services.AddTransient<PopupSelectEmployeeViewModel>();
             services.AddTransient<PopupSelectEquipmentViewModel>();
 
-            // Not in the build yet (labour and equipment): services.AddTransient<InputLaborViewModel>();
-            // Not in the build yet (labour and equipment): services.AddTransient<InputEquipmentViewModel>();
+            services.AddTransient<InputLaborViewModel>();
+            services.AddTransient<InputEquipmentViewModel>();
 
             services.AddTransient<PopupSelectUniteViewModel>();
             services.AddTransient<PopupSelectResourcesViewModel>();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 
 using Xamarin.Forms;
@@ -503,8 +504,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 {
                     for (int oEquipmentCounter = 0; oEquipmentCounter < iMaterielsCount; oEquipmentCounter++)
                     {
-                        // The counter shown is zero-based, so the first item reads 0/n.
-                        MessageBusy = $"Ajout de l'équipement {oEquipmentCounter}/{iMaterielsCount}";
+                        MessageBusy = $"Ajout de l'équipement {oEquipmentCounter + 1}/{iMaterielsCount}";
                         MaterielDto mat = oMateriels[oEquipmentCounter] as MaterielDto;
                         if (mat == null) continue;
                         // The new line is attached to the Monday of the current week, matching how
@@ -581,7 +581,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         /// <summary>
         /// Jours must hold at least eight entries: indexes 0 to 6 are Monday to Sunday and index 7
         /// holds the week total. For example, 8 day hours Monday to Friday and none at the weekend
-        /// give Jours[7].HeuresJour = 40.
+        /// give Jours[7].HeuresJour = 40; the quantities, which the popup edits, are totalled too.
         /// </summary>
         private void UpdateWeekHour(WebLigneSaisie oLigne)
         {
@@ -594,6 +594,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             }
             oLigne.Jours[7].HeuresJour = dJourCountTotal;
             oLigne.Jours[7].HeuresNuit = dNuitCountTotal;
+            oLigne.Jours[7].QuantiteMateriel1 = oLigne.Jours.Take(7).Sum(j => j.QuantiteMateriel1);
+            oLigne.Jours[7].QuantiteMateriel2 = oLigne.Jours.Take(7).Sum(j => j.QuantiteMateriel2);
+            oLigne.Jours[7].QuantiteMateriel3 = oLigne.Jours.Take(7).Sum(j => j.QuantiteMateriel3);
         }
 
         [BaseViewModel.LoadingIndicator("Copie des informations sur tous les jours de la semaine...")]
@@ -603,17 +606,14 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 WebLigneSaisieMateriel oLineMat = oParameters[0] as WebLigneSaisieMateriel;
                 short iDayIndex = (short)oParameters[1];
-                // Indexes 0 to 7 are accepted, so the week-total slot can also be used as the
-                // source day.
-                if (oLineMat == null || iDayIndex < 0 || iDayIndex > 7)
+                if (oLineMat == null || iDayIndex < 0 || iDayIndex > 6)
                     return;
                 if (!await Application.Current.MainPage.DisplayAlert("Confirmation", "Voulez-vous copier les informations de ce jour sur toute la semaine de cet équipement?", "Oui", "Non"))
                     return;
-                // Every slot of the line takes the chosen day's entry, including the total slot
-                // when Jours has more than seven entries. Only indexes 5 and 6 keep their own
-                // values.
+                // Every day of the line takes the chosen day's entry; indexes 5 and 6 keep their own
+                // values, and so does the week's total at index 7.
                 WebJour oJourModel = oLineMat.Jours[iDayIndex];
-                for (int iLoop = 0, max = oLineMat.Jours.Count; iLoop < max; iLoop++)
+                for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
                     if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
                         oLineMat.Jours[iLoop] = oJourModel;
                 // Each task sub-line is filled from its own entry for the chosen day, not from the
@@ -621,7 +621,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 foreach (WebLigneSaisie nextLine in oLineMat.ListeLigne)
                 {
                     WebJour oJourModelPrestationEtatCommunautaire = nextLine.Jours[iDayIndex];
-                    for (int iLoop = 0, max = nextLine.Jours.Count; iLoop < max; iLoop++)
+                    for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
                         if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
                             nextLine.Jours[iLoop] = oJourModelPrestationEtatCommunautaire;
                 }
@@ -679,7 +679,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 WebLigneSaisieMateriel oLine = oParameters[0] as WebLigneSaisieMateriel;
                 short iDayIndex = (short)oParameters[1];
-                if (oLine == null || iDayIndex < 0 || iDayIndex > 7) return;
+                if (oLine == null || iDayIndex < 0 || iDayIndex > 6) return;
                 if (!await Application.Current.MainPage.DisplayAlert("Confirmation", "Voulez-vous copier les informations du jour de ce matériel pour tous les matériels de la semaine?", "Oui", "Non"))
                     return;
 
@@ -700,12 +700,13 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             if (obj is WebLigneSaisieMateriel webLigne)
             {
+                bool hadTasks = webLigne.ListeLigne.Count > 0;
                 var view = new ViewListeTache(webLigne);
                 await PopupNavigation.Instance.PushAsync(view);
                 // This waits until the task popup closes and returns the chosen task lines.
                 var lstTask = await view.PopupClosedTask;
-                // An empty selection leaves the line untouched and sends nothing.
-                if (view != null && view.PopupClosedTask != null && lstTask.Count > 0)
+                // An empty list leaves a line that had no tasks untouched and sends nothing.
+                if (view != null && view.PopupClosedTask != null && (lstTask.Count > 0 || hadTasks))
                 {
                     webLigne.ListeLigne = lstTask;
                     MessageBusy = $"Mise à jour de {webLigne.Equipment?.Description}";

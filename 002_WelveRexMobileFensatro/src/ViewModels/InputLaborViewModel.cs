@@ -280,11 +280,10 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // ajout dans le reapeater du chantier 
             int count = listTargetEmployee.Count;
             // Employees are added one request at a time; a failed add only records its exception
-            // and the loop continues, so a partial set can be added. The message counts from 0, so
-            // the last one shows count-1/count.
+            // and the loop continues, so a partial set can be added.
             for (int i = 0; i < count; i++)
             {
-                MessageBusy = $"Ajout du salarié {i}/{count}";
+                MessageBusy = $"Ajout du salarié {i + 1}/{count}";
 
                 if (listTargetEmployee[i] is SalarieDto salarie)
                 {
@@ -454,7 +453,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // ligne saisie main d'oeuvre
             var target = obj as WebLigneSaisieSalarie;
 
-            // ouvrir popup listing des taches 
+            // ouvrir popup listing des taches (a line whose last task is deleted is saved too)
+            bool hadTasks = target.ListeLigne.Count > 0;
             ViewListeTache popupListTask = new ViewListeTache(target);
 
             // déclencher le popup, après patienter sur le json
@@ -464,7 +464,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             var tasks = await popupListTask.PopupClosedTask;
 
             // mettre a jour les tâches
-            if (popupListTask != null && popupListTask.PopupClosedTask != null && tasks.Count > 0)
+            if (popupListTask != null && popupListTask.PopupClosedTask != null && (tasks.Count > 0 || hadTasks))
             {
                 // assigner les tâches
                 target.ListeLigne = tasks;
@@ -598,7 +598,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 short day = (short)parametersArray[1];
 
                 // check params
-                if (target == null || day > 7 || day < 0)
+                if (target == null || day > 6 || day < 0)
                     return;
 
                 if (!await App.Current.MainPage.DisplayAlert("Confirmation", $"Voulez-vous copier les informations de ce jour sur toute la semaine de ce salarié?", "Oui", "Non"))
@@ -606,12 +606,11 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
                 // copy to all WebJour
                 var webJour = target.Jours[day];
-                // Every slot except Saturday and Sunday, including the weekly total at index 7
-                // when Jours holds eight entries, is overwritten with the same day object taken
-                // from index day, so the week slots end up sharing one reference rather than
-                // separate copies. The total is therefore not recomputed here and comes back from
+                // Every day except Saturday and Sunday is overwritten with the same day object
+                // taken from index day, so the week slots end up sharing one reference rather than
+                // separate copies. The weekly total at index 7 is left alone and comes back from
                 // the server reload.
-                for (int i = 0, lenght = target.Jours.Count; i < lenght; i++)
+                for (int i = 0, lenght = 7; i < lenght; i++)
                 {
                     if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
                         target.Jours[i] = webJour;
@@ -623,7 +622,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 foreach (var webLigne in target.ListeLigne)
                 {
                     var webJourLine = webLigne.Jours[day];
-                    for (int i = 0, lenght = webLigne.Jours.Count; i < lenght; i++)
+                    for (int i = 0, lenght = 7; i < lenght; i++)
                     {
                         if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
                             webLigne.Jours[i] = webJourLine;
@@ -662,7 +661,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 short day = (short)parametersArray[1];
 
                 // check params
-                if (target == null || day > 7 || day < 0)
+                if (target == null || day > 6 || day < 0)
                     return;
 
                 if (!await App.Current.MainPage.DisplayAlert("Confirmation", $"Voulez-vous copier les informations du jour de ce salarié pour tous les salariés de la semaine?", "Oui", "Non"))

@@ -17,7 +17,7 @@ namespace WelveRex.Mobile.Fensatro.Views
 		{
 			InitializeComponent();
 			// Both InputEquipmentTab instances inherit this view model through BindingContext.
-			BindingContext = viewModel = Xamarin.Forms.DependencyService.Get<InputEquipmentViewModel>();
+			BindingContext = viewModel = Dependencies.ServiceProvider.GetService<InputEquipmentViewModel>();
 		}
 
 		/// <summary>
@@ -25,7 +25,7 @@ namespace WelveRex.Mobile.Fensatro.Views
 		/// </summary>
 		/// <param name="sender">Source ayant levée l'évènement.</param>
 		/// <param name="e">Évènement.</param>
-		async private void TabViewNatureML_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		async private void TabViewNatureML_SelectionChanged(object sender, Syncfusion.XForms.TabView.SelectionChangedEventArgs e)
 		{
 			// Tab switches reload from cache, not the server.
 			await viewModel.LoadInputEquipmentLineList(LoadType.UseCache);
@@ -49,6 +49,11 @@ namespace WelveRex.Mobile.Fensatro.Views
 
             base.LoadTab();
         }
+
+		private async void ToolbarSearchItem_Clicked(object sender, System.EventArgs e)
+		{
+			await viewModel.ToggleSearchBar();
+		}
 
 		private void OnToolbarCalendarClicked(object sender, System.EventArgs e)
 		{

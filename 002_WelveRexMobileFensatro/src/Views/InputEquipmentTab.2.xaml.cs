@@ -1,21 +1,14 @@
 using System;
-using System.Diagnostics;
-using System.Linq;
-using Microsoft.Extensions.DependencyInjection;
 using WelveRex.Mobile.Fensatro.Behavior;
 using WelveRex.Mobile.Fensatro.Converters;
-using WelveRex.Mobile.Fensatro.Helpers;
-using WelveRex.Mobile.Fensatro.Models;
 using Syncfusion.ListView.XForms;
 using Syncfusion.XForms.AvatarView;
 using Syncfusion.XForms.Border;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
+using Xamarin.Forms.Internals;
 
 namespace WelveRex.Mobile.Fensatro.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InputEquipmentTab : ContentView
     {
         private InputEquipmentTab ContentViewEquipmentTab;
@@ -24,27 +17,10 @@ namespace WelveRex.Mobile.Fensatro.Views
         private SfListView lvListInputEquipmentLine;
         private DataTemplate RightSwipeTemplate;
 
-        /// <summary>
-        /// Constructor order matters: the view tree is built first, then the view model is resolved
-        /// and set as binding context so the bindings pick it up.
-        /// </summary>
-        public InputEquipmentTab()
-        {
-            InitializeComponent();
-            // The view model is resolved on the main thread, and .Result blocks until it is
-            // available.
-            InputEquipmentViewModel = MainThread.InvokeOnMainThreadAsync(() => AppIoC.ServiceProvider.GetRequiredService<InputEquipmentViewModel>()).Result;
-            this.BindingContext = InputEquipmentViewModel;
-
-            // ContentViewEquipmentTab is this view itself, so this assignment replaces the layout
-            // set at the end of InitializeComponent with the view itself.
-            Content = ContentViewEquipmentTab;
-        }
-
         private void InitializeComponent()
         {
             var styles = new ResourceDictionary();
-            styles.SetAndLoadSource(new Uri("../Styles.xaml;assembly=WelveRex.Mobile.Fensatro", UriKind.RelativeOrAbsolute), "Views/Styles.xaml", typeof(InputEquipmentTab).Assembly, null);
+            styles.SetAndLoadSource(new Uri("../Styles.xaml;assembly=WelveRex.Mobile.Fensatro", UriKind.RelativeOrAbsolute), "src/Views/Styles.xaml", typeof(InputEquipmentTab).Assembly, null);
 
             var resources = new ResourceDictionary();
             resources.MergedDictionaries.Add(styles);
@@ -63,8 +39,6 @@ namespace WelveRex.Mobile.Fensatro.Views
             if (StyleId == null)
                 StyleId = "ContentViewEquipmentTab";
             Resources = resources;
-
-            Behaviors.Add(new InputEquipmentLineSearchBehavior());
 
             txtInputEquipmentLineFilter = new SearchBar
             {
@@ -95,9 +69,9 @@ namespace WelveRex.Mobile.Fensatro.Views
             lvListInputEquipmentLine.SetBinding(SfListView.TapCommandProperty, "InputEquipmentLineTappedCommand");
             lvListInputEquipmentLine.SwipeEnded += ListView_SwipeEnded;
 
-            RightSwipeTemplate = new DataTemplate(LoadRightSwipeTemplate);
+            RightSwipeTemplate = CreateRightSwipeTemplate();
             lvListInputEquipmentLine.RightSwipeTemplate = RightSwipeTemplate;
-            lvListInputEquipmentLine.GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate);
+            lvListInputEquipmentLine.GroupHeaderTemplate = CreateGroupHeaderTemplate();
 
             var dataSource = new Syncfusion.DataSource.DataSource();
             dataSource.SortDescriptors.Add(new Syncfusion.DataSource.SortDescriptor
@@ -114,6 +88,13 @@ namespace WelveRex.Mobile.Fensatro.Views
             layout.Children.Add(txtInputEquipmentLineFilter);
             layout.Children.Add(refreshViewList);
             Content = layout;
+
+            // The search behaviour finds the list and the search bar by name.
+            INameScope nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName("txtInputEquipmentLineFilter", txtInputEquipmentLineFilter);
+            nameScope.RegisterName("lvListInputEquipmentLine", lvListInputEquipmentLine);
+            Behaviors.Add(new InputEquipmentLineSearchBehavior());
         }
 
         /// <summary>
@@ -125,47 +106,6 @@ namespace WelveRex.Mobile.Fensatro.Views
             if (Resources.TryGetValue(key, out var value))
                 return value;
             return Application.Current.Resources[key];
-        }
-
-        private async void RefreshList(object sender, EventArgs e)
-        {
-            await InputEquipmentViewModel.RefreshEquipmentLineList();
-            // Clears the spinner only after the service refresh finishes; if the refresh throws,
-            // IsRefreshing stays true.
-            refreshViewList.IsRefreshing = false;
-        }
-
-        void ListView_SwipeEnded(object sender, SwipeEndedEventArgs e)
-        {
-            var thisItemNo = "";
-            bool isFavorite = false;
-            var searchViewModel = InputEquipmentViewModel;
-
-            // A DoFavorite item overrides the item number and marks the favorite flag; any other
-            // item leaves the number empty.
-            if (e.DataItem is InputEquipmentLine)
-            {
-                var item = (InputEquipmentLine)e.DataItem;
-                thisItemNo = item.itemNo;
-            }
-
-            var doFavorite = e.DataItem as DoFavorite;
-            if (doFavorite != null)
-            {
-                var item = doFavorite;
-                thisItemNo = item.itemNo;
-                isFavorite = true;
-            }
-
-            searchViewModel.CloseSwipeCommand?.Execute(e);
-            Debug.WriteLine("Swipe - thisItemNo = {0} ", thisItemNo);
-            var listEquipmentLine = InputEquipmentViewModel.ListInputEquipmentLines;
-
-            // Lines are matched by item number, so the first line with that number is taken; no
-            // match means no swipe command runs.
-            int index = listEquipmentLine.ToList().FindIndex(x => x.itemNo == thisItemNo);
-            if(index!=-1)
-                searchViewModel.EquipmentLineSwippedCommand.Execute(GlobalFunctions.GlobalFunctions.GetInputEquipmentLineFromDTO(listEquipmentLine[index]));
         }
     }
 }

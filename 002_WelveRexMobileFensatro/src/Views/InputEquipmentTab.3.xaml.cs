@@ -73,5 +73,71 @@ namespace WelveRex.Mobile.Fensatro.Views
                 return headerLabel;
             });
         }
+
+        /// <summary>
+        /// The row of a line: the equipment and the week's total of each of its units, then the
+        /// seven days, each with its quantities (a tap on the first opens the day) over the copy of
+        /// the day to the week and to the other equipment, then the copy of the week to the other
+        /// equipment and the line's tasks. The commands are the view model's, the list's binding
+        /// context; days before the worksite's start are hidden.
+        /// </summary>
+        private object LoadItemTemplate()
+        {
+            var header = new StackLayout { Orientation = StackOrientation.Horizontal };
+            var description = new Label { FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.StartAndExpand };
+            description.SetBinding(Label.TextProperty, "Description");
+            header.Children.Add(description);
+            for (int unit = 1; unit <= 3; unit++)
+            {
+                var weekTotal = new Label { FontAttributes = FontAttributes.Bold };
+                weekTotal.SetBinding(Label.TextProperty, new MultiBinding { Bindings = { new Binding("Jours[7].QuantiteMateriel" + unit), new Binding("Jours[7].UniteMateriel" + unit) }, StringFormat = "{0:F2} {1}" });
+                weekTotal.SetBinding(VisualElement.IsVisibleProperty, "Jours[7].UniteMateriel" + unit + "Visible");
+                header.Children.Add(weekTotal);
+            }
+
+            var days = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.Center };
+            string[] dayNames = { "Lu", "Ma", "Mer", "Je", "Ve", "Sa", "Di" };
+            for (short index = 0; index < dayNames.Length; index++)
+            {
+                var day = new StackLayout { Spacing = 0d };
+                day.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.EnabledDay" + index, source: lvListInputEquipmentLine));
+                day.Children.Add(new Label { Text = dayNames[index], HorizontalTextAlignment = TextAlignment.Center });
+                var quantity = CreateRowButton(null, "ShowPopupEquipmentHourCommand", index);
+                quantity.SetBinding(Button.TextProperty, new Binding("Jours[" + index + "].QuantiteMateriel1", stringFormat: "{0:F2}"));
+                day.Children.Add(quantity);
+                for (int unit = 2; unit <= 3; unit++)
+                {
+                    var other = new Label { FontSize = 12d, HorizontalTextAlignment = TextAlignment.Center };
+                    other.SetBinding(Label.TextProperty, new Binding("Jours[" + index + "].QuantiteMateriel" + unit, stringFormat: "{0:F2}"));
+                    other.SetBinding(VisualElement.IsVisibleProperty, "Jours[" + index + "].UniteMateriel" + unit + "Visible");
+                    day.Children.Add(other);
+                }
+                day.Children.Add(CreateRowButton("Sem.", "CopyDayToWeekCommand", index));
+                day.Children.Add(CreateRowButton("Tous", "CopyDayToOthersCommand", index));
+                days.Children.Add(day);
+            }
+
+            var actions = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.Center };
+            actions.Children.Add(CreateRowButton("Copier la semaine", "CopyWeekToOtherCommand", null));
+            actions.Children.Add(CreateRowButton("Tâches", "OpenTaskCommand", null));
+
+            return new Frame { Padding = new Thickness(5d), Content = new StackLayout { Spacing = 0d, Children = { header, days, actions } } };
+        }
+
+        /// <summary>
+        /// A button of the row running a command of the view model: on the line, or on the line
+        /// and a day (the array that MultiBindToArray makes, the day as a short).
+        /// </summary>
+        private Button CreateRowButton(string text, string command, short? day)
+        {
+            var button = new Button { Text = text, FontSize = 12d, Padding = new Thickness(2d, 0d), HeightRequest = 28d, BackgroundColor = Color.Transparent };
+            button.SetDynamicResource(Button.TextColorProperty, "Primary");
+            button.SetBinding(Button.CommandProperty, new Binding("BindingContext." + command, source: lvListInputEquipmentLine));
+            if (day == null)
+                button.SetBinding(Button.CommandParameterProperty, ".");
+            else
+                button.SetBinding(Button.CommandParameterProperty, new MultiBinding { Bindings = { new Binding("."), new Binding(".", source: day.Value) }, Converter = (IMultiValueConverter)Resources["MultiBindToArray"] });
+            return button;
+        }
     }
 }

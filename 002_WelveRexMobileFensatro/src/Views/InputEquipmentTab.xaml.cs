@@ -30,7 +30,7 @@ namespace WelveRex.Mobile.Fensatro.Views {
             });
         }
 
-        private async void ListView_SwipeEnded(object sender, SwipeEndedEventArgs e) {
+        private async void ListView_SwipeEnded(object sender, Syncfusion.ListView.XForms.SwipeEndedEventArgs e) {
             // Shorter swipes skip the confirmation and only reset below.
             if (e.SwipeOffset >= 100) {
                 // Demande de confirmation de suppression de la ligne

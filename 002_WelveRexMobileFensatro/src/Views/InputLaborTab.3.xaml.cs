@@ -1,7 +1,3 @@
-using Syncfusion.ListView.XForms;
-using WelveRex.Mobile.Fensatro.Models;
-using WelveRex.Mobile.Fensatro.Services;
-using WelveRex.Mobile.Fensatro.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -9,27 +5,6 @@ namespace WelveRex.Mobile.Fensatro.Views
 {
     public partial class InputLaborTab : ContentView
     {
-        #region properties
-
-        private readonly SwipingEventArgs _originalEventArgs;
-
-        private Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox _inputAmount;
-
-        private SwipeTouchType _swipedDirection;
-
-        #endregion properties
-
-        #region constructor
-
-        public InputLaborTab()
-        {
-            InitializeComponent();
-
-            BindingContext = new InputLaborTabViewModel(Navigation);
-        }
-
-        #endregion constructor
-
         #region templates
 
         private DataTemplate CreateRightSwipeTemplate()
@@ -109,6 +84,59 @@ namespace WelveRex.Mobile.Fensatro.Views
                 return appColor;
 
             return Color.Default;
+        }
+
+        /// <summary>
+        /// The row of a line: the employee and the week's total, then the seven days, each with its
+        /// hours (a tap opens them) over the copy of the day to the week and to the other
+        /// employees, then the copy of the week to the other employees and the line's tasks. The
+        /// commands are the view model's, the list's binding context; days before the worksite's
+        /// start are hidden.
+        /// </summary>
+        private object LoadItemTemplate()
+        {
+            var description = new Label { FontAttributes = FontAttributes.Bold, HorizontalOptions = LayoutOptions.StartAndExpand };
+            description.SetBinding(Label.TextProperty, "Description");
+            var weekTotal = new Label { FontAttributes = FontAttributes.Bold };
+            weekTotal.SetBinding(Label.TextProperty, new Binding("Jours[7].HeuresTotales", stringFormat: "Total {0:F2}"));
+
+            var days = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.Center };
+            string[] dayNames = { "Lu", "Ma", "Mer", "Je", "Ve", "Sa", "Di" };
+            for (short index = 0; index < dayNames.Length; index++)
+            {
+                var day = new StackLayout { Spacing = 0d };
+                day.SetBinding(VisualElement.IsVisibleProperty, new Binding("BindingContext.EnabledDay" + index, source: lvListInputLaborLine));
+                day.Children.Add(new Label { Text = dayNames[index], HorizontalTextAlignment = TextAlignment.Center });
+                var hours = CreateRowButton(null, "ShowPopupHourCommand", index);
+                hours.SetBinding(Button.TextProperty, new Binding("Jours[" + index + "].HeuresTotales", stringFormat: "{0:F2}"));
+                day.Children.Add(hours);
+                day.Children.Add(CreateRowButton("Sem.", "CopyDayCommand", index));
+                day.Children.Add(CreateRowButton("Tous", "CopyDayToOthersCommand", index));
+                days.Children.Add(day);
+            }
+
+            var actions = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.Center };
+            actions.Children.Add(CreateRowButton("Copier la semaine", "CopyWeekCommand", null));
+            actions.Children.Add(CreateRowButton("Tâches", "OpenTaskCommand", null));
+
+            var header = new StackLayout { Orientation = StackOrientation.Horizontal, Children = { description, weekTotal } };
+            return new Frame { Padding = new Thickness(5d), Content = new StackLayout { Spacing = 0d, Children = { header, days, actions } } };
+        }
+
+        /// <summary>
+        /// A button of the row running a command of the view model: on the line, or on the line
+        /// and a day (the array that MultiBindToArray makes, the day as a short).
+        /// </summary>
+        private Button CreateRowButton(string text, string command, short? day)
+        {
+            var button = new Button { Text = text, FontSize = 12d, Padding = new Thickness(2d, 0d), HeightRequest = 28d, BackgroundColor = Color.Transparent };
+            button.SetDynamicResource(Button.TextColorProperty, "Primary");
+            button.SetBinding(Button.CommandProperty, new Binding("BindingContext." + command, source: lvListInputLaborLine));
+            if (day == null)
+                button.SetBinding(Button.CommandParameterProperty, ".");
+            else
+                button.SetBinding(Button.CommandParameterProperty, new MultiBinding { Bindings = { new Binding("."), new Binding(".", source: day.Value) }, Converter = (IMultiValueConverter)Resources["MultiBindToArray"] });
+            return button;
         }
 
         #endregion templates

@@ -2,16 +2,26 @@ using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.XForms.TextInputLayout;
 using WelveRex.Mobile.Fensatro.Controls;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
-namespace WelveRex.Mobile.Fensatro.Views
+namespace WelveRex.Mobile.Fensatro.Views.Components
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class PopupInputHour : ContentPage
+    /// <summary>
+    /// The row of an activity in PopupInputHour (a LigneActiviteViewModel as binding context): its
+    /// description and its day and night hours.
+    /// </summary>
+    public class ActivityTemplate : ContentView
     {
-        public PopupInputHour()
+        public static readonly BindableProperty ActivityProperty = BindableProperty.Create(nameof(Activity), typeof(object), typeof(ActivityTemplate));
+
+        public object Activity
         {
-            InitializeComponent();
+            get => GetValue(ActivityProperty);
+            set => SetValue(ActivityProperty, value);
+        }
+
+        public ActivityTemplate()
+        {
+            Content = ((ViewCell)CreateHourItemTemplate().CreateContent()).View;
         }
 
         /// <summary>
@@ -35,7 +45,7 @@ namespace WelveRex.Mobile.Fensatro.Views
                     FontAttributes = FontAttributes.Bold,
                     FontSize = 18
                 };
-                description.SetBinding(Label.TextProperty, "Description");
+                description.SetBinding(Label.TextProperty, "Activite.Description");
                 Grid.SetRow(description, 0);
                 Grid.SetColumn(description, 0);
                 grid.Children.Add(description);
