@@ -51,12 +51,16 @@ namespace FensatroServer
                 return c.Body;
             });
 
-            // The days and task sub-lines as sent; dates, totals and the line's identity stay the server's.
+            // The days and task sub-lines as sent; dates, totals, the units and the line's identity stay the server's.
             add("PUT", route + "/UpdatePointage", c =>
             {
                 JObject sent = c.B("oWebLigneToUpdate") as JObject ?? throw new ApiError(400, "Ligne à modifier manquante.");
                 JObject line = Stored(c, kind, sent);
+                var units = ((JArray)line["Jours"]).Select(d => ((JObject)d).Properties().Where(p => p.Name.Contains("Unite")).ToList()).ToList();
                 line["Jours"] = sent["Jours"]?.DeepClone() ?? line["Jours"];
+                for (int i = 0; i < units.Count && i < ((JArray)line["Jours"]).Count; i++)
+                    foreach (var unit in units[i])
+                        line["Jours"][i][unit.Name] = unit.Value.DeepClone();
                 line["ListeLigne"] = sent["ListeLigne"]?.DeepClone() ?? new JArray();
                 foreach (string name in new[] { "NiveauSd", "LibelleLigneChantier", "GuidChefChantier" })
                     if (sent[name] != null)

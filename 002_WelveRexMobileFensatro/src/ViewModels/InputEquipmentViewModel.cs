@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Threading.Tasks;
 
 using Xamarin.Forms;
@@ -575,13 +574,15 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                             QueryAnswer<UpdatePointageModel<WebLigneSaisieMateriel>> oResult = await inputEquipmentDataService.UpdateInputEquipmentLineAsync(oModel);
                             if (oResult.Status != ResponseStatus.Ok)
                                 LastException = oResult.Exception;
+                            else
+                                await LoadInputEquipmentLineList(LoadType.LoadFromServer);
                         }
         }
 
         /// <summary>
         /// Jours must hold at least eight entries: indexes 0 to 6 are Monday to Sunday and index 7
         /// holds the week total. For example, 8 day hours Monday to Friday and none at the weekend
-        /// give Jours[7].HeuresJour = 40; the quantities, which the popup edits, are totalled too.
+        /// give Jours[7].HeuresJour = 40.
         /// </summary>
         private void UpdateWeekHour(WebLigneSaisie oLigne)
         {
@@ -594,9 +595,6 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             }
             oLigne.Jours[7].HeuresJour = dJourCountTotal;
             oLigne.Jours[7].HeuresNuit = dNuitCountTotal;
-            oLigne.Jours[7].QuantiteMateriel1 = oLigne.Jours.Take(7).Sum(j => j.QuantiteMateriel1);
-            oLigne.Jours[7].QuantiteMateriel2 = oLigne.Jours.Take(7).Sum(j => j.QuantiteMateriel2);
-            oLigne.Jours[7].QuantiteMateriel3 = oLigne.Jours.Take(7).Sum(j => j.QuantiteMateriel3);
         }
 
         [BaseViewModel.LoadingIndicator("Copie des informations sur tous les jours de la semaine...")]

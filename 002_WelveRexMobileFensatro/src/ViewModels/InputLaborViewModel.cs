@@ -439,6 +439,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
                 if (answer.Status != ResponseStatus.Ok)
                     LastException = answer.Exception;
+                else
+                    await LoadInputLaborLineListAsync(LoadType.LoadFromServer);
             }
         }
 
@@ -476,11 +478,16 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 {
                     // Each day total is rebuilt as the sum of the sub-task hours for that day, so
                     // the parent never keeps hours that are not backed by a task. For example,
-                    // tasks with 3 and 4.5 hours on day 2 give HeuresJour 7.5. Only indices 0 to 6
-                    // are summed, and the weekly slot is left as it was.
+                    // tasks with 3 and 4.5 hours on day 2 give HeuresJour 7.5; night hours are
+                    // summed the same way. Only indices 0 to 6 are summed, and the weekly slot is
+                    // left as it was.
                     target.Jours[i].HeuresJour = 0;
+                    target.Jours[i].HeuresNuit = 0;
                     foreach (var ligne in target.ListeLigne)
+                    {
                         target.Jours[i].HeuresJour += ligne.Jours[i].HeuresJour;
+                        target.Jours[i].HeuresNuit += ligne.Jours[i].HeuresNuit;
+                    }
                 }
 
                 //ajouter dans la table les informations pour la semaine en question 
