@@ -490,6 +490,21 @@ namespace WelveRex.Mobile.Fensatro.Tests
         }
 
         [Fact]
+        public void WeekRules_TheWeekOfTheSitesStartIsReachedByThePreviousWeekButton()
+        {
+            string start = DateTime.Today.AddDays(-7).ToString("yyyy-MM-dd'T'00:00:00");
+            using var session = new UiSession(seed: store => store["Chantiers"][0]["DateDebutChantier"] = start);
+            InputLabor tab = Open<InputLabor>(session, 1);
+            var model = (InputLaborViewModel)tab.BindingContext;
+            Button previous = Host.Invoke(() => Find<Button>(tab, b => b.Text == (string)Application.Current.Resources["ArrowLeftIcon"]));
+
+            Assert.True(IsShown(previous));
+            Tap(previous);
+            Host.WaitUntil(() => !model.IsBusy && model.InfoDate.StartsWith("Semaine du " + Monday.AddDays(-7).ToShortDateString()));
+            Assert.False(IsShown(previous));
+        }
+
+        [Fact]
         public void WeekTotals_ASavedDayAndItsTotalStayShownWhenTheTabsAreSwitched()
         {
             using var session = new UiSession();

@@ -252,9 +252,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             get
             {
-                // The comparison is strict, so a previous week that lands exactly on the site
-                // start date counts as invalid.
-                return (DateTools.GoToPreviousWeek(CurrentDate) > MinDateTime);
+                // Valid when the week before ends on or after the site start date.
+                return (DateTools.GetWeekEnd(DateTools.GoToPreviousWeek(CurrentDate), DayOfWeek.Monday) >= MinDateTime);
             }
         }
 

@@ -130,11 +130,10 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         public DateTime MaxDateTime { get => DateTime.MaxValue; }
 
         /// <summary>
-        /// True only if the date one week earlier falls strictly after the work-site start date.
-        /// For example, with a start on the 10th and a current date on the 17th, going back lands
-        /// on the 10th and the result is false.
+        /// True if the week before ends on or after the work-site start date, so that it has a
+        /// day to enter.
         /// </summary>
-        public bool PreviousWeekValid { get => DateTools.GoToPreviousWeek(CurrentDate) > MinDateTime; }
+        public bool PreviousWeekValid { get => DateTools.GetWeekEnd(DateTools.GoToPreviousWeek(CurrentDate), DayOfWeek.Monday) >= MinDateTime; }
 
         /// <summary> 
         /// Sélectionable si non antérieur à la date min
