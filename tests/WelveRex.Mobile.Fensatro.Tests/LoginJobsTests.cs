@@ -156,8 +156,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
             Host.Invoke(() => ((DashboardViewModel)Host.ShownPage.BindingContext).RefreshChantierCommand.Execute(null));
 
-            Host.WaitUntil(() => TokenStorage.GetTokenAsync().Result != first);
-            Assert.False(((DashboardViewModel)Host.ShownPage.BindingContext).TokenExpired);
+            Host.WaitUntil(() => TokenStorage.GetTokenAsync().Result != first && !((DashboardViewModel)Host.ShownPage.BindingContext).TokenExpired);
             TokenStorage.SaveTokenAsync(new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler().WriteToken(
                 new System.IdentityModel.Tokens.Jwt.JwtSecurityToken(expires: DateTime.UtcNow.AddHours(-1), notBefore: DateTime.UtcNow.AddHours(-2)))).Wait();
             Host.WaitUntil(() => ((DashboardViewModel)Host.ShownPage.BindingContext).TokenExpired, TimeSpan.FromSeconds(5));

@@ -31,6 +31,17 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
         static SfListView DocumentList(GED ged) => Host.Invoke(() => Find<SfListView>(ged));
 
+        /// <summary>
+        /// A gesture on the row of the document picked from what the list shows now; the tab
+        /// loads twice (the cache, then the server), so a row may be replaced meanwhile.
+        /// </summary>
+        static void OnDocument(GED ged, Func<System.Collections.Generic.List<WebDocumentGed>, WebDocumentGed> pick, Action<SfListView, WebDocumentGed> gesture) =>
+            Host.WaitUntil(() =>
+            {
+                try { gesture(Find<SfListView>(ged), pick(Documents(ged))); return true; }
+                catch (ArgumentException) { return false; }
+            });
+
         static System.Collections.Generic.List<WebDocumentGed> Documents(GED ged) =>
             Host.Invoke(() => Find<SfListView>(ged).DataSource.Items.Cast<WebDocumentGed>().ToList());
 
@@ -81,15 +92,14 @@ namespace WelveRex.Mobile.Fensatro.Tests
         {
             using var session = new UiSession();
             GED ged = OpenDocuments(session);
-            WebDocumentGed report = Documents(ged).First(d => d.Nom == "Compte rendu de réunion n°12");
             EssentialsStandIn.ClearRecords();
 
-            Host.Invoke(() => DocumentList(ged).Tap(report));
+            OnDocument(ged, documents => documents.First(d => d.Nom == "Compte rendu de réunion n°12"), (list, document) => list.Tap(document));
 
             Host.WaitUntil(() => EssentialsStandIn.OpenedFiles.Count == 1);
             Assert.StartsWith("Réunion de chantier n°12", File.ReadAllText(EssentialsStandIn.OpenedFiles[0].File.FullPath));
             EssentialsStandIn.UnopenableExtensions.Add(".txt");
-            Host.Invoke(() => DocumentList(ged).Tap(Documents(ged).Last()));
+            OnDocument(ged, documents => documents.Last(), (list, document) => list.Tap(document));
             Host.WaitUntil(() => Host.Dialogs.Any(d => d.Message.StartsWith("Impossible d'ouvrir le document")));
             EssentialsStandIn.UnopenableExtensions.Clear();
         }
@@ -101,12 +111,12 @@ namespace WelveRex.Mobile.Fensatro.Tests
             GED ged = OpenDocuments(session);
 
             Host.AnswerPrompt("Réunion n°12");
-            Host.Invoke(() => DocumentList(ged).Hold(Documents(ged)[0]));
+            OnDocument(ged, documents => documents[0], (list, document) => list.Hold(document));
             Host.WaitUntil(() => Documents(ged).Any(d => d.Nom == "Réunion n°12"));
             Host.AnswerAlert(false);
-            Host.Invoke(() => DocumentList(ged).Swipe(Documents(ged)[1], 150));
+            OnDocument(ged, documents => documents[1], (list, document) => list.Swipe(document, 150));
             Host.WaitUntil(() => Host.Dialogs.Count(d => d.Title == "Suppression") == 1);
-            Host.Invoke(() => DocumentList(ged).Swipe(Documents(ged)[1], 150));
+            OnDocument(ged, documents => documents[1], (list, document) => list.Swipe(document, 150));
 
             Host.WaitUntil(() => Documents(ged).Count == 1);
             Assert.Equal(new[] { "Réunion n°12" }, Stored(session, "Documents").Select(d => (string)d["Nom"]));
