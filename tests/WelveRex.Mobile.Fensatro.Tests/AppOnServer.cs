@@ -21,36 +21,6 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public const string Name = "FensatroServer";
     }
 
-    static class ApiServices
-    {
-        /// <summary>
-        /// The lines of DependencyInjectionContainer.ConfigureApiService. Replace this method by
-        /// the real call once DependencyInjectionContainer.cs is in the build.
-        /// </summary>
-        public static IServiceCollection ConfigureApiService(this IServiceCollection services)
-        {
-            services.AddScoped<IUniteDataService, UniteDataService>();
-            services.AddScoped<ISupplierDataService, SupplierDataService>();
-            services.AddScoped<IFamilyDataService, FamilyDataService>();
-            services.AddScoped<IDossierDataService, DossierDataService>();
-            services.AddScoped<IUserDataService, UserDataService>();
-            services.AddScoped<IResourcesDataService, ResourcesDataService>();
-            services.AddScoped<IWorksiteDataService, WorksiteDataService>();
-            services.AddScoped<IDocumentGedDataService, DocumentGedDataService>();
-            services.AddScoped<IDeliveryOrderDataService, DeliveryOrderDataService>();
-            services.AddScoped<IRestClientService, RestClientService>();
-            services.AddScoped<IInputLaborDataService, InputLaborDataService>();
-            services.AddScoped<IInputEquipmentDataService, InputEquipmentDataService>();
-            services.AddScoped<IEmployeeDataService, EmployeeDataService>();
-            services.AddScoped<IEquipmentDataService, EquipmentDataService>();
-            services.AddScoped<IInputRubricDataService, InputRubricDataService>();
-            services.AddScoped<IActivityService, ActivityService>();
-            services.AddScoped<IDepotDataService, DepotDataService>();
-            services.AddScoped<IRapportJournalierChantierDataService, RapportJournalierChantierDataService>();
-            return services;
-        }
-    }
-
     /// <summary>
     /// The app's data services and RestClientService, registered as the app does, talking to a
     /// fresh FensatroServer on loopback, with a token store of their own.
@@ -69,7 +39,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             EssentialsStandIn.StorageFolder = storage;
             Settings.IpAddr = "http://127.0.0.1";
             Settings.Port = server.Port;
-            services = new ServiceCollection().ConfigureApiService().AddScoped<ILoggerService, FormsHost.HostLoggerService>().BuildServiceProvider();
+            services = DependencyInjectionContainer.ConfigureApiService(new ServiceCollection()).AddScoped<ILoggerService, FormsHost.HostLoggerService>().BuildServiceProvider();
         }
 
         public T Get<T>() => services.GetRequiredService<T>();
