@@ -124,16 +124,21 @@ namespace WelveRex.Mobile.Fensatro.Tests
         [Fact]
         public void Job11_EmployeesPickedInThePopupGetLinesOnTheServer()
         {
-            using var session = new UiSession();
+            using var session = new UiSession(seed: store => ((JArray)store["Salaries"]).Add(JObject.Parse("{ 'Dossier': 'D01', 'Code': 'S004', 'Description': 'Luc Garnier', 'NatureMO': 0 }")));
             InputLabor tab = Open<InputLabor>(session, 1);
 
             Host.Invoke(() => Find<ImageButton>(tab).SendClicked());
-            Host.WaitUntil(() => Host.ShownPage is PopupEmployeeSelect page && Find<SfListView>(page).DataSource.Items.Count > 0);
-            Assert.Equal(new[] { "S002", "S001" }, Host.Invoke(() => Find<SfListView>(Host.ShownPage).DataSource.Items.Select(i => ((Dto.KeyDto)i).Code).ToArray()));
-            PickOnShownPage("S002");
+            Host.WaitUntil(() => Host.ShownPage is PopupEmployeeSelect page && Find<SfListView>(page).DataSource.Items.Count == 3);
+            PressToolbar("Recherche");
+            Host.Invoke(() => Find<SearchBar>(Host.ShownPage).Text = "kar");
+            Assert.Equal(new[] { "S002" }, Host.Invoke(() => Find<SfListView>(Host.ShownPage).DataSource.Items.Select(i => ((Dto.KeyDto)i).Code).ToArray()));
+            Host.Invoke(() => Find<SfListView>(Host.ShownPage).Tap(Find<SfListView>(Host.ShownPage).DataSource.Items[0]));
+            Host.Invoke(() => Find<SearchBar>(Host.ShownPage).Text = "");
+            PickOnShownPage("S004");
 
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy && Lines(tab).Count == 2);
-            Assert.Equal(new[] { "0.00", "0.00", "0.00", "0.00", "0.00", "0.00", "0.00" }, DayTexts(tab, "Karim Benali"));
+            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy && Lines(tab).Count == 3);
+            Assert.Equal(new[] { "0.00", "0.00", "0.00", "0.00", "0.00", "0.00", "0.00" }, DayTexts(tab, "Luc Garnier"));
+            Assert.Equal(new[] { "S001", "S002", "S004" }, Stored(session, "PointagesSalarie").Select(l => (string)l["Salarie"]["Code"]).ToArray());
             Assert.Equal(0, StoredDays(StoredLine(session, "PointagesSalarie", "Salarie", "S002"), "HeuresJour").Sum());
         }
 
@@ -141,7 +146,8 @@ namespace WelveRex.Mobile.Fensatro.Tests
         static PopupInputHour OpenDay(FensatroContentView tab, string description, int day)
         {
             Tap(Day(tab, description, day)[0]);
-            Host.WaitUntil(() => Host.ShownPage is PopupInputHour popup && ((PopupInputHourViewModel)popup.BindingContext).ListRubricDisplay.Count > 0 && !((BaseViewModel)popup.BindingContext).IsBusy);
+            Host.WaitUntil(() => Host.ShownPage is PopupInputHour popup && popup.BindingContext is PopupInputHourViewModel model
+                && model.ListRubricDisplay.Count > 0 && (!model.ActivityEnabled || model.ListActivityDisplay.Count > 0) && !model.IsBusy);
             return (PopupInputHour)Host.ShownPage;
         }
 
@@ -152,7 +158,13 @@ namespace WelveRex.Mobile.Fensatro.Tests
         static View Rubric(PopupInputHour popup, string libelle) => Host.Invoke(() =>
             All<View>(popup).First(v => (v is RubriqueTemplate || v is ActivityTemplate) && All<Label>(v).Any(l => l.Text == libelle)));
 
-        static void Back() => Host.Invoke(() => Application.Current.MainPage.SendBackButtonPressed());
+        /// <summary>The back button closes PopupInputHour; the tab then shows the line as the server reloaded it.</summary>
+        static void BackTo(FensatroContentView tab, string description)
+        {
+            WebLigneSaisie before = Line(tab, description);
+            Host.Invoke(() => Application.Current.MainPage.SendBackButtonPressed());
+            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy && Line(tab, description) != before);
+        }
 
         [Fact]
         public void Job12_TheHoursAndRubricsOfADayAreSavedAndShownInTheRow()
@@ -169,9 +181,8 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Host.Invoke(() => Find<DayPicker>(popup).FindByName<Button>("Tuesday").SendClicked());
             Host.WaitUntil(() => ((PopupInputHourViewModel)popup.BindingContext).TargetDayInt == 1 && Host.Invoke(() => Boxes(popup)[0].Value) is double d && d == 8);
             Host.Invoke(() => Boxes(popup)[0].TypeValue("4"));
-            Back();
+            BackTo(tab, "Pierre Lefèvre");
 
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && StoredDays(StoredLine(session, "PointagesSalarie", "Salarie", "S001"), "HeuresJour")[7] == 34.5);
             JObject stored = StoredLine(session, "PointagesSalarie", "Salarie", "S001");
             Assert.Equal(new[] { 7.5, 4, 8, 8, 7, 0, 0, 34.5 }, StoredDays(stored, "HeuresJour"));
             Assert.Equal(1, (double)stored["Jours"][0]["HeuresNuit"]);
@@ -325,9 +336,9 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.Equal(new[] { "Trajet (km)", "Observation", "Carburant (L)" }, Host.Invoke(() => ((PopupInputHourViewModel)popup.BindingContext).ListRubricDisplay.Select(r => r.Rubrique.Libelle).ToArray()));
             Host.Invoke(() => Boxes(popup)[0].TypeValue("1,5"));
             Host.Invoke(() => Boxes(Rubric(popup, "Carburant (L)"))[0].TypeValue("30"));
-            Back();
+            BackTo(tab, "Bétonnière 350 L");
 
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && RowShows(tab, "Bétonnière 350 L", "1.50 Jour"));
+            Assert.True(RowShows(tab, "Bétonnière 350 L", "1.50 Jour"));
             Assert.Equal("1.50", Day(tab, "Bétonnière 350 L", 2)[0].Text);
             JObject stored = StoredLine(session, "PointagesMateriel", "Equipment", "M002");
             Assert.Equal(new[] { 0, 0, 1.5, 0, 0, 0, 0, 1.5 }, StoredDays(stored, "QuantiteMateriel1"));
@@ -513,8 +524,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
             PopupInputHour popup = OpenDay(tab, "Pierre Lefèvre", 5);
             Host.Invoke(() => Boxes(popup)[0].TypeValue("3"));
-            Back();
-            Host.WaitUntil(() => !model.IsBusy && StoredDays(StoredLine(session, "PointagesSalarie", "Salarie", "S001"), "HeuresJour")[7] == 42);
+            BackTo(tab, "Pierre Lefèvre");
             Host.Invoke(() => Find<SfTabView>(tab).SelectTab(1));
             Host.WaitUntil(() => !model.IsBusy && model.NatureMO == 1);
             Host.Invoke(() => Find<SfTabView>(tab).SelectTab(0));
@@ -540,14 +550,11 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Host.Invoke(() => Find<DayPicker>(popup).FindByName<Button>("Monday").SendClicked());
             Host.WaitUntil(() => Host.Invoke(() => Boxes(Rubric(popup, "Terrassement"))[0].Value) is double v && v == 3);
             Assert.Equal(new object[] { 3.0, 1.0, 2 }, Host.Invoke(() => new[] { Boxes(Rubric(popup, "Terrassement"))[0].Value, Boxes(Rubric(popup, "Terrassement"))[1].Value, Boxes(Rubric(popup, "Nuits de grand déplacement"))[0].Value }));
-            Back();
+            BackTo(tab, "Pierre Lefèvre");
 
-            Host.WaitUntil(() => StoredLine(session, "PointagesSalarie", "Salarie", "S001")["Jours"][0]["SaisieActivite"].Any());
             JToken monday = StoredLine(session, "PointagesSalarie", "Salarie", "S001")["Jours"][0];
             Assert.Equal(new[] { "TERR=3", "TERR=1", "GDEP=2" }, new[] { "SaisieActivite", "SaisieActivites2", "SaisieRubrique" }.Select(list => string.Join(",", monday[list].Select(r => r["Clef"]["Code"] + "=" + r["Valeur"]))).ToArray());
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy);
             popup = OpenDay(tab, "Pierre Lefèvre", 0);
-            Host.WaitUntil(() => ((PopupInputHourViewModel)popup.BindingContext).ListActivityDisplay.Count == 2);
             Assert.Equal(new object[] { 3.0, 1.0, 2 }, Host.Invoke(() => new[] { Boxes(Rubric(popup, "Terrassement"))[0].Value, Boxes(Rubric(popup, "Terrassement"))[1].Value, Boxes(Rubric(popup, "Nuits de grand déplacement"))[0].Value }));
         }
 

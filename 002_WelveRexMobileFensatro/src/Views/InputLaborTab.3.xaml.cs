@@ -5,6 +5,12 @@ namespace WelveRex.Mobile.Fensatro.Views
 {
     public partial class InputLaborTab : ContentView
     {
+        #region properties
+
+        private Syncfusion.SfNumericTextBox.XForms.SfNumericTextBox _inputAmount;
+
+        #endregion properties
+
         #region templates
 
         private DataTemplate CreateRightSwipeTemplate()
