@@ -20,7 +20,7 @@ namespace WelveRex.Mobile.Fensatro.Views
         private void InitializeComponent()
         {
             var styles = new ResourceDictionary();
-            styles.SetAndLoadSource(new Uri("../Styles.xaml;assembly=WelveRex.Mobile.Fensatro", UriKind.RelativeOrAbsolute), "src/Views/Styles.xaml", typeof(InputEquipmentTab).Assembly, null);
+            styles.SetAndLoadSource(new Uri("../Styles.xaml;assembly=WelveRex.Mobile.Fensatro", UriKind.RelativeOrAbsolute), "Views/Styles.xaml", typeof(InputEquipmentTab).Assembly, null);
 
             var resources = new ResourceDictionary();
             resources.MergedDictionaries.Add(styles);

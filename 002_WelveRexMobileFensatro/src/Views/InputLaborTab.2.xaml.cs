@@ -22,7 +22,7 @@ namespace WelveRex.Mobile.Fensatro.Views
             StyleId = "ContentViewLaborTab";
 
             var styles = new ResourceDictionary();
-            styles.SetAndLoadSource(new Uri("../Styles.xaml;assembly=WelveRex.Mobile.Fensatro", UriKind.RelativeOrAbsolute), "src/Views/Styles.xaml", typeof(InputLaborTab).GetTypeInfo().Assembly, null);
+            styles.SetAndLoadSource(new Uri("../Styles.xaml;assembly=WelveRex.Mobile.Fensatro", UriKind.RelativeOrAbsolute), "Views/Styles.xaml", typeof(InputLaborTab).GetTypeInfo().Assembly, null);
 
             var avatarViewStyle = new Style(typeof(SfAvatarView));
             avatarViewStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center });
