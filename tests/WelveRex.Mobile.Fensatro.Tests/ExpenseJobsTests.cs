@@ -204,7 +204,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             {
                 var tab = OpenTab(() => new SaisieDepense());
                 Assert.Empty(tab.ViewModel.ListeDeliveryOrder);
-                Assert.Contains("Aucun bon à afficher", Text(tab));
+                Assert.True(All<Label>(tab).Single(l => l.Text == "Aucun bon à afficher").IsVisible);
                 Assert.All(new[] { "BC", "BL", "FA", "SS", "RS", "DA", "DP", "FiltreIsTotalementRapproche", "FiltreDateLivraison" }, name => Assert.False(tab.FindByName<Button>(name).IsVisible));
                 Assert.False(All<ImageButton>(tab).Single().IsVisible);
             }
