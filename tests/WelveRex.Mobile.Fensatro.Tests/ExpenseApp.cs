@@ -25,6 +25,7 @@ using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
+using static WelveRex.Mobile.Fensatro.Tests.UiSession;
 
 namespace WelveRex.Mobile.Fensatro.Tests
 {
@@ -36,48 +37,23 @@ namespace WelveRex.Mobile.Fensatro.Tests
     /// </summary>
     sealed class ExpenseApp : IDisposable
     {
-        readonly string storage;
+        readonly UiSession session;
 
-        public RunningServer Server { get; }
+        public RunningServer Server => session.Server;
 
         public ExpenseApp(string user = "MARTIN", Action<JObject> seed = null)
         {
-            TestEnvironment.Init();
-            Host.RegisterPlatformServices(() => DependencyService.Register<ILoggerService, HostLoggerService>());
-            Server = FensatroServer.Server.Start();
-            if (seed != null)
-                Server.Store.Edit(seed);
-            storage = Directory.CreateTempSubdirectory("fensatro-expense-").FullName;
-            EssentialsStandIn.StorageFolder = storage;
+            session = new UiSession(seed: seed);
             EssentialsStandIn.ClearRecords();
-            Settings.IpAddr = "http://127.0.0.1";
-            Settings.Port = Server.Port;
-            Barrel.Current.IsExpired("-");
-            foreach (string file in Directory.GetFiles(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Barrel.ApplicationId, "MonkeyCache")))
-                File.Delete(file);
-            Host.Start(() => Dependencies.Init());
-            Host.ClearDialogs();
-            Host.Run(async () =>
-            {
-                Assert.Equal(ConnectionStatus.Ok, (await Get<IRestClientService>().LoginAsync(user, user.ToLowerInvariant(), "D01")).Status);
-                GlobaleContext.UserConnected = (await Get<IUserDataService>().GetUserAsync(new UtilisateurParameters { Code = user })).Value;
-                GlobaleContext.Dossier = (await Get<IDossierDataService>().GetDossierAsync(new DossierParameters("D01"), LoadType.LoadFromServer)).Value;
-                await Get<DashboardViewModel>().SetChantier(new KeyDto { Code = "CH001" });
-            });
+            session.Login(user, user.ToLowerInvariant());
         }
 
         public static T Get<T>() => Dependencies.ServiceProvider.GetService<T>();
 
-        /// <summary>A tab of the worksite page: shown in a page pushed on the app, then LoadTab as on a tab change.</summary>
-        public static T OpenTab<T>(Func<T> create) where T : View
+        /// <summary>A tab of worksite CH001, opened from the dashboard.</summary>
+        public static T OpenTab<T>() where T : View
         {
-            T tab = Host.Invoke(() =>
-            {
-                T view = create();
-                Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = view });
-                (view as Views.Components.FensatroContentView)?.LoadTab();
-                return view;
-            });
+            T tab = UiSession.OpenTab<T>("CH001");
             Idle(tab);
             return tab;
         }
@@ -145,16 +121,9 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public static object CodeIn(IEnumerable items, string code) =>
             items.Cast<object>().FirstOrDefault(i => (string)i.GetType().GetProperty("Code")?.GetValue(i) == code);
 
-        /// <summary>The elements of type T under root, as the page holds them.</summary>
-        public static IEnumerable<T> All<T>(Element root) where T : Element =>
-            Host.Invoke(() => Tree(root).OfType<T>().ToList());
-
-        static IEnumerable<Element> Tree(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Tree));
-
         /// <summary>The text of every label and button under root.</summary>
         public static string Text(Element root) =>
-            Host.Invoke(() => string.Join("|", Tree(root).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => !string.IsNullOrEmpty(t))));
+            Host.Invoke(() => string.Join("|", UiSession.All<Element>(root).Select(e => (e as Label)?.Text ?? (e as Button)?.Text).Where(t => !string.IsNullOrEmpty(t))));
 
         public static string Glass => (string)Application.Current.Resources["MagnifyingGlassIcon"];
 
@@ -185,10 +154,6 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public static JObject Order(RunningServer server, string code) =>
             server.Store.Read(data => (JObject)data["BonsLivraison"].FirstOrDefault(o => (string)o["Code"] == code)?.DeepClone());
 
-        public void Dispose()
-        {
-            Server.Dispose();
-            Directory.Delete(storage, true);
-        }
+        public void Dispose() => session.Dispose();
     }
 }

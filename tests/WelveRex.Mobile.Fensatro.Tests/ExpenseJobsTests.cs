@@ -8,6 +8,7 @@ using Xamarin.Forms;
 using WelveRex.Mobile.Fensatro.Views;
 using Xunit;
 using static WelveRex.Mobile.Fensatro.Tests.ExpenseApp;
+using static WelveRex.Mobile.Fensatro.Tests.UiSession;
 
 namespace WelveRex.Mobile.Fensatro.Tests
 {
@@ -19,7 +20,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job27_TheListShowsTheWorksiteDocumentsAndTheFiltersNarrowIt()
         {
             using var app = new ExpenseApp(seed: data => data["BonsLivraison"][1]["LignesDetail"][0]["IsTotalementRapprochee"] = true);
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             string[] Shown() => tab.ViewModel.ListeDeliveryOrder.Select(d => d.Code).ToArray();
             void Press(string name) => Tap(tab.FindByName<Button>(name));
 
@@ -44,7 +45,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job28_ASwipeDeletesADocumentOnTheServer()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
 
             Swipe(tab, "BL-0001", right: true);
 
@@ -58,7 +59,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job29_ASwipeMailsThePdfEditionToTheSupplier()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
 
             Swipe(tab, "BC-0001", right: false);
 
@@ -73,7 +74,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job30_ThePenCreatesAnOrderWithItsLinesOnTheServer()
         {
             using var app = new ExpenseApp(seed: data => data["Dossiers"][0]["PreferenceEtudeExecution"] = true);
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
             var create = Popup<CreateDeliveryOrder>();
             Host.Invoke(() => create.FindByName<Picker>("DeliveryOrderTypePicker").SelectedItem = "Bon de commande");
@@ -142,7 +143,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job31_ATappedCardOpensTheOrderWhoseChangesAreSaved()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
 
             var modify = OpenOrder(tab, "BC-0001");
             var grid = All<SfDataGrid>(modify).Single();
@@ -165,7 +166,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job32_TickedOrderLinesBecomeADeliveryOrderMatchedToThem()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new RapprochementBonLivraison());
+            var tab = OpenTab<RapprochementBonLivraison>();
             Tap(All<Button>(tab).Single(b => b.Text == Glass));
             Popup<PopupFournisseurForRapprochementSelect>();
             Pick("F001");
@@ -202,15 +203,11 @@ namespace WelveRex.Mobile.Fensatro.Tests
         {
             using (var app = new ExpenseApp("DURAND"))
             {
-                var tab = OpenTab(() => new SaisieDepense());
-                Assert.Empty(tab.ViewModel.ListeDeliveryOrder);
-                Assert.True(All<Label>(tab).Single(l => l.Text == "Aucun bon à afficher").IsVisible);
-                Assert.All(new[] { "BC", "BL", "FA", "SS", "RS", "DA", "DP", "FiltreIsTotalementRapproche", "FiltreDateLivraison" }, name => Assert.False(tab.FindByName<Button>(name).IsVisible));
-                Assert.False(All<ImageButton>(tab).Single().IsVisible);
+                Assert.False(DashboardButton<SaisieDepense>("CH001").IsVisible || DashboardButton<RapprochementBonLivraison>("CH001").IsVisible);
             }
             using (var app = new ExpenseApp("PETIT"))
             {
-                var tab = OpenTab(() => new SaisieDepense());
+                var tab = OpenTab<SaisieDepense>();
                 Assert.True(tab.FindByName<Button>("DP").IsVisible && tab.FindByName<Button>("FiltreDateLivraison").IsVisible && All<ImageButton>(tab).Single().IsVisible);
                 Assert.False(((SwipeItem)Card(tab, "BL-0001").RightItems[0]).IsVisible);
                 Assert.True(((SwipeItem)Card(tab, "BL-0001").LeftItems[0]).IsVisible);
@@ -221,7 +218,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void OnlyAFullModificationRightClosesADocument()
         {
             using var app = new ExpenseApp("PETIT");
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             var modify = OpenOrder(tab, "BC-0001");
             var etat = All<Picker>(modify).Single(p => p.Title == "Etat");
 
@@ -241,7 +238,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void WithoutTheModificationRightAnOpenedOrderAndItsLinesStayReadOnly()
         {
             using var app = new ExpenseApp("PETIT", data => data["Utilisateurs"][2]["ModificationCSaisieDepense"] = 0);
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             var modify = OpenOrder(tab, "BC-0001");
             Assert.False(modify.FindByName<Button>("btnValidate").IsEnabled);
 
@@ -256,7 +253,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void TheUnitPriceOfAMatchedLineIsLocked()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             var modify = OpenOrder(tab, "BC-0001");
             var grid = modify.FindByName<SfDataGrid>("dataGrid");
 
@@ -276,7 +273,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void CancellingTheMatchedCreationLeavesTheRemainingQuantityAsItWas()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new RapprochementBonLivraison());
+            var tab = OpenTab<RapprochementBonLivraison>();
             Tap(All<Button>(tab).Single(b => b.Text == Glass));
             Popup<PopupFournisseurForRapprochementSelect>();
             Pick("F001");
@@ -301,7 +298,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void StockDocumentsTakeADepotItsStockAndAReceiver()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
             var create = Popup<CreateDeliveryOrder>();
             var type = create.FindByName<Picker>("DeliveryOrderTypePicker");
@@ -342,7 +339,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void ALineNeedsAResourceCodeAsWellAsAFamily()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab(() => new SaisieDepense());
+            var tab = OpenTab<SaisieDepense>();
             Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
             var create = Popup<CreateDeliveryOrder>();
             Tap(All<Button>(create).Single(b => b.Text == "Ajouter une ligne"));

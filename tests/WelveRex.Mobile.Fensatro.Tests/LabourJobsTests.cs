@@ -136,7 +136,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Host.Invoke(() => Find<SearchBar>(Host.ShownPage).Text = "");
             PickOnShownPage("S004");
 
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy && Lines(tab).Count == 3);
+            Host.WaitUntil(() => Host.ShownPage is ChantierTabbedPage && !((BaseViewModel)tab.BindingContext).IsBusy && Lines(tab).Count == 3);
             Assert.Equal(new[] { "0.00", "0.00", "0.00", "0.00", "0.00", "0.00", "0.00" }, DayTexts(tab, "Luc Garnier"));
             Assert.Equal(new[] { "S001", "S002", "S004" }, Stored(session, "PointagesSalarie").Select(l => (string)l["Salarie"]["Code"]).ToArray());
             Assert.Equal(0, StoredDays(StoredLine(session, "PointagesSalarie", "Salarie", "S002"), "HeuresJour").Sum());
@@ -163,7 +163,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         {
             WebLigneSaisie before = Line(tab, description);
             Host.Invoke(() => Application.Current.MainPage.SendBackButtonPressed());
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy && Line(tab, description) != before);
+            Host.WaitUntil(() => Host.ShownPage is ChantierTabbedPage && !((BaseViewModel)tab.BindingContext).IsBusy && Line(tab, description) != before);
         }
 
         [Fact]
@@ -319,7 +319,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.Equal(new[] { "M001", "M002" }, Host.Invoke(() => Find<SfListView>(Host.ShownPage).DataSource.Items.Select(i => ((Dto.KeyDto)i).Code).ToArray()));
             PickOnShownPage("M001");
 
-            Host.WaitUntil(() => Host.ShownPage is ContentPage page && page.Content == tab && !((BaseViewModel)tab.BindingContext).IsBusy && Lines(tab).Count == 2);
+            Host.WaitUntil(() => Host.ShownPage is ChantierTabbedPage && !((BaseViewModel)tab.BindingContext).IsBusy && Lines(tab).Count == 2);
             Assert.True(RowShows(tab, "Mini-pelle Kubota U27", "0.00 Heure") && RowShows(tab, "Mini-pelle Kubota U27", "0.00 Kilomètre"));
             JObject stored = StoredLine(session, "PointagesMateriel", "Equipment", "M001");
             Assert.Equal(("Heure", "Kilomètre"), ((string)stored["Jours"][0]["UniteMateriel1"], (string)stored["Jours"][0]["UniteMateriel2"]));
@@ -395,17 +395,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             return (ViewListeTache)Host.TopPopup;
         }
 
-        static View[] TaskRows(ViewListeTache tasks) => Host.Invoke(() =>
-        {
-            var list = Find<CollectionView>(tasks);
-            return list.ItemsSource.Cast<object>().Select(item =>
-            {
-                var row = (View)list.ItemTemplate.CreateContent();
-                row.BindingContext = item;
-                row.Parent = list;
-                return row;
-            }).ToArray();
-        });
+        static View[] TaskRows(ViewListeTache tasks) => Rows(Host.Invoke(() => Find<CollectionView>(tasks)));
 
         /// <summary>Picks a task in PopupSelectTache (pen button), expanding the tasks above it first.</summary>
         static void AddTask(ViewListeTache tasks, params string[] path)

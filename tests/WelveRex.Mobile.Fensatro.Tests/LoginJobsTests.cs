@@ -11,6 +11,7 @@ using WelveRex.Mobile.Fensatro.Services.Communication;
 using WelveRex.Mobile.Fensatro.ViewModels;
 using WelveRex.Mobile.Fensatro.Views;
 using WelveRex.Mobile.Fensatro.Views.Settings;
+using WelveRex.Mobile.Fensatro.Views.Components;
 using Xamarin.Forms;
 using Xunit;
 using static WelveRex.Mobile.Fensatro.Tests.UiSession;
@@ -180,6 +181,28 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
             Host.WaitUntil(() => model.ListConstructionSites.Count == all.Length - 1);
             Assert.True(Host.Invoke(() => Find<SearchBar>(Host.ShownPage).IsVisible));
+        }
+
+        [Fact]
+        public void ACardButtonOpensTheWorksiteOnItsTabWithTheTabsTheRightsAllow()
+        {
+            using var session = new UiSession(seed: store => store["Rapports"][0]["Date"] = DateTime.Today.ToString("yyyy-MM-dd"));
+            session.Login("DURAND", "durand");
+            Assert.Equal(new[] { true, false, false, false, true, false }, new[] { DashboardButton<InputLabor>("CH001"), DashboardButton<InputEquipment>("CH001"),
+                DashboardButton<SaisieDepense>("CH001"), DashboardButton<RapprochementBonLivraison>("CH001"), DashboardButton<InputCommentaire>("CH001"),
+                DashboardButton<GED>("CH001") }.Select(b => b.IsVisible));
+
+            var comments = OpenTab<InputCommentaire>("CH001");
+
+            var page = (ChantierTabbedPage)Host.ShownPage;
+            var tabs = Host.Invoke(() => Find<Syncfusion.XForms.TabView.SfTabView>(page));
+            Assert.Equal(("CH001", 4, 2), (GlobaleContext.WorkSite.Code, tabs.SelectedIndex, tabs.VisibleHeaderCount));
+            Assert.Equal(new[] { "SaisieMO", "SaisieCommentaire" }, Host.Invoke(() => tabs.Items.Where(t => t.IsVisible).Select(t => t.StyleId).ToArray()));
+            Host.WaitUntil(() => ((InputCommentaireViewModel)comments.BindingContext).CommentaireJournal == "Coffrage des poteaux du RDC terminé.");
+            var labour = (InputLaborViewModel)Host.Invoke(() => All<InputLabor>(page).Single()).BindingContext;
+            Assert.Null(labour.ListInputLaborLines?.FirstOrDefault());
+            Host.Invoke(() => tabs.SelectTab(0));
+            Host.WaitUntil(() => labour.ListInputLaborLines?.Count > 0);
         }
     }
 }

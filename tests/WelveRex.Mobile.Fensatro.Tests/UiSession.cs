@@ -40,14 +40,14 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
         public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element => All<T>(root).First(e => match == null || match(e));
 
-        public static IEnumerable<T> All<T>(Element root) where T : Element
-        {
-            if (root is T found)
-                yield return found;
-            foreach (Element child in ((IElementController)root).LogicalChildren)
-                foreach (T descendant in All<T>(child))
-                    yield return descendant;
-        }
+        /// <summary>
+        /// The elements of type T under root, as the page holds them.
+        /// </summary>
+        public static List<T> All<T>(Element root) where T : Element =>
+            Host.Invoke(() => Tree(root).OfType<T>().ToList());
+
+        static IEnumerable<Element> Tree(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Tree));
 
         /// <summary>
         /// Taps the row of the list on the top popup whose item has this code.
@@ -104,22 +104,42 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
         public static bool Shows(string text) => Host.Invoke(() => All<Label>(Host.TopPopup ?? (Element)Host.ShownPage).Any(l => l.Text == text && l.IsVisible));
 
+        static readonly Type[] Tabs = { typeof(InputLabor), typeof(InputEquipment), typeof(SaisieDepense), typeof(RapprochementBonLivraison), typeof(InputCommentaire), typeof(GED) };
+
         /// <summary>
-        /// From the dashboard, opens a tab of a worksite as its card's button does: the worksite
-        /// is loaded, then the tab is shown and loaded.
+        /// The rows of a CollectionView, made from its template as the renderer makes them.
         /// </summary>
-        public static T OpenTab<T>(string worksite) where T : Views.Components.FensatroContentView, new()
+        public static View[] Rows(CollectionView list) => Host.Invoke(() => list.ItemsSource.Cast<object>().Select(item =>
+        {
+            var row = (View)list.ItemTemplate.CreateContent();
+            row.BindingContext = item;
+            row.Parent = list;
+            return row;
+        }).ToArray());
+
+        /// <summary>
+        /// The button of a worksite's card on the dashboard that opens the tab of that type, the
+        /// card opened.
+        /// </summary>
+        public static Views.Components.Dashboard.DashboardButton DashboardButton<T>(string worksite) where T : View
         {
             Host.WaitUntil(() => Host.ShownPage is Dashboard dashboard && ((ViewModels.DashboardViewModel)dashboard.BindingContext).ListConstructionSites?.Count > 0);
-            var model = (ViewModels.DashboardViewModel)Host.ShownPage.BindingContext;
-            Host.Run(() => model.SetChantier(model.ListConstructionSites.First(k => k.Code == worksite)));
-            return Host.Run(async () =>
-            {
-                var tab = new T();
-                await Host.ShownPage.Navigation.PushAsync(new ContentPage { Content = tab });
-                tab.LoadTab();
-                return tab;
-            });
+            View card = Rows(Host.Invoke(() => Find<CollectionView>(Host.ShownPage))).First(row => ((Dto.KeyDto)row.BindingContext).Code == worksite);
+            Host.Invoke(() => Find<Xamarin.CommunityToolkit.UI.Views.Expander>(card).TapHeader());
+            return Host.Invoke(() => Find<Views.Components.Dashboard.DashboardButton>(card, b => b.TabValue == Array.IndexOf(Tabs, typeof(T))));
+        }
+
+        /// <summary>
+        /// From the dashboard, opens a worksite's tab with its card's button: the worksite page
+        /// shows, on that tab.
+        /// </summary>
+        public static T OpenTab<T>(string worksite) where T : View
+        {
+            var button = DashboardButton<T>(worksite);
+            Assert.True(Host.Invoke(() => button.IsVisible), "The dashboard does not show that tab's button.");
+            Host.Invoke(() => button.SendClicked());
+            Host.WaitUntil(() => Host.ShownPage is ChantierTabbedPage);
+            return Host.Invoke(() => All<T>(Host.ShownPage).Single());
         }
 
         static ImageButton MagnifierOf(Page page, string entryName) =>

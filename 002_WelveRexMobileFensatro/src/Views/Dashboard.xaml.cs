@@ -40,10 +40,12 @@ namespace WelveRex.Mobile.Fensatro.Views
             // that is not a DashboardButtonParameter-bearing SfButton leaves param null and throws
             // here.
             DashboardButtonParameter param = (sender as SfButton)?.CommandParameter as DashboardButtonParameter;
-            // The worksite is set before the tabbed page is built so the tabs see it.
-            await viewModel.SetChantier(param.Chantier);
-            // Not in the build yet (the worksite tabs): ChantierTabbedPage tabbed = new ChantierTabbedPage(param.TabValue);
-            // Not in the build yet (the worksite tabs): await Device.InvokeOnMainThreadAsync(() => Navigation.PushAsync(tabbed));
+            // The worksite is set before the tabbed page is built so the tabs see it; a worksite
+            // that could not be read opens nothing, and the page shows why.
+            if ((await viewModel.SetChantier(param.Chantier)).Status != Models.ResponseStatus.Ok)
+                return;
+            ChantierTabbedPage tabbed = new ChantierTabbedPage(param.TabValue);
+            await Device.InvokeOnMainThreadAsync(() => Navigation.PushAsync(tabbed));
         }
 
         private void SearchTextChanged(object sender, TextChangedEventArgs e) {
