@@ -146,6 +146,23 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Idle(tab);
         }
 
+        /// <summary>
+        /// On the matching tab: supplier F001 picked, its order expanded, its first line ticked.
+        /// </summary>
+        public static RapprochementBonLivraison TickTheFirstLineOfF001()
+        {
+            var tab = OpenTab<RapprochementBonLivraison>();
+            Tap(All<Button>(tab).Single(b => b.Text == Glass));
+            Popup<PopupFournisseurForRapprochementSelect>();
+            Pick("F001");
+            var tree = All<SfTreeView>(tab).Single();
+            Host.WaitUntil(() => tree.Nodes.Count == 1);
+            Host.Invoke(() => tree.Expand(tree.Nodes[0]));
+            Host.WaitUntil(() => tree.Nodes[0].ChildNodes.Count == 2);
+            Host.Invoke(() => tree.Check(tree.Nodes[0].ChildNodes[0], true));
+            return tab;
+        }
+
         public static JObject Order(RunningServer server, string code) =>
             server.Store.Read(data => (JObject)data["BonsLivraison"].FirstOrDefault(o => (string)o["Code"] == code)?.DeepClone());
 

@@ -166,15 +166,8 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void Job32_TickedOrderLinesBecomeADeliveryOrderMatchedToThem()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab<RapprochementBonLivraison>();
-            Tap(All<Button>(tab).Single(b => b.Text == Glass));
-            Popup<PopupFournisseurForRapprochementSelect>();
-            Pick("F001");
+            var tab = TickTheFirstLineOfF001();
             var tree = All<Syncfusion.XForms.TreeView.SfTreeView>(tab).Single();
-            Host.WaitUntil(() => tree.Nodes.Count == 1);
-            Host.Invoke(() => tree.Expand(tree.Nodes[0]));
-            Host.WaitUntil(() => tree.Nodes[0].ChildNodes.Count == 2);
-            Host.Invoke(() => tree.Check(tree.Nodes[0].ChildNodes[0], true));
             Host.Invoke(((IButtonController)All<ImageButton>(tab).Single(b => b.IsVisible)).SendClicked);
             var create = Popup<CreateDeliveryOrder>();
             Assert.Equal(30, ((LigneBLDto)Assert.Single(All<SfDataGrid>(create).Single().View.Records)).Quantite);
@@ -273,15 +266,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
         public void CancellingTheMatchedCreationLeavesTheRemainingQuantityAsItWas()
         {
             using var app = new ExpenseApp();
-            var tab = OpenTab<RapprochementBonLivraison>();
-            Tap(All<Button>(tab).Single(b => b.Text == Glass));
-            Popup<PopupFournisseurForRapprochementSelect>();
-            Pick("F001");
-            var tree = All<Syncfusion.XForms.TreeView.SfTreeView>(tab).Single();
-            Host.WaitUntil(() => tree.Nodes.Count == 1);
-            Host.Invoke(() => tree.Expand(tree.Nodes[0]));
-            Host.WaitUntil(() => tree.Nodes[0].ChildNodes.Count == 2);
-            Host.Invoke(() => tree.Check(tree.Nodes[0].ChildNodes[0], true));
+            var tab = TickTheFirstLineOfF001();
 
             foreach (int attempt in new[] { 1, 2 })
             {

@@ -124,20 +124,6 @@ namespace WelveRex.Mobile.Fensatro.Views
             return new Frame { Padding = new Thickness(5d), Content = new StackLayout { Spacing = 0d, Children = { header, days, actions } } };
         }
 
-        /// <summary>
-        /// A button of the row running a command of the view model: on the line, or on the line
-        /// and a day (the array that MultiBindToArray makes, the day as a short).
-        /// </summary>
-        private Button CreateRowButton(string text, string command, short? day)
-        {
-            var button = new Button { Text = text, FontSize = 12d, Padding = new Thickness(2d, 0d), HeightRequest = 28d, BackgroundColor = Color.Transparent };
-            button.SetDynamicResource(Button.TextColorProperty, "Primary");
-            button.SetBinding(Button.CommandProperty, new Binding("BindingContext." + command, source: lvListInputEquipmentLine));
-            if (day == null)
-                button.SetBinding(Button.CommandParameterProperty, ".");
-            else
-                button.SetBinding(Button.CommandParameterProperty, new MultiBinding { Bindings = { new Binding("."), new Binding(".", source: day.Value) }, Converter = (IMultiValueConverter)Resources["MultiBindToArray"] });
-            return button;
-        }
+        private Button CreateRowButton(string text, string command, short? day) => InputLaborTab.CreateRowButton(this, lvListInputEquipmentLine, text, command, day);
     }
 }

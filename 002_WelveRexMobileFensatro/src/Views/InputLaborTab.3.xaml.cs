@@ -129,19 +129,22 @@ namespace WelveRex.Mobile.Fensatro.Views
             return new Frame { Padding = new Thickness(5d), Content = new StackLayout { Spacing = 0d, Children = { header, days, actions } } };
         }
 
+        private Button CreateRowButton(string text, string command, short? day) => CreateRowButton(this, lvListInputLaborLine, text, command, day);
+
         /// <summary>
-        /// A button of the row running a command of the view model: on the line, or on the line
-        /// and a day (the array that MultiBindToArray makes, the day as a short).
+        /// A button of a tab's row running a command of the view model of the tab's list: on the
+        /// line, or on the line and a day (the array that MultiBindToArray makes, the day as a
+        /// short). The equipment tab's rows use it too.
         /// </summary>
-        private Button CreateRowButton(string text, string command, short? day)
+        internal static Button CreateRowButton(ContentView tab, Syncfusion.ListView.XForms.SfListView list, string text, string command, short? day)
         {
             var button = new Button { Text = text, FontSize = 12d, Padding = new Thickness(2d, 0d), HeightRequest = 28d, BackgroundColor = Color.Transparent };
             button.SetDynamicResource(Button.TextColorProperty, "Primary");
-            button.SetBinding(Button.CommandProperty, new Binding("BindingContext." + command, source: lvListInputLaborLine));
+            button.SetBinding(Button.CommandProperty, new Binding("BindingContext." + command, source: list));
             if (day == null)
                 button.SetBinding(Button.CommandParameterProperty, ".");
             else
-                button.SetBinding(Button.CommandParameterProperty, new MultiBinding { Bindings = { new Binding("."), new Binding(".", source: day.Value) }, Converter = (IMultiValueConverter)Resources["MultiBindToArray"] });
+                button.SetBinding(Button.CommandParameterProperty, new MultiBinding { Bindings = { new Binding("."), new Binding(".", source: day.Value) }, Converter = (IMultiValueConverter)tab.Resources["MultiBindToArray"] });
             return button;
         }
 
