@@ -113,6 +113,10 @@ namespace FensatroServer
                 string dossier = c.Dossier((string)parameters?["Dossier"] ?? (string)order["Dossier"]);
                 int type = (int?)parameters?["TypeDeBon"] ?? (int?)order["TypeDeBon"] ?? -1;
                 order["Guid"] = NewGuid();
+                // Every line of a new order is a new line, whatever Guid it arrives with (a matched
+                // line names its source line in GuidLigneARapprocher).
+                foreach (JObject line in LinesOf(order))
+                    line["Guid"] = NewGuid();
                 Prepare(c, order, dossier, type);
                 order["Code"] = NextCode(c.Store.Rows("BonsLivraison", dossier).Select(o => o["Code"]), Types[type].code);
                 if (string.IsNullOrEmpty((string)order["Description"]))

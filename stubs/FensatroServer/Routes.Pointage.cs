@@ -144,7 +144,7 @@ namespace FensatroServer
 
         /// <summary>
         /// Makes a line whole: its week from its Monday, 8 days (Monday..Sunday, then the week's
-        /// total), each dated, modifiable inside the worksite's dates, the totals summed, and the
+        /// total, rebuilt: its sums and no rubric), each dated, modifiable inside the worksite's dates, and the
         /// same for its task sub-lines.
         /// </summary>
         internal static void Fix(JObject line, bool materiel)
@@ -165,7 +165,7 @@ namespace FensatroServer
                 foreach (var p in first.Properties().Where(p => p.Name.Contains("Unite") && day[p.Name] == null))
                     day[p.Name] = p.Value.DeepClone();
                 foreach (string list in new[] { "SaisieRubrique", "SaisieActivite", "SaisieActivites2" })
-                    if (day[list] is not JArray)
+                    if (day[list] is not JArray || i == 7)
                         day[list] = new JArray();
                 DateTime date = monday.AddDays(Math.Min(i, 6));
                 day["DateJour"] = Format(date);

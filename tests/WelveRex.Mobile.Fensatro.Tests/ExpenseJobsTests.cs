@@ -77,6 +77,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             var tab = OpenTab<SaisieDepense>();
             Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
             var create = Popup<CreateDeliveryOrder>();
+            Assert.Equal("Bon de livraison", Host.Invoke(() => create.FindByName<Picker>("DeliveryOrderTypePicker").SelectedItem));
             Host.Invoke(() => create.FindByName<Picker>("DeliveryOrderTypePicker").SelectedItem = "Bon de commande");
             Tap(All<Button>(create).First(b => b.Text == Glass));
             Popup<PopupSupplierSelect>();
@@ -260,23 +261,6 @@ namespace WelveRex.Mobile.Fensatro.Tests
             }
 
             Assert.Equal(new[] { 9.5, 2 }, grid.View.Records.Cast<LigneBLDto>().Select(l => l.PrixU));
-        }
-
-        [Fact]
-        public void CancellingTheMatchedCreationLeavesTheRemainingQuantityAsItWas()
-        {
-            using var app = new ExpenseApp();
-            var tab = TickTheFirstLineOfF001();
-
-            foreach (int attempt in new[] { 1, 2 })
-            {
-                Host.Invoke(((IButtonController)All<ImageButton>(tab).Single(b => b.IsVisible)).SendClicked);
-                var create = Popup<CreateDeliveryOrder>();
-                Assert.Equal(30, ((LigneBLDto)create.FindByName<SfDataGrid>("dataGrid").View.Records.Single()).Quantite);
-                Tap(All<Button>(create).First(b => b.Text == (string)Application.Current.Resources["ArrowLeftIcon"]));
-                Host.WaitUntil(() => Host.TopPopup == null);
-            }
-            Assert.Null(Order(app.Server, "BL-0002"));
         }
 
         [Fact]

@@ -558,12 +558,14 @@ namespace WelveRex.Mobile.Fensatro.Tests
             AddTask(tasks, "LOT02");
             Host.WaitUntil(() => Host.TopPopup == tasks && TaskRows(tasks).Length == 1);
             EnterTaskDay(tasks, 0, 0, "2");
+            Assert.Equal("2.00", Host.Invoke(() => All<Button>(TaskRows(tasks)[0]).First().Text));
             CloseTasks(tasks);
             Host.WaitUntil(() => Host.TopPopup == null && RowShows(tab, "Bétonnière 350 L", "2.00 Jour"));
             JObject stored = StoredLine(session, "PointagesMateriel", "Equipment", "M002");
             Assert.Equal((2.0, 0.0, 1), ((double)stored["Jours"][0]["QuantiteMateriel1"], (double)stored["Jours"][7]["HeuresJour"], stored["ListeLigne"].Count()));
 
             tasks = OpenTasks(tab, "Bétonnière 350 L");
+            Assert.Equal("2.00", Host.Invoke(() => All<Button>(TaskRows(tasks)[0]).First().Text));
             Host.Invoke(() => ((SwipeItem)Find<SwipeView>(TaskRows(tasks)[0]).RightItems[0]).OnInvoked());
             Host.WaitUntil(() => TaskRows(tasks).Length == 0);
             CloseTasks(tasks);

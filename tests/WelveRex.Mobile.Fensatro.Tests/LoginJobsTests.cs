@@ -61,6 +61,12 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Host.WaitUntil(() => Host.Dialogs.Any(d => d.Message == message));
             Assert.Equal("API : " + api, LoginModel.WebServiceVersionNumber);
             Assert.False(Host.Invoke(() => Find<SfButton>(LoginPage).IsEnabled));
+
+            session.Server.Store.Edit(store => store["Version"] = new Newtonsoft.Json.Linq.JObject { ["APIVersion"] = "1.2.0", ["MinAPKVersion"] = "1.0.0" });
+            Host.Invoke(() => Find<Button>(LoginPage, b => !(b is SfButton)).SendClicked());
+            Host.WaitUntil(() => Host.TopPopup is PopupConfigureServer);
+            Press("Ok");
+            Host.WaitUntil(() => Host.Invoke(() => Find<SfButton>(LoginPage).IsEnabled));
         }
 
         [Fact]
@@ -68,7 +74,10 @@ namespace WelveRex.Mobile.Fensatro.Tests
         {
             using var session = new UiSession();
             Host.WaitUntil(() => Host.ShownPage is LoginPage);
-            Host.Invoke(() => { LoginModel.Password = "secret"; LoginModel.KeyDossier = new KeyDto { Code = "D02" }; });
+            Host.Invoke(() => LoginModel.Password = "secret");
+            Host.Invoke(() => All<ImageButton>(LoginPage).Last().SendClicked());
+            TapInTopPopup("D02");
+            Host.WaitUntil(() => Host.TopPopup == null && LoginModel.KeyDossier?.Code == "D02");
             Host.Invoke(() => Find<ImageButton>(LoginPage).SendClicked());
             Host.WaitUntil(() => Host.TopPopup is PopupUserSelect && All<SfListView>(Host.TopPopup).Single().ItemsSource?.Cast<object>().Any() == true);
             var list = Host.Invoke(() => All<SfListView>(Host.TopPopup).Single());
@@ -82,6 +91,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.Equal(("", null), (LoginModel.Password, LoginModel.KeyDossier.Code));
             Host.Start(() => Dependencies.Init());
             Host.WaitUntil(() => LoginModel.KeyUtilisateur?.Code == "DURAND");
+            Assert.Null(LoginModel.KeyDossier?.Code);
         }
 
         [Fact]

@@ -98,9 +98,13 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
             Host.WaitUntil(() => EssentialsStandIn.OpenedFiles.Count == 1);
             Assert.StartsWith("Réunion de chantier n°12", File.ReadAllText(EssentialsStandIn.OpenedFiles[0].File.FullPath));
-            EssentialsStandIn.UnopenableExtensions.Add(".txt");
+            session.Server.Store.Edit(store => ((JArray)store["Documents"]).RemoveAt(1));
             OnDocument(ged, documents => documents.Last(), (list, document) => list.Tap(document));
+            Host.WaitUntil(() => Host.Dialogs.Any(d => d.Message.EndsWith("introuvable.")));
+            EssentialsStandIn.UnopenableExtensions.Add(".txt");
+            OnDocument(ged, documents => documents.First(), (list, document) => list.Tap(document));
             Host.WaitUntil(() => Host.Dialogs.Any(d => d.Message.StartsWith("Impossible d'ouvrir le document")));
+            Assert.Single(Host.Dialogs, d => d.Message.EndsWith("introuvable."));
             EssentialsStandIn.UnopenableExtensions.Clear();
         }
 

@@ -16,6 +16,8 @@ namespace WelveRex.Mobile.Fensatro.Tests
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
             Environment.SetEnvironmentVariable("HOME", DataFolder);
+            // A phone has a Documents folder, where the app writes the documents that it opens.
+            Directory.CreateDirectory(Path.Combine(DataFolder, "Documents"));
             FormsHost.Host.Init(typeof(Settings).Assembly);
             Barrel.ApplicationId = "WelveRex.Mobile.Fensatro";
         }

@@ -91,7 +91,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         private Exception _lastException;
         /// <summary>
-        /// Keeps only the latest error; the page shows its message to the user.
+        /// Keeps only the latest error; the page or tab bound to it shows its message to the user.
         /// </summary>
         public Exception LastException
         {

@@ -603,14 +603,15 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 WebLigneSaisieMateriel oLineMat = oParameters[0] as WebLigneSaisieMateriel;
                 short iDayIndex = (short)oParameters[1];
-                if (oLineMat == null || iDayIndex < 0 || iDayIndex > 6)
+                if (oLineMat == null || iDayIndex < 0 || iDayIndex > 7)
                     return;
                 if (!await Application.Current.MainPage.DisplayAlert("Confirmation", "Voulez-vous copier les informations de ce jour sur toute la semaine de cet équipement?", "Oui", "Non"))
                     return;
-                // Every day of the line takes the chosen day's entry; indexes 5 and 6 keep their own
-                // values, and so does the week's total at index 7.
+                // Every slot of the line takes the chosen day's entry, including the total slot
+                // when Jours has more than seven entries. Only indexes 5 and 6 keep their own
+                // values.
                 WebJour oJourModel = oLineMat.Jours[iDayIndex];
-                for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
+                for (int iLoop = 0, max = oLineMat.Jours.Count; iLoop < max; iLoop++)
                     if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
                         oLineMat.Jours[iLoop] = oJourModel;
                 // Each task sub-line is filled from its own entry for the chosen day, not from the
@@ -618,7 +619,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 foreach (WebLigneSaisie nextLine in oLineMat.ListeLigne)
                 {
                     WebJour oJourModelPrestationEtatCommunautaire = nextLine.Jours[iDayIndex];
-                    for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
+                    for (int iLoop = 0, max = nextLine.Jours.Count; iLoop < max; iLoop++)
                         if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
                             nextLine.Jours[iLoop] = oJourModelPrestationEtatCommunautaire;
                 }
@@ -676,7 +677,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 WebLigneSaisieMateriel oLine = oParameters[0] as WebLigneSaisieMateriel;
                 short iDayIndex = (short)oParameters[1];
-                if (oLine == null || iDayIndex < 0 || iDayIndex > 6) return;
+                if (oLine == null || iDayIndex < 0 || iDayIndex > 7) return;
                 if (!await Application.Current.MainPage.DisplayAlert("Confirmation", "Voulez-vous copier les informations du jour de ce matériel pour tous les matériels de la semaine?", "Oui", "Non"))
                     return;
 

@@ -604,7 +604,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 short day = (short)parametersArray[1];
 
                 // check params
-                if (target == null || day > 6 || day < 0)
+                if (target == null || day > 7 || day < 0)
                     return;
 
                 if (!await App.Current.MainPage.DisplayAlert("Confirmation", $"Voulez-vous copier les informations de ce jour sur toute la semaine de ce salarié?", "Oui", "Non"))
@@ -612,11 +612,12 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
                 // copy to all WebJour
                 var webJour = target.Jours[day];
-                // Every day except Saturday and Sunday is overwritten with the same day object
-                // taken from index day, so the week slots end up sharing one reference rather than
-                // separate copies. The weekly total at index 7 is left alone and comes back from
+                // Every slot except Saturday and Sunday, including the weekly total at index 7
+                // when Jours holds eight entries, is overwritten with the same day object taken
+                // from index day, so the week slots end up sharing one reference rather than
+                // separate copies. The total is therefore not recomputed here and comes back from
                 // the server reload.
-                for (int i = 0, lenght = 7; i < lenght; i++)
+                for (int i = 0, lenght = target.Jours.Count; i < lenght; i++)
                 {
                     if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
                         target.Jours[i] = webJour;
@@ -628,7 +629,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 foreach (var webLigne in target.ListeLigne)
                 {
                     var webJourLine = webLigne.Jours[day];
-                    for (int i = 0, lenght = 7; i < lenght; i++)
+                    for (int i = 0, lenght = webLigne.Jours.Count; i < lenght; i++)
                     {
                         if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
                             webLigne.Jours[i] = webJourLine;
@@ -667,7 +668,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 short day = (short)parametersArray[1];
 
                 // check params
-                if (target == null || day > 6 || day < 0)
+                if (target == null || day > 7 || day < 0)
                     return;
 
                 if (!await App.Current.MainPage.DisplayAlert("Confirmation", $"Voulez-vous copier les informations du jour de ce salarié pour tous les salariés de la semaine?", "Oui", "Non"))

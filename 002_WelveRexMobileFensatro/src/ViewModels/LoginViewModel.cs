@@ -170,6 +170,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // Saved with no expiry argument here, unlike the 31-day entry written after a
             // successful login.
             CacheHelper.SaveInCache("UserConnected", KeyUtilisateur);
+            CacheHelper.SaveInCache("SelectedDossier", KeyDossier);
             await SetCurrentUtilisateurAsync(keyUtilisateur.Code);
         }
 
@@ -247,7 +248,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     VersionValidator validator = new(answer.Value);
 
                     // The API minimum is checked before the APK minimum, so only the API message
-                    // shows when both are too old; CanConnect is never set back to true here.
+                    // shows when both are too old; with both recent enough CanConnect is true again.
                     if (!validator.ValidateAPI())
                     {
                         CanConnect = false;
@@ -258,6 +259,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         CanConnect = false;
                         LastException = new WrongVersionException("Attention la version de votre APK est trop ancienne, version minimum : " + validator.MinAPKVersion);
                     }
+                    else CanConnect = true;
                 }
             }
         }
@@ -286,10 +288,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         private async Task OpenPopupDossier()
         {
             AwaitableRgPopup popup = new PopupEntitySelect();
-            // The dossier list is filtered by the selected user, so KeyUtilisateur must be set
-            // before opening.
+            // The dossier list is filtered by the selected user, if one is chosen.
             if (popup.BindingContext is PopupSelectEntityViewModel popupContext)
-                popupContext.CodeUtilisateur = KeyUtilisateur.Code;
+                popupContext.CodeUtilisateur = KeyUtilisateur?.Code;
 
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popup, true);
 

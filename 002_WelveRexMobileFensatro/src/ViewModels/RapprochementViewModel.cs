@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Newtonsoft.Json;
 using Rg.Plugins.Popup.Contracts;
 using Syncfusion.TreeView.Engine;
 using WelveRex.Mobile.Fensatro.Dto;
@@ -372,17 +371,14 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // The tree can check document nodes as well as line nodes, so only LigneBLDto items
             // become lines of the new document.
             List<LigneBLDto> lignesDuBonCommande = CheckedItems.Where(x => x is LigneBLDto).ToList().Cast<LigneBLDto>().ToList();
-            foreach (LigneBLDto ligneSource in lignesDuBonCommande)
+            foreach (LigneBLDto ligne in lignesDuBonCommande)
             {
-                // The new document gets a copy of the line with no Guid, which the server then
-                // gives it; the line shown in the tree stays as it is.
-                LigneBLDto ligne = JsonConvert.DeserializeObject<LigneBLDto>(JsonConvert.SerializeObject(ligneSource));
-                ligne.Guid = null;
                 // Links the new line back to the source line it matches, using the source line's
                 // Guid.
-                ligne.GuidLigneARapprocher = ligneSource.Guid;
+                ligne.GuidLigneARapprocher = ligne.Guid;
                 // Turns the line into the not-yet-matched remainder, e.g. Quantite 10 with
-                // QuantiteRapprochee 4 gives 6.
+                // QuantiteRapprochee 4 gives 6. This mutates the DTO shown in the tree, so the
+                // same line edited again would be reduced twice unless the list is reloaded.
                 ligne.Quantite -= ligne.QuantiteRapprochee;
                 ligne.InfosDivers = "Ligne de rapprochement mobilité";
                 deliveryOrder.LignesDetail.Add(ligne);

@@ -93,7 +93,6 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             if (answer.Status != ResponseStatus.Ok)
             {
                 LastException = answer.Exception;
-                await ShowSimpleMessageAsync("Erreur", answer.Exception?.Message);
                 return;
             }
 
@@ -126,7 +125,6 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             if (answer.Status != ResponseStatus.Ok)
             {
                 LastException = answer.Exception;
-                await ShowSimpleMessageAsync("Erreur", answer.Exception?.Message);
                 return;
             }
 
@@ -148,7 +146,6 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 if (edition?.Status != ResponseStatus.Ok)
                 {
                     LastException = edition?.Exception ?? infos.Exception;
-                    await ShowSimpleMessageAsync("Erreur", LastException?.Message);
                     return;
                 }
 
@@ -170,7 +167,6 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 // No mail application on the device, or the file could not be written.
                 LastException = exception;
-                await ShowSimpleMessageAsync("Erreur", exception.Message);
             }
         }
 

@@ -37,7 +37,7 @@ namespace WelveRex.Mobile.Fensatro.Views
             if (viewModel.DeliveryOrder.TypeDeBon == -1)
             {
                 // Pour la création du BL il faut réécupérer le type de BL dans les preferences car il ne se met pas à jour dans le picker sans action utilisateur
-                viewModel.DeliveryOrder.TypeDeBon = viewModel.GetTypeBonFromPreferences();
+                viewModel.SelectedType = Tools.OutilBonLivraison.TypeNumeriqueVersTypeChaineComplet(viewModel.GetTypeBonFromPreferences());
             }
         }
 

@@ -125,6 +125,13 @@ namespace WelveRex.Mobile.Fensatro.Views
                 var button = new SfButton();
                 // F2 always shows two decimals, so 7.5 hours displays as "7.50".
                 button.SetBinding(SfButton.TextProperty, new Binding("Jours[" + index + "].HeuresTotales", stringFormat: "{0:F2}"));
+                // An equipment day shows its quantity, as the equipment tab's row does.
+                button.Triggers.Add(new DataTrigger(typeof(SfButton))
+                {
+                    Binding = new Binding("Jours[" + index + "].IsMateriel"),
+                    Value = true,
+                    Setters = { new Setter { Property = SfButton.TextProperty, Value = new Binding("Jours[" + index + "].QuantiteMateriel1", stringFormat: "{0:F2}") } }
+                });
                 button.SetDynamicResource(SfButton.BorderColorProperty, "Primary");
                 button.SetValue(SfBorder.BorderThicknessProperty, new Thickness(0, 0, 0, 1));
                 button.SetValue(SfButton.BackgroundColorProperty, Color.Transparent);
