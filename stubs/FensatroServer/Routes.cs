@@ -37,12 +37,13 @@ namespace FensatroServer
 
         static void Account(Adder add)
         {
-            // Log in: the user's password and a dossier he may open; else an AuthResponse with Error.
+            // Log in: the user's password (in the body, never in the address) and a dossier he may
+            // open; else an AuthResponse with Error.
             add("POST", "/Token", c =>
             {
                 JObject user = c.Store.Find("Utilisateurs", null, c.Q("userName") ?? c.BodyText("userName"));
                 JObject dossier = c.Store.Find("Dossiers", null, c.Q("codeDossier") ?? c.BodyText("codeDossier"));
-                if (user == null || dossier == null || (string)user["MotDePasse"] != (c.Q("password") ?? c.BodyText("password"))
+                if (user == null || dossier == null || (string)user["MotDePasse"] != c.BodyText("password")
                     || !(user["Dossiers"] ?? new JArray()).Any(d => Same(d, (string)dossier["Code"])))
                     return new Plain(Refused);
                 return new Plain(new JObject { ["Token"] = c.Tokens.Issue((string)user["Code"], (string)dossier["Code"]), ["Error"] = null });

@@ -124,6 +124,20 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.NotNull(app.Server.Store.Read(data => data["Ressources"].FirstOrDefault(r => (string)r["Code"] == "ECHAF")));
         }
 
+        [Fact]
+        public void Job30_AResourceWithoutASalePriceFillsItsLineAtNoPrice()
+        {
+            using var app = new ExpenseApp(seed: data => data["Ressources"][0]["PrixVente"] = null);
+            var tab = OpenTab<SaisieDepense>();
+            Host.Invoke(((IButtonController)All<ImageButton>(tab).Single()).SendClicked);
+            var create = Popup<CreateDeliveryOrder>();
+
+            AddLine(create, line => { Tap(line.FindByName<Button>("btnOpenRessource")); Popup<PopupResourcesSelect>(); Pick("CIM35"); }, "10", null);
+
+            var added = (LigneBLDto)Assert.Single(create.FindByName<SfDataGrid>("dataGrid").View.Records);
+            Assert.Equal(("CIM35", 10.0, 0.0, "U"), (added.Code, added.Quantite, added.PrixU, added.Unite?.Code));
+        }
+
         /// <summary>"Ajouter une ligne": the resource chosen by pick, the quantity typed, a budget location picked, ✓.</summary>
         static void AddLine(CreateDeliveryOrder create, System.Action<PopupCreateLigneBL> pick, string quantity, string task)
         {
@@ -261,6 +275,23 @@ namespace WelveRex.Mobile.Fensatro.Tests
             }
 
             Assert.Equal(new[] { 9.5, 2 }, grid.View.Records.Cast<LigneBLDto>().Select(l => l.PrixU));
+        }
+
+        [Fact]
+        public void CancellingTheMatchedCreationLeavesTheRemainingQuantityAsItWas()
+        {
+            using var app = new ExpenseApp();
+            var tab = TickTheFirstLineOfF001();
+
+            foreach (int attempt in new[] { 1, 2 })
+            {
+                Host.Invoke(((IButtonController)All<ImageButton>(tab).Single(b => b.IsVisible)).SendClicked);
+                var create = Popup<CreateDeliveryOrder>();
+                Assert.Equal(30, ((LigneBLDto)create.FindByName<SfDataGrid>("dataGrid").View.Records.Single()).Quantite);
+                Tap(All<Button>(create).First(b => b.Text == (string)Application.Current.Resources["ArrowLeftIcon"]));
+                Host.WaitUntil(() => Host.TopPopup == null);
+            }
+            Assert.Null(Order(app.Server, "BL-0002"));
         }
 
         [Fact]

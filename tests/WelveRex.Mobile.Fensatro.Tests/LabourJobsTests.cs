@@ -524,6 +524,31 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Assert.True(RowShows(tab, "Pierre Lefèvre", "Total 42.00"));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void WeekTotals_ACopiedDayThenATaskSplitThatTheServerRefusesKeepTheirOwnDaysAndTotal(bool equipment)
+        {
+            using var session = new UiSession();
+            string row = equipment ? "Bétonnière 350 L" : "Pierre Lefèvre";
+            SetStored(session, "PointagesMateriel", 0, 0, "QuantiteMateriel1", 1);
+            FensatroContentView tab = equipment ? Open<InputEquipment>(session, 1) : Open<InputLabor>(session, 1);
+            string Total(double value) => equipment ? $"{value:F2} Jour" : $"Total {value:F2}";
+            session.Server.Store.Edit(store => ((JArray)store[equipment ? "PointagesMateriel" : "PointagesSalarie"]).Clear());
+
+            Tap(Day(tab, row, 0)[1]);
+            Host.WaitUntil(() => Host.Dialogs.Count == 2);
+            Assert.True(RowShows(tab, row, Total(equipment ? 5 : 40)));
+
+            ViewListeTache tasks = OpenTasks(tab, row);
+            AddTask(tasks, "LOT02");
+            Host.WaitUntil(() => Host.TopPopup == tasks && TaskRows(tasks).Length == 1);
+            EnterTaskDay(tasks, 0, 0, "2");
+            CloseTasks(tasks);
+            Host.WaitUntil(() => Host.TopPopup == null && Host.Dialogs.Count == 3);
+            Assert.True(RowShows(tab, row, Total(2)));
+        }
+
         [Fact]
         public void RubricsAndActivities_AreKeptFromDayToDaySavedAndReadBack()
         {
@@ -560,7 +585,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             EnterTaskDay(tasks, 0, 0, "2");
             Assert.Equal("2.00", Host.Invoke(() => All<Button>(TaskRows(tasks)[0]).First().Text));
             CloseTasks(tasks);
-            Host.WaitUntil(() => Host.TopPopup == null && RowShows(tab, "Bétonnière 350 L", "2.00 Jour"));
+            Host.WaitUntil(() => Host.TopPopup == null && !((BaseViewModel)tab.BindingContext).IsBusy && RowShows(tab, "Bétonnière 350 L", "2.00 Jour"));
             JObject stored = StoredLine(session, "PointagesMateriel", "Equipment", "M002");
             Assert.Equal((2.0, 0.0, 1), ((double)stored["Jours"][0]["QuantiteMateriel1"], (double)stored["Jours"][7]["HeuresJour"], stored["ListeLigne"].Count()));
 
@@ -569,7 +594,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
             Host.Invoke(() => ((SwipeItem)Find<SwipeView>(TaskRows(tasks)[0]).RightItems[0]).OnInvoked());
             Host.WaitUntil(() => TaskRows(tasks).Length == 0);
             CloseTasks(tasks);
-            Host.WaitUntil(() => Host.TopPopup == null && RowShows(tab, "Bétonnière 350 L", "0.00 Jour"));
+            Host.WaitUntil(() => Host.TopPopup == null && !((BaseViewModel)tab.BindingContext).IsBusy && RowShows(tab, "Bétonnière 350 L", "0.00 Jour"));
             stored = StoredLine(session, "PointagesMateriel", "Equipment", "M002");
             Assert.Equal((0.0, 0), ((double)stored["Jours"][7]["QuantiteMateriel1"], stored["ListeLigne"].Count()));
         }

@@ -194,6 +194,21 @@ namespace WelveRex.Mobile.Fensatro.Tests
         }
 
         [Fact]
+        public void TheSearchPassesOverAWorksiteWithoutDescriptionAndItsClearingBringsItBack()
+        {
+            using var session = new UiSession(seed: store => store["Chantiers"][1]["Description"] = null);
+            session.Login();
+            Host.WaitUntil(() => Host.ShownPage is Dashboard dashboard && ((DashboardViewModel)dashboard.BindingContext).ListConstructionSites?.Count == 2);
+            var model = (DashboardViewModel)Host.ShownPage.BindingContext;
+
+            PressToolbar("Recherche");
+            Host.Invoke(() => Find<SearchBar>(Host.ShownPage).Text = "tilleuls");
+            Assert.Equal(new[] { "CH001" }, model.ListConstructionSites.Select(k => k.Code));
+            Host.Invoke(() => Find<SearchBar>(Host.ShownPage).Text = "");
+            Assert.Equal(2, model.ListConstructionSites.Count);
+        }
+
+        [Fact]
         public void ACardButtonOpensTheWorksiteOnItsTabWithTheTabsTheRightsAllow()
         {
             using var session = new UiSession(seed: store => store["Rapports"][0]["Date"] = DateTime.Today.ToString("yyyy-MM-dd"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -111,6 +112,25 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
             await equipment.RemoveInputEquipmentLineAsync(new DeletePointageModel<WebLigneSaisieMateriel> { dossier = "D01", oWebLigneToDelete = week[1] });
             Assert.Equal("M002", Assert.Single(await Week()).Equipment.Code);
+        }
+
+        [Fact]
+        public async Task AWeeksLinesAreFoundWhateverTheCalendarOfThePhone()
+        {
+            using var app = await LoggedIn();
+            CultureInfo phone = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                var labour = await app.Get<IInputLaborDataService>().GetInputLaborLinesAsync("D01", DateTime.Today, "CH001", 0, Chef, "", Fresh);
+                var equipment = await app.Get<IInputEquipmentDataService>().GetInputEquipmentLinesAsync("D01", DateTime.Today, "CH001", 0, Chef, "", Fresh);
+
+                Assert.Equal(("S001", "M002"), (Assert.Single(labour.Value).Salarie.Code, Assert.Single(equipment.Value).Equipment.Code));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = phone;
+            }
         }
 
         [Fact]

@@ -75,6 +75,29 @@ namespace WelveRex.Mobile.Fensatro.Tests
         }
 
         [Fact]
+        public void ADayWhoseReportCouldNotBeReadIsSavedAsItsOwnReport()
+        {
+            using var session = new UiSession();
+            session.Login();
+            InputCommentaire tab = OpenTab<InputCommentaire>("CH001");
+            var model = (InputCommentaireViewModel)tab.BindingContext;
+            Host.Invoke(() => Find<Button>(tab, b => b.Text == (string)Application.Current.Resources["ArrowLeftIcon"]).SendClicked());
+            Host.WaitUntil(() => model.CommentaireJournal == "Coffrage des poteaux du RDC terminé.");
+            JToken site = null;
+            session.Server.Store.Edit(store => { site = store["Chantiers"][0]; site.Remove(); });
+
+            Swipe(tab, SwipeDirection.Left);
+            Host.WaitUntil(() => !model.IsBusy && model.CurrentDate == DateTime.Today && Host.Dialogs.Count == 1);
+            session.Server.Store.Edit(store => ((JArray)store["Chantiers"]).Insert(0, site));
+            Host.Invoke(() => All<Editor>(tab).First().Text = "Livraison des parpaings.");
+            Host.Invoke(() => tab.FindByName<Button>("btnValidate").SendClicked());
+            Host.WaitUntil(() => Stored(session, "Rapports").Count(r => (string)r["CodeChantier"] == "CH001") == 2);
+
+            var reports = Stored(session, "Rapports").Where(r => (string)r["CodeChantier"] == "CH001").ToList();
+            Assert.Equal(new[] { "Coffrage des poteaux du RDC terminé.", "Livraison des parpaings." }, reports.Select(r => (string)r["CommentaireJournal"]));
+        }
+
+        [Fact]
         public void TheDocumentsAreGroupedByClassificationAndRefreshedByAPull()
         {
             using var session = new UiSession();

@@ -90,7 +90,7 @@ namespace WelveRex.Mobile.Fensatro.Services
             {
                 { "dossier", szCodeDossier },
                 { "CodeChantier", szCodeChantier },
-                { "Date", date.ToString("MM/dd/yyyy") },
+                { "Date", date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture) },
                 { "TypeInterneExterne", nNatureML.ToString() },
                 { "CodeMateriel", szCodeMateriel },
                 { "GuidChefChantier", uuidChefChantier }

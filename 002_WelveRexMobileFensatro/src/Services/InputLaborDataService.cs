@@ -51,7 +51,7 @@ namespace WelveRex.Mobile.Fensatro.Services
                 {
                     { "dossier", szCodeDossier },
                     { "CodeChantier", szCodeChantier},
-                    { "Date", date.ToString("MM/dd/yyyy")},
+                    { "Date", date.ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture)},
                     { "TypeInterneExterne", nNatureMO.ToString() },
                     { "CodeMateriel", szCodeMateriel },
                     { "GuidChefChantier", uuidChefChantier },

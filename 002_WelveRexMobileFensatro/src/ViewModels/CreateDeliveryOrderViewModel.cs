@@ -486,7 +486,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     // together. Any earlier family or unit choice on the line is lost.
                     targetLine.Code = res.Code;
                     targetLine.ClefFamille = res.CodeFamille;
-                    targetLine.PrixU = res.PrixVente.Value;
+                    targetLine.PrixU = res.PrixVente.GetValueOrDefault();
                     targetLine.Unite = res.Unite;
                     // The line's own fields changed without the collection changing, so a refresh
                     // is forced to redraw it.

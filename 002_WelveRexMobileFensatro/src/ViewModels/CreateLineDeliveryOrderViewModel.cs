@@ -129,8 +129,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     Line.Code = result.Code;
                     Line.Description = result.Description;
                     Line.ClefFamille = result.CodeFamille;
-                    // PrixVente.Value throws if the selected resource has no sale price.
-                    Line.PrixU = result.PrixVente.Value;
+                    // A resource with no sale price gives a unit price of 0.
+                    Line.PrixU = result.PrixVente.GetValueOrDefault();
                     // Only stock selection copies a quantity. A newly created resource leaves the
                     // quantity as it was.
                     Line.Quantite = result.Quantite;
@@ -202,7 +202,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     Line.Code = result.Code;
                     Line.Description = result.Description;
                     Line.ClefFamille = result.CodeFamille;
-                    Line.PrixU = result.PrixVente.Value;
+                    Line.PrixU = result.PrixVente.GetValueOrDefault();
                     Line.Unite = result.Unite;
                 }
             }

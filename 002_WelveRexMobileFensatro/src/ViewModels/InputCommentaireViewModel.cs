@@ -84,6 +84,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     return;
                 }
                 currentDate = value;
+                // The report shown belongs to the previous day: its Guid goes with it, so that
+                // Validate never updates another day's report.
+                Guid = null;
                 // InfoDate and PreviousDayValid are derived from CurrentDate, so the view is told
                 // they changed too.
                 OnPropertyChanged(nameof(InfoDate));
@@ -186,7 +189,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 else
                 {
                     // On failure the fields are left as they were. After a day change they may
-                    // still show the previous day's comments.
+                    // still show the previous day's comments, which Validate then saves as a new
+                    // report of the day shown.
                     LastException = answer.Exception;
                 }
             }
@@ -229,9 +233,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             switch (e.Direction)
             {
-                // A right swipe goes back one day and a left swipe goes forward one day. Other
-                // directions are ignored.
-                case SwipeDirection.Right:
+                // A right swipe goes back one day, down to the site's start, and a left swipe goes
+                // forward one day. Other directions are ignored.
+                case SwipeDirection.Right when PreviousDayValid:
                     await GoToPreviousDay();
                     break;
                 case SwipeDirection.Left:

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 
 using Xamarin.Forms;
 
@@ -462,7 +463,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             switch (e.Direction)
             {
-                case SwipeDirection.Right:
+                case SwipeDirection.Right when PreviousWeekValid:
                     await GoToPreviousWeek();
                     break;
                 case SwipeDirection.Left:
@@ -580,20 +581,27 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         /// <summary>
         /// Jours must hold at least eight entries: indexes 0 to 6 are Monday to Sunday and index 7
-        /// holds the week total. For example, 8 day hours Monday to Friday and none at the weekend
-        /// give Jours[7].HeuresJour = 40.
+        /// holds the week total, of the hours and of the three quantities. For example, 8 day hours
+        /// Monday to Friday and none at the weekend give Jours[7].HeuresJour = 40.
         /// </summary>
         private void UpdateWeekHour(WebLigneSaisie oLigne)
         {
             double dJourCountTotal = 0;
             double dNuitCountTotal = 0;
+            double dQuantite1Total = 0, dQuantite2Total = 0, dQuantite3Total = 0;
             for (int i = 0; i < 7; i++)
             {
                 dJourCountTotal = dJourCountTotal + oLigne.Jours[i].HeuresJour;
                 dNuitCountTotal = dNuitCountTotal + oLigne.Jours[i].HeuresNuit;
+                dQuantite1Total = dQuantite1Total + oLigne.Jours[i].QuantiteMateriel1;
+                dQuantite2Total = dQuantite2Total + oLigne.Jours[i].QuantiteMateriel2;
+                dQuantite3Total = dQuantite3Total + oLigne.Jours[i].QuantiteMateriel3;
             }
             oLigne.Jours[7].HeuresJour = dJourCountTotal;
             oLigne.Jours[7].HeuresNuit = dNuitCountTotal;
+            oLigne.Jours[7].QuantiteMateriel1 = dQuantite1Total;
+            oLigne.Jours[7].QuantiteMateriel2 = dQuantite2Total;
+            oLigne.Jours[7].QuantiteMateriel3 = dQuantite3Total;
         }
 
         [BaseViewModel.LoadingIndicator("Copie des informations sur tous les jours de la semaine...")]
@@ -607,21 +615,22 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     return;
                 if (!await Application.Current.MainPage.DisplayAlert("Confirmation", "Voulez-vous copier les informations de ce jour sur toute la semaine de cet équipement?", "Oui", "Non"))
                     return;
-                // Every slot of the line takes the chosen day's entry, including the total slot
-                // when Jours has more than seven entries. Only indexes 5 and 6 keep their own
-                // values.
+                // Every day of the line takes a copy of the chosen day's entry; indexes 5 and 6 keep
+                // their own values, and the week's total at index 7 is summed from the days.
                 WebJour oJourModel = oLineMat.Jours[iDayIndex];
-                for (int iLoop = 0, max = oLineMat.Jours.Count; iLoop < max; iLoop++)
+                for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
                     if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
-                        oLineMat.Jours[iLoop] = oJourModel;
+                        oLineMat.Jours[iLoop] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(oJourModel));
+                UpdateWeekHour(oLineMat);
                 // Each task sub-line is filled from its own entry for the chosen day, not from the
                 // parent's, so per-task values stay separate.
                 foreach (WebLigneSaisie nextLine in oLineMat.ListeLigne)
                 {
                     WebJour oJourModelPrestationEtatCommunautaire = nextLine.Jours[iDayIndex];
-                    for (int iLoop = 0, max = nextLine.Jours.Count; iLoop < max; iLoop++)
+                    for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
                         if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
-                            nextLine.Jours[iLoop] = oJourModelPrestationEtatCommunautaire;
+                            nextLine.Jours[iLoop] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(oJourModelPrestationEtatCommunautaire));
+                    UpdateWeekHour(nextLine);
                 }
                 // Only the parent line is sent. The sub-lines travel inside it through ListeLigne.
                 UpdatePointageModel<WebLigneSaisieMateriel> oModel = new UpdatePointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, oWebLigneToUpdate = oLineMat };
@@ -710,7 +719,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     MessageBusy = $"Mise à jour de {webLigne.Equipment?.Description}";
                     // Days 0 to 6 of the equipment line become the sum of its task lines. For
                     // example, tasks with 3 and 5 day hours on Monday give Jours[0].HeuresJour =
-                    // 8. Slot 7 is not recomputed here.
+                    // 8. Slot 7 then gets the week's total.
                     for (int i = 0; i < 7; i++)
                     {
                         webLigne.Jours[i].HeuresJour = 0;
@@ -727,6 +736,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                             webLigne.Jours[i].QuantiteMateriel3 += item.Jours[i].QuantiteMateriel3;
                         }
                     }
+                    UpdateWeekHour(webLigne);
                     var oModel = new UpdatePointageModel<WebLigneSaisieMateriel>() { dossier = GlobaleContext.Dossier.Code, oWebLigneToUpdate = webLigne };
                     var oResult = await inputEquipmentDataService.UpdateInputEquipmentLineAsync(oModel);
                     if (oResult.Status == ResponseStatus.Ok)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using WelveRex.Mobile.Fensatro.Dto;
 using WelveRex.Mobile.Fensatro.Dto.Interfaces;
@@ -478,8 +479,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     // Each day total is rebuilt as the sum of the sub-task hours for that day, so
                     // the parent never keeps hours that are not backed by a task. For example,
                     // tasks with 3 and 4.5 hours on day 2 give HeuresJour 7.5; night hours are
-                    // summed the same way. Only indices 0 to 6 are summed, and the weekly slot is
-                    // left as it was.
+                    // summed the same way. Only indices 0 to 6 are summed; the weekly slot is
+                    // then their total.
                     target.Jours[i].HeuresJour = 0;
                     target.Jours[i].HeuresNuit = 0;
                     foreach (var ligne in target.ListeLigne)
@@ -488,6 +489,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         target.Jours[i].HeuresNuit += ligne.Jours[i].HeuresNuit;
                     }
                 }
+                UpdateWeekHour(target);
 
                 //ajouter dans la table les informations pour la semaine en question 
                 UpdatePointageModel<WebLigneSaisieSalarie> updateLigneSaisieLinge = new UpdatePointageModel<WebLigneSaisieSalarie>()
@@ -612,16 +614,15 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
                 // copy to all WebJour
                 var webJour = target.Jours[day];
-                // Every slot except Saturday and Sunday, including the weekly total at index 7
-                // when Jours holds eight entries, is overwritten with the same day object taken
-                // from index day, so the week slots end up sharing one reference rather than
-                // separate copies. The total is therefore not recomputed here and comes back from
-                // the server reload.
-                for (int i = 0, lenght = target.Jours.Count; i < lenght; i++)
+                // Every day except Saturday and Sunday is overwritten with a copy of the day taken
+                // from index day, so the week slots stay separate. The weekly total at index 7 is
+                // then summed from the days.
+                for (int i = 0, lenght = 7; i < lenght; i++)
                 {
                     if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
-                        target.Jours[i] = webJour;
+                        target.Jours[i] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(webJour));
                 }
+                UpdateWeekHour(target);
 
                 // Sub-task lines get the same treatment as the parent, each taking its own entry
                 // at index day, so the per-task hours stay consistent with the parent line after
@@ -629,11 +630,12 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 foreach (var webLigne in target.ListeLigne)
                 {
                     var webJourLine = webLigne.Jours[day];
-                    for (int i = 0, lenght = webLigne.Jours.Count; i < lenght; i++)
+                    for (int i = 0, lenght = 7; i < lenght; i++)
                     {
                         if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
-                            webLigne.Jours[i] = webJourLine;
+                            webLigne.Jours[i] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(webJourLine));
                     }
+                    UpdateWeekHour(webLigne);
                 }
 
                 //ajouter dans la table les informations pour la semaine en question 
@@ -724,9 +726,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             switch (e.Direction)
             {
-                // A right swipe goes to the previous week and a left swipe to the next, in the
-                // manner of paging; up and down swipes are ignored.
-                case SwipeDirection.Right:
+                // A right swipe goes to the previous week, down to the worksite's start, and a
+                // left swipe to the next, in the manner of paging; up and down swipes are ignored.
+                case SwipeDirection.Right when PreviousWeekValid:
                     await GoToPreviousWeek();
                     break;
                 case SwipeDirection.Left:

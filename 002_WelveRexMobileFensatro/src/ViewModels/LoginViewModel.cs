@@ -188,7 +188,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             }
 
             MessageBusy = "Connexion...";
-            ILoginAnswer answerValid = await restClientService.LoginAsync(KeyUtilisateur.Code, Password, KeyDossier.Code);
+            ILoginAnswer answerValid = await restClientService.LoginAsync(KeyUtilisateur?.Code, Password, KeyDossier?.Code);
 
             if (answerValid.Status == ConnectionStatus.Ok)
             {

@@ -304,9 +304,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         public async Task SaveRubricActivity()
         {
-            var saisieRubriques = TargetDay.SaisieRubrique;
-            var saisieActivite = TargetDay.SaisieActivite;
-            var saisieActivite2 = TargetDay.SaisieActivites2;
+            var saisieRubriques = TargetDay?.SaisieRubrique;
+            var saisieActivite = TargetDay?.SaisieActivite;
+            var saisieActivite2 = TargetDay?.SaisieActivites2;
             if (TargetLineInput != null)
             {
                 if (saisieRubriques != null)
@@ -494,7 +494,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     LigneRubriqueViewModel oLigneRubrique = new LigneRubriqueViewModel(rubrique);
                     ListRubricDisplay.Add(oLigneRubrique);
                     // search actual value for rubric
-                    var oCurrentLigneSaisie = saisieRubrique.ToList().Find(obj => obj.CodeRubrique.Code == rubrique.Code);
+                    var oCurrentLigneSaisie = saisieRubrique?.ToList().Find(obj => obj.CodeRubrique.Code == rubrique.Code);
                     if (oCurrentLigneSaisie != null && oLigneRubrique != null)
                     {
                         oLigneRubrique.Chaine = oCurrentLigneSaisie.Chaine;
@@ -523,8 +523,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             if (queryAnswer.Status == ResponseStatus.Ok)
             {
                 var listeActivity = queryAnswer.Value;
-                ObservableCollection<WebRubriqueImpl> saisieActivite = TargetDay.SaisieActivite;
-                ObservableCollection<WebRubriqueImpl> saisieActivite2 = TargetDay.SaisieActivites2;
+                ObservableCollection<WebRubriqueImpl> saisieActivite = TargetDay?.SaisieActivite;
+                ObservableCollection<WebRubriqueImpl> saisieActivite2 = TargetDay?.SaisieActivites2;
                 ListActivityDisplay.Clear();
                 foreach (var oTmpActivity in listeActivity.ToList())
                 {
@@ -537,14 +537,14 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         LigneActiviteViewModel oLigneActivite = new LigneActiviteViewModel(oTmpActivity);
                         ListActivityDisplay.Add(oLigneActivite);
                         // search actual value for activity
-                        var oCurrentLigneSaisie = saisieActivite.ToList().Find(obj => obj.CodeRubrique.Code == oTmpActivity.Code);
+                        var oCurrentLigneSaisie = saisieActivite?.ToList().Find(obj => obj.CodeRubrique.Code == oTmpActivity.Code);
                         // Day and night values are restored from separate collections, so an
                         // activity can carry one without the other.
                         if (oCurrentLigneSaisie != null && oLigneActivite != null)
                         {
                             oLigneActivite.Valeur = oCurrentLigneSaisie.Valeur;
                         }
-                        oCurrentLigneSaisie = saisieActivite2.ToList().Find(obj => obj.CodeRubrique.Code == oTmpActivity.Code);
+                        oCurrentLigneSaisie = saisieActivite2?.ToList().Find(obj => obj.CodeRubrique.Code == oTmpActivity.Code);
                         if (oCurrentLigneSaisie != null && oLigneActivite != null)
                         {
                             oLigneActivite.ValeurNuit = oCurrentLigneSaisie.Valeur;

@@ -16,10 +16,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         #region Members
         private ObservableCollection<WebRubrique> _listRubric = new ObservableCollection<WebRubrique>();
         /// <summary>
-        /// Starts as an empty instance rather than null, so the null check in OnValidate passes
-        /// until the selection is set to null.
+        /// Starts as null, so OnValidate refuses until a heading is tapped.
         /// </summary>
-        private WebRubrique _selectedRubrique = new WebRubrique();
+        private WebRubrique _selectedRubrique;
         private double _valueRubrique;
         private string _selectedRubriqueCode = "";
         public Command<object> RubriqueTappedCommand { get; }

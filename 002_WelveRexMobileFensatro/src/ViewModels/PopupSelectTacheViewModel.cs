@@ -130,15 +130,17 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 			WebTache tache = node.Content as WebTache;
 
 			await GetListeTacheChildren(tache);
+			// Kept for this node: another node expanded meanwhile replaces ListeTacheChildren.
+			var children = ListeTacheChildren;
 
 
 				// Node changes are made on the main thread because the await may resume elsewhere.
 				Device.BeginInvokeOnMainThread(() =>
 				{
-					node.PopulateChildNodes(ListeTacheChildren);
+					node.PopulateChildNodes(children);
 					// A node with no children returned is not expanded, but HasChildNodes is still
 					// set so loading is not retried.
-					if (ListeTacheChildren.Count() > 0)
+					if (children.Count() > 0)
 					{
 						node.IsExpanded = true;
 					}

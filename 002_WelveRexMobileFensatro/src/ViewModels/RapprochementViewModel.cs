@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Newtonsoft.Json;
 using Rg.Plugins.Popup.Contracts;
 using Syncfusion.TreeView.Engine;
 using WelveRex.Mobile.Fensatro.Dto;
@@ -271,8 +272,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             else
             {
                 node.ShowExpanderAnimation = true;
-                // The full document is fetched on the main thread without being awaited, so the
-                // animation flag is cleared below before the lines arrive.
+                // The full document is fetched on the main thread without being awaited; the
+                // animation flag is cleared once the lines have arrived.
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     BonLivraisonDto bonFull = await GetFullBon(bonLivraison.Code);
@@ -285,8 +286,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         if (node.ChildNodes.Count > 0)
                             node.IsExpanded = true;
                     }
+                    node.ShowExpanderAnimation = false;
                 });
-                node.ShowExpanderAnimation = false;
             }
         }
 
@@ -371,14 +372,16 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // The tree can check document nodes as well as line nodes, so only LigneBLDto items
             // become lines of the new document.
             List<LigneBLDto> lignesDuBonCommande = CheckedItems.Where(x => x is LigneBLDto).ToList().Cast<LigneBLDto>().ToList();
-            foreach (LigneBLDto ligne in lignesDuBonCommande)
+            foreach (LigneBLDto ligneSource in lignesDuBonCommande)
             {
+                // The new document gets a copy, so the line shown in the tree stays as it is when
+                // the creation is cancelled and opened again.
+                LigneBLDto ligne = JsonConvert.DeserializeObject<LigneBLDto>(JsonConvert.SerializeObject(ligneSource));
                 // Links the new line back to the source line it matches, using the source line's
                 // Guid.
                 ligne.GuidLigneARapprocher = ligne.Guid;
                 // Turns the line into the not-yet-matched remainder, e.g. Quantite 10 with
-                // QuantiteRapprochee 4 gives 6. This mutates the DTO shown in the tree, so the
-                // same line edited again would be reduced twice unless the list is reloaded.
+                // QuantiteRapprochee 4 gives 6.
                 ligne.Quantite -= ligne.QuantiteRapprochee;
                 ligne.InfosDivers = "Ligne de rapprochement mobilité";
                 deliveryOrder.LignesDetail.Add(ligne);

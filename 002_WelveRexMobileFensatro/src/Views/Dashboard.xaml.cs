@@ -57,10 +57,10 @@ namespace WelveRex.Mobile.Fensatro.Views
 
             searchTerm = searchTerm.ToLowerInvariant();
 
-            var filteredChantiers = viewModel.SourceWorksites.Where(value => value.Code.ToLowerInvariant().Contains(searchTerm) || value.Description.ToLowerInvariant().Contains(searchTerm))
+            var filteredChantiers = viewModel.SourceWorksites.Where(value => value.Code?.ToLowerInvariant().Contains(searchTerm) == true || value.Description?.ToLowerInvariant().Contains(searchTerm) == true)
                 .ToList();
-            // A blank or whitespace term restores every worksite, even one whose Code or
-            // Description is null and would otherwise throw in the filter.
+            // A blank or whitespace term restores every worksite, even one whose Code and
+            // Description are null and so match nothing in the filter.
             if (string.IsNullOrWhiteSpace(searchTerm))
                 filteredChantiers = viewModel.SourceWorksites.ToList();
 

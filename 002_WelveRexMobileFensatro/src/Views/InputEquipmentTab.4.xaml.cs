@@ -420,7 +420,7 @@ namespace WelveRex.Mobile.Fensatro.Views
 
         private async void OnActivityTimesVuValueChanged(object sender, EventArgs e)
         {
-            if (this.ActivityTypeConnector is WebLigneSaisieMateriel materiel && !String.IsNullOrWhiteSpace(materiel.Jours[this.Weekday].MaterielVu))
+            if (this.ActivityTypeConnector is WebLigneSaisieMateriel materiel && !String.IsNullOrWhiteSpace(materiel.Jours[this.Weekday]?.MaterielVu))
             {
                 try
                 {
@@ -601,7 +601,7 @@ namespace WelveRex.Mobile.Fensatro.Views
 
         private async void OnActivityTimesDepotValueChanged(object sender, EventArgs e)
         {
-            if (this.ActivityTypeConnector is WebLigneSaisieMateriel materiel && !String.IsNullOrWhiteSpace(materiel.Jours[this.Weekday].MaterielDep))
+            if (this.ActivityTypeConnector is WebLigneSaisieMateriel materiel && !String.IsNullOrWhiteSpace(materiel.Jours[this.Weekday]?.MaterielDep))
             {
                 if (this.BindingContext is IHasLoadingViewModel loadingVm)
                 {
@@ -621,7 +621,7 @@ namespace WelveRex.Mobile.Fensatro.Views
         private async void OnActivityTimesDepotToggled(object sender, EventArgs e)
         {
             // A deposit time of "00:00" counts as unset, as with seen and return.
-            if (this.ActivityTypeConnector is WebLigneSaisieMateriel materiel && !String.IsNullOrWhiteSpace(materiel.Jours[this.Weekday].MaterielDep) && materiel.Jours[this.Weekday]?.MaterielDep != "00:00")
+            if (this.ActivityTypeConnector is WebLigneSaisieMateriel materiel && !String.IsNullOrWhiteSpace(materiel.Jours[this.Weekday]?.MaterielDep) && materiel.Jours[this.Weekday]?.MaterielDep != "00:00")
             {
                 if (this.BindingContext is IHasLoadingViewModel loadingVm)
                 {

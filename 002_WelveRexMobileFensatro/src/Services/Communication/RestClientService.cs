@@ -50,7 +50,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
                 RestRequest restRequest = new RestRequest(uri, Method.POST);
                 
                 restRequest.AddQueryParameter("userName", user);
-                restRequest.AddQueryParameter("password", password);
+                restRequest.AddJsonBody(new { password });
                 restRequest.AddQueryParameter("codeDossier", codeDossier);
                 
                 var authResponse = await ExecuteRequest<AuthResponse>(restRequest);

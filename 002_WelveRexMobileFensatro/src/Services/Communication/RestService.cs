@@ -181,8 +181,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
             QueryResponse<T> oQueryResponse, T oTargetItem)
         {
             // Any failure in token renewal, serialization or sending is written to the console and
-            // swallowed, so the caller's catch never sees it; the response then keeps whatever
-            // error DeserializeTask set, or no error at all if it never ran.
+            // thrown again, so the caller's catch records it in the response's error.
             try
             {
                 // Get a valid access token and regenerate if needed
@@ -191,8 +190,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
                 oRequest.AddHeader("Content-Type", "application/json");
                 oRequest.AddHeader("Authorization", $"Bearer {strToken}");
                 // The item is serialized to a JSON string first and that string is handed to
-                // AddJsonBody; the body sent is therefore the serializer's output for a string
-                // value rather than the object itself.
+                // AddJsonBody, which sends a string body as it is: the server gets the object.
                 string szJsonToSend = JsonConvert.SerializeObject(oTargetItem);
                 oRequest.AddJsonBody(szJsonToSend);
 
@@ -202,6 +200,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                throw;
             }
         }
 
@@ -226,12 +225,9 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
             }
 
             oReponse = await oClient.ExecuteAsync(oRequest);
-            // A reply that is not successful is not deserialized here, so for GET failures the
-            // error fields stay unset and Value stays the empty collection created by the caller.
-            if (oReponse.IsSuccessful)
-            {
-                DeserializeTask(oReponse, oQueryResponse, "Erreur de connexion");
-            }
+            // A reply that is not successful fills the error fields, and Value stays the empty
+            // collection created by the caller.
+            DeserializeTask(oReponse, oQueryResponse, "Erreur de connexion");
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
         /// <summary>
         /// Propriété du paramètre de la commande de rafraichissement
         /// </summary>
-        public static readonly BindableProperty RefreshCommandParameterProperty = BindableProperty.Create("RefreshCommand", typeof(object), typeof(ListWithSearchBar), null, BindingMode.OneWay, null, RefreshCommandParamChanged);
+        public static readonly BindableProperty RefreshCommandParameterProperty = BindableProperty.Create(nameof(RefreshCommandParameter), typeof(object), typeof(ListWithSearchBar), null, BindingMode.OneWay, null, RefreshCommandParamChanged);
         /// <summary>
         /// Propriété représentant le binding vers le template à utiliser pour l'item
         /// </summary>
@@ -125,20 +125,20 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
         private bool Filtering(object obj)
         {
             // A null or empty search text keeps every item, which is how clearing the bar shows
-            // the whole list again.
-            if (!string.IsNullOrEmpty(searchBar?.Text))
+            // the whole list again; so does a list with no SearchFilter, which has nothing to
+            // search in.
+            if (!string.IsNullOrEmpty(searchBar?.Text) && SearchFilter != null)
             {
 
-                // The search text is non-empty here, so SearchFilter must hold at least one
-                // property name. An item is kept as soon as one listed property matches. For
+                // An item is kept as soon as one listed property matches. For
                 // example, with "Name, City", an item whose City contains the text passes even if
                 // its Name does not.
                 foreach (var item in SearchFilter.Split(','))
                 {
                     // Each comma-separated name is trimmed and looked up as a public property on
-                    // the item's runtime type, so every listed name has to exist on every item
-                    // type in the list. A property whose value is null simply does not match.
-                    var propertyValue = obj.GetType().GetProperty(item.Trim()).GetValue(obj, null)?.ToString();
+                    // the item's runtime type. A property that the type lacks, or whose value is
+                    // null, simply does not match.
+                    var propertyValue = obj.GetType().GetProperty(item.Trim())?.GetValue(obj, null)?.ToString();
 
                     // Both sides are lowered with the current culture, which makes this a
                     // case-insensitive substring test: "ly" matches "Lyon".
@@ -310,7 +310,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
         {
             // The value is forwarded as text. The property default is the French "nothing to
             // display" message.
-            GetThis(bindable).simpleList.EmptyListText = newValue.ToString();
+            GetThis(bindable).simpleList.EmptyListText = newValue?.ToString();
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using Syncfusion.ListView.XForms;
 using Syncfusion.SfPullToRefresh.XForms;
 using System;
 using System.Collections;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using Xamarin.Forms;
@@ -57,6 +58,11 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
         static void ItemSourceChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var current = GetThis(bindable);
+            // Items added to or removed from the collection later show or hide the list too.
+            if (oldValue is INotifyCollectionChanged oldItems)
+                oldItems.CollectionChanged -= current.OnItemsChanged;
+            if (newValue is INotifyCollectionChanged newItems)
+                newItems.CollectionChanged += current.OnItemsChanged;
             current.listView.ItemsSource = newValue as IEnumerable;
         }
 
@@ -97,7 +103,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
         static void EmptyListTextChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var current = GetThis(bindable);
-            current.EmptyText.Text = newValue.ToString();
+            current.EmptyText.Text = newValue?.ToString();
         }
 
         /// <summary>
@@ -144,6 +150,9 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
             // Clearing first keeps a single grouping level, so each change of GroupUsing replaces
             // the previous grouping instead of nesting a new one under it.
             current.listView.DataSource.GroupDescriptors.Clear();
+            // A null GroupUsing takes the grouping away.
+            if (newValue == null)
+                return;
             current.listView.DataSource.GroupDescriptors.Add(new GroupDescriptor()
             {
                 PropertyName = (string)current.GetValue(GroupUsingProperty),
@@ -152,9 +161,9 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
                     // The group key is the upper-cased first character of the named property's
                     // value, e.g. "martin" gives 'M'. The property is looked up on each item's
                     // runtime type, and GroupUsing is read at call time rather than captured. A
-                    // null value gives a null key.
+                    // null value gives a null key, an empty one the key '\0'.
                     return (obj1.GetType().GetProperty((string)current.GetValue(GroupUsingProperty)).GetValue(obj1, null))
-                                            ?.ToString().ToUpper()[0];
+                                            ?.ToString().ToUpper().FirstOrDefault();
                 }
             });
         }
@@ -173,10 +182,12 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
             SelectionChanged?.Invoke(sender, e);
         }
 
+        void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e) => OnListViewChanged(listView, new PropertyChangedEventArgs("ItemsSource"));
+
         void OnListViewChanged(object sender, PropertyChangedEventArgs e)
         {
-            // This runs only when ItemsSource itself is replaced. Items added to or removed from
-            // the same collection afterwards do not re-run the visibility check.
+            // This runs when ItemsSource itself is replaced, and through OnItemsChanged when items
+            // are added to or removed from it.
             if (e.PropertyName == "ItemsSource")
             {
                 // isListEmpty is true only when the source yields at least one item, so it decides

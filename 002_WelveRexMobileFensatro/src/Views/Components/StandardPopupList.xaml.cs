@@ -18,13 +18,9 @@ namespace WelveRex.Mobile.Fensatro.Views.Components {
         /// </summary>
         public static readonly BindableProperty PopupNameProperty =
             BindableProperty.Create(nameof(PopupName), typeof(string), typeof(StandardPopupList), default(string), defaultBindingMode: BindingMode.TwoWay, propertyChanged: PopupNameChanged);
-        /// <summary>
-        /// No propertyChanged callback is registered here, so the value reaches listSearchBox only
-        /// through the SearchFilter setter.
-        /// </summary>
         public static readonly BindableProperty SearchFilterParameter =
             BindableProperty.Create(nameof(SearchFilter), typeof(string), typeof(StandardPopupList), default(string),
-                defaultBindingMode: BindingMode.TwoWay);
+                defaultBindingMode: BindingMode.TwoWay, propertyChanged: SearchFilterChanged);
         public static readonly BindableProperty SearchBarVisibleProperty =
             BindableProperty.Create(nameof(SearchBarVisible), typeof(bool), typeof(StandardPopupList), default(bool),
                 defaultBindingMode: BindingMode.TwoWay, propertyChanged: SearchBarVisibleChanged);
@@ -33,7 +29,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components {
         public static readonly BindableProperty RefreshCommandProperty =
             BindableProperty.Create(nameof(RefreshCommand), typeof(System.Windows.Input.ICommand), typeof(StandardPopupList), default(System.Windows.Input.ICommand), defaultBindingMode: BindingMode.TwoWay, propertyChanged: RefreshCommandChanged);
         public static readonly BindableProperty RefreshCommandParameterProperty =
-            BindableProperty.Create(nameof(RefreshCommand), typeof(object), typeof(StandardPopupList),
+            BindableProperty.Create(nameof(RefreshCommandParameter), typeof(object), typeof(StandardPopupList),
                 defaultBindingMode: BindingMode.TwoWay, propertyChanged: RefreshCommandParamChanged);
         public static readonly BindableProperty HeaderTemplateProperty =
             BindableProperty.Create(nameof(HeaderTemplate), typeof(DataTemplate), typeof(StandardPopupList),
@@ -81,11 +77,13 @@ namespace WelveRex.Mobile.Fensatro.Views.Components {
             {
                 if (string.Equals(SearchFilter, value, StringComparison.Ordinal)) return;
                 SetValue(SearchFilterParameter, value);
-                // This is the only path that pushes the filter to the inner list, because the
-                // property has no change callback.
                 listSearchBox.SearchFilter = value;
                 OnPropertyChanged(nameof(SearchFilter));
             }
+        }
+        private static void SearchFilterChanged(BindableObject bindable, object oldValue, object newValue)
+        {
+            GetThis(bindable).listSearchBox.SearchFilter = (string)newValue;
         }
         public bool SearchBarVisible
         {
@@ -205,7 +203,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components {
 
         private static void EmptyListTextChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            GetThis(bindable).listSearchBox.EmptyListText = newValue.ToString();
+            GetThis(bindable).listSearchBox.EmptyListText = newValue?.ToString();
         }
         public string GroupUsing {
             get {
