@@ -15,7 +15,7 @@ namespace Syncfusion.Android.TreeView
     [global::Android.Runtime.Preserve(AllMembers = true)]
     public class TreeViewItemInfoBase : IDisposable
     {
-        private bool isSelecteditem;
+        private bool isSelectedItem;
 
         /// <summary>
         /// -1 marks an unassigned index, so the first real index always refreshes the accessibility
@@ -28,13 +28,13 @@ namespace Syncfusion.Android.TreeView
         /// </summary>
         public bool IsSelectedItem
         {
-            get { return isSelecteditem; }
+            get { return isSelectedItem; }
             internal set
             {
                 // Skips redundant redraws; the new state is also copied onto Node.IsSelected.
-                if (value == this.isSelecteditem)
+                if (value == this.isSelectedItem)
                     return;
-                this.Node.IsSelected = this.isSelecteditem = value;
+                this.Node.IsSelected = this.isSelectedItem = value;
 
                 this.InvalidateSelectedItemView();
             }
@@ -113,8 +113,8 @@ namespace Syncfusion.Android.TreeView
                 return height;
             }
             var treeView = this.TreeView;
-            double expanderwidth = (Node.Level * treeView.Indentation) + treeView.ExpanderWidth;
-            System.Drawing.Size items = treeView.TreeNodeContainer.TreeViewSize;
+            double reservedWidth = (Node.Level * treeView.Indentation) + treeView.ExpanderWidth;
+            System.Drawing.Size treeViewSize = treeView.TreeNodeContainer.TreeViewSize;
             var layout = this.TreeNodeView.ContentView.GetChildAt(0);
             // A spec of 0 means an unspecified size in both directions.
             TreeNodeView.Measure(0, 0);
@@ -122,7 +122,7 @@ namespace Syncfusion.Android.TreeView
             // and its height is left open so it reports its full content height. For example,
             // Level 2 with Indentation 40 and ExpanderWidth 40 reserves 120, so a width of 1080
             // leaves at most 960.
-            layout.Measure(View.MeasureSpec.MakeMeasureSpec((int)(items.Width - expanderwidth), MeasureSpecMode.AtMost), View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
+            layout.Measure(View.MeasureSpec.MakeMeasureSpec((int)(treeViewSize.Width - reservedWidth), MeasureSpecMode.AtMost), View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
             height = layout.MeasuredHeight;
             return height;
         }
