@@ -56,20 +56,16 @@ namespace WelveRex.Mobile.Fensatro.Dto
             }
         }
 
-        /// <summary>
-        /// The setter notifies under a name spelled differently from the backing field ("BL" in
-        /// upper case). Bindings must use the property name.
-        /// </summary>
-        private bool _preferencePrixUBloqueSurLigneBlRapprochee;
+        private bool _preferencePrixUBloqueSurLigneBLRapprochee;
         public bool PreferencePrixUBloqueSurLigneBLRapprochee
         {
-            get => _preferencePrixUBloqueSurLigneBlRapprochee;
+            get => _preferencePrixUBloqueSurLigneBLRapprochee;
             set
             {
-                if (_preferencePrixUBloqueSurLigneBlRapprochee == value)
+                if (_preferencePrixUBloqueSurLigneBLRapprochee == value)
                     return;
 
-                _preferencePrixUBloqueSurLigneBlRapprochee = value;
+                _preferencePrixUBloqueSurLigneBLRapprochee = value;
                 RaisePropertyChanged("PreferencePrixUBloqueSurLigneBLRapprochee");
             }
         }

@@ -10,9 +10,6 @@ namespace WelveRex.Mobile.Fensatro.Dto
     {
         private double _prixUnitaire;
 
-        /// <summary>
-        /// The property is named PrixU but stored in _prixUnitaire.
-        /// </summary>
         public double PrixU
         {
             get => _prixUnitaire;

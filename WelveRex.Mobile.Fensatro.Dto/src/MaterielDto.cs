@@ -23,17 +23,17 @@ namespace WelveRex.Mobile.Fensatro.Dto
             }
         }
 
-        private int _natureMl;
+        private int _natureML;
 
         public int NatureML
         {
-            get =>  _natureMl;
+            get => _natureML;
             set
             {
-                if (_natureMl == value)
+                if (_natureML == value)
                     return;
 
-                _natureMl = value;
+                _natureML = value;
                 RaisePropertyChanged("NatureML");
             }
         }
