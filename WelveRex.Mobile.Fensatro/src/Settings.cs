@@ -44,6 +44,6 @@ namespace WelveRex.Mobile.Fensatro
         /// True when an address is stored and the port lies in the valid TCP range 1 to 65535; a
         /// port of 0 or 70000 fails.
         /// </summary>
-        public static bool IsAvaible => !string.IsNullOrEmpty(IpAddr) && Port >= 1 && Port <= 65535;
+        public static bool IsAvailable => !string.IsNullOrEmpty(IpAddr) && Port >= 1 && Port <= 65535;
     }
 }

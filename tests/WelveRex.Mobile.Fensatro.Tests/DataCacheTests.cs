@@ -33,7 +33,7 @@ namespace WelveRex.Mobile.Fensatro.Tests
 
             public Task<ILoginAnswer> LoginAsync(string user, string password, string codeDossier) => throw new NotSupportedException();
             public Task<QueryAnswer<bool>> Logout() => throw new NotSupportedException();
-            public Task<QueryAnswer<VersionDto>> GetVersions<VersionDto>() => throw new NotSupportedException();
+            public Task<QueryAnswer<T>> GetVersions<T>() => throw new NotSupportedException();
             public Task<QueryAnswer<T>> SendRequestWithBody<T>(string url, IParameters param, Method httpMethod) => throw new NotSupportedException();
             public Task<QueryAnswer<T>> SendRequestWithBody<T>(string url, T body, Method httpMethod) => throw new NotSupportedException();
         }

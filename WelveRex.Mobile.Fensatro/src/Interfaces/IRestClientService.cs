@@ -19,10 +19,7 @@ namespace WelveRex.Mobile.Fensatro.Interfaces
         Task<ILoginAnswer> LoginAsync(string user, string password, string codeDossier);
 #pragma warning restore CA1716 // Les identificateurs ne doivent pas correspondre à des mots-clés
         Task<QueryAnswer<bool>> Logout();
-        /// <summary>
-        /// VersionDto here is a type parameter name, not the DTO class.
-        /// </summary>
-        Task<QueryAnswer<VersionDto>> GetVersions<VersionDto>();
+        Task<QueryAnswer<T>> GetVersions<T>();
         /// <summary>
         /// The parameters are passed as name and value pairs, not as a body.
         /// </summary>

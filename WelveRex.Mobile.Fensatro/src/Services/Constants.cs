@@ -32,11 +32,7 @@ namespace WelveRex.Mobile.Fensatro.Services
 
         public static string GetUserByCode => BaseAddressAPI + "/Utilisateur/GetByCode";
 
-        /// <summary>
-        /// The member name is spelled GeUsersKeys. Callers use it as written, so renaming it breaks
-        /// them.
-        /// </summary>
-        public static string GeUsersKeys => BaseAddressAPI + "/Utilisateur/GetKeys";
+        public static string GetUsersKeys => BaseAddressAPI + "/Utilisateur/GetKeys";
 
         public static string GetDossierKeys => BaseAddressAPI + "/Dossier/GetKeys";
         public static string GetDossierByCode => BaseAddressAPI + "/Dossier/GetByCode";

@@ -102,9 +102,7 @@ namespace WelveRex.Mobile.Fensatro.Services
         {
             // The edition is fetched through DownloadDataAsync, not the JSON path, because the
             // body is a file.
-            string route = Constants.GetEditionDeliveryOrder;
-            var query = await DownloadDataAsync<byte[]>(route, param.ToDictionary());
-            return query;
+            return await DownloadDataAsync<byte[]>(Constants.GetEditionDeliveryOrder, param.ToDictionary());
         }
 
         /// <summary>
@@ -114,10 +112,8 @@ namespace WelveRex.Mobile.Fensatro.Services
         /// <returns><see cref="QueryAnswer{InfosMailEditionDto}"/> with InfosMailEditionDto</returns>
         public async Task<QueryAnswer<InfosMailEditionDto>> GetInfosMailEditionBonLivraison(BonLivraisonParameters param)
         {
-            string route = Constants.GetInfosMailEditionBonLivraison;
             // Mail details always come from the server so recipients are current.
-            var query = await GetNewDataAsync<InfosMailEditionDto>(route, param.ToDictionary(), LoadType.LoadFromServer);
-            return query;
+            return await GetNewDataAsync<InfosMailEditionDto>(Constants.GetInfosMailEditionBonLivraison, param.ToDictionary(), LoadType.LoadFromServer);
         }
     }
 }

@@ -54,8 +54,7 @@ namespace WelveRex.Mobile.Fensatro.Services
         {
             // Every parameter set is turned into a query dictionary by its own ToDictionary, so
             // adding a filter means changing that parameter type.
-            var url = Constants.GetListRessourcesByEmplacementBudget;
-            return await GetNewDataAsync<ObservableCollection<RessourceDto>>(url,
+            return await GetNewDataAsync<ObservableCollection<RessourceDto>>(Constants.GetListRessourcesByEmplacementBudget,
                 param.ToDictionary(), loadType);
         }
 

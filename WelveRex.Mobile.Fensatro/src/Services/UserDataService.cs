@@ -39,7 +39,7 @@ namespace WelveRex.Mobile.Fensatro.Services
         {
             // No filters are sent. An empty dictionary is passed rather than null, so the query
             // carries no parameters.
-            return await GetNewDataAsync<ObservableCollection<KeyDto>>(Constants.GeUsersKeys, new Dictionary<string, string>(), LoadType.LoadFromServer);
+            return await GetNewDataAsync<ObservableCollection<KeyDto>>(Constants.GetUsersKeys, new Dictionary<string, string>(), LoadType.LoadFromServer);
         }
     }
 }

@@ -266,8 +266,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         private async Task<bool> PingServer()
         {
-            // The host is pinged only when Settings.IsAvaible is true.
-            return Settings.IsAvaible && await pingService.PingHost(Settings.IpAddr, Settings.Port);
+            // The host is pinged only when Settings.IsAvailable is true.
+            return Settings.IsAvailable && await pingService.PingHost(Settings.IpAddr, Settings.Port);
         }
 
         #region popups commands

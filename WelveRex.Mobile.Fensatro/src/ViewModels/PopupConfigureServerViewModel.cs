@@ -70,7 +70,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             CurrentlyTesting = true;
             ConnectionState = LayoutState.Loading;
-            bool reached = Settings.IsAvaible && await pingService.PingHost(BaseAddr, Port);
+            bool reached = Settings.IsAvailable && await pingService.PingHost(BaseAddr, Port);
             ConnectionState = reached ? LayoutState.Success : LayoutState.Error;
             CurrentlyTesting = false;
         }

@@ -23,7 +23,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
 
         private static Guid ApiKey => Guid.Parse("00000000-0000-0000-0000-000000000000");
 
-        private static string ServiceAdress => $"https://{Settings.IpAddr}:{Settings.Port}";
+        private static string ServiceAddress => $"https://{Settings.IpAddr}:{Settings.Port}";
 
         public RestClientService(ILoggerService loggerService)
         {
@@ -33,7 +33,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
 
         private RestClient GetBasicRestClient()
         {
-            return new RestClient(ServiceAdress) { Timeout = 30000 };
+            return new RestClient(ServiceAddress) { Timeout = 30000 };
         }
 
         public async Task<ILoginAnswer> LoginAsync(string user, string password, string codeDossier)
@@ -102,9 +102,9 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
             return answer;
         }
 
-        public async Task<QueryAnswer<VersionDto>> GetVersions<VersionDto>()
+        public async Task<QueryAnswer<T>> GetVersions<T>()
         {
-            QueryAnswer<VersionDto> answer = new QueryAnswer<VersionDto>();
+            QueryAnswer<T> answer = new QueryAnswer<T>();
 
             try
             {
@@ -113,7 +113,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
 
                 restRequest?.AddHeader("Content-Type", "application/x-www-form-urlencoded");
 
-                VersionDto versionDto = await ExecuteRequest<VersionDto>(restRequest);
+                T versionDto = await ExecuteRequest<T>(restRequest);
 
                 if (versionDto != null)
                 {
@@ -271,11 +271,9 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
             return restRequest;
         }
 
-        private async Task<T> ExecuteRequest<T>(RestRequest encryptedRequest)
+        private async Task<T> ExecuteRequest<T>(RestRequest restRequest)
         {
-            var type = typeof(T);
-
-            IRestResponse response = await restClient.ExecuteAsync(encryptedRequest);
+            IRestResponse response = await restClient.ExecuteAsync(restRequest);
 
             if (response.ResponseStatus == RestSharp.ResponseStatus.TimedOut)
                 throw new TimeoutException("Le serveur à mis trop de temps à répondre.");
@@ -285,7 +283,7 @@ namespace WelveRex.Mobile.Fensatro.Services.Communication
                 if (response.ContentType == "application/pdf")
                     return (T)Convert.ChangeType(response.RawBytes, typeof(T));
                 
-                return (type != typeof(AuthResponse)
+                return (typeof(T) != typeof(AuthResponse)
                     ? (await DeserializeTask<T>(response.Decrypt()))
                     : (await DeserializeTask<T>(response)));
             }

@@ -74,7 +74,7 @@ namespace WelveRex.Mobile.Fensatro.Services.UserRights
 
         public bool GetEtatCanBeValidated(BonLivraisonDto bl, IUtilisateurDto utilisateur) => utilisateur.ModificationCSaisieDepense is 1;
 
-        public void SetCanBeDeleted(IBonLivraisonDto bl, IUtilisateurDto utiliseur) => bl.CanBeDeleted = Delete(utiliseur);
+        public void SetCanBeDeleted(IBonLivraisonDto bl, IUtilisateurDto utilisateur) => bl.CanBeDeleted = Delete(utilisateur);
 
         public bool GetCanFilterBC() => ReadConnected();
         public bool GetCanFilterBL() => ReadConnected();

@@ -94,7 +94,7 @@ namespace WelveRex.Mobile.Fensatro.Services.UserRights.Interfaces
         /// </summary>
         bool GetEtatCanBeValidated(BonLivraisonDto bl, IUtilisateurDto utilisateur);
 
-        void SetCanBeDeleted(IBonLivraisonDto bl, IUtilisateurDto utiliseur);
+        void SetCanBeDeleted(IBonLivraisonDto bl, IUtilisateurDto utilisateur);
 
         /// <summary>
         /// The filter checks take no user argument.
