@@ -22,13 +22,13 @@ namespace WelveRex.Mobile.Fensatro.Behavior
         {
             if (this.ListView.DataSource != null)
             {
-                this.ListView.DataSource.Filter = FilterRubric;
+                this.ListView.DataSource.Filter = FilterActivity;
                 this.ListView.DataSource.RefreshFilter();
             }
             this.ListView.RefreshView();
         }
 
-        private bool FilterRubric(object obj)
+        private bool FilterActivity(object obj)
         {
             if (SearchBar == null || SearchBar.Text == null || !(obj is LigneActiviteViewModel))
                 return true;

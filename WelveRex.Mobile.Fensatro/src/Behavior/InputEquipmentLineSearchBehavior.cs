@@ -1,25 +1,41 @@
-using WelveRex.Mobile.Fensatro.ViewModels;
-using WelveRex.Mobile.Fensatro.ViewModels.Components;
-using Xamarin.Essentials;
+using System;
+using Syncfusion.ListView.XForms;
+using WelveRex.Mobile.Fensatro.Models;
 using Xamarin.Forms;
 
 namespace WelveRex.Mobile.Fensatro.Behavior
 {
-    public partial class InputEquipmentLineSearchBehavior : Xamarin.Forms.Behavior<ContentView>
+    public class InputEquipmentLineSearchBehavior : Behavior<ContentView>
     {
-        private Label nameLabel;
-        private InputEquipmentViewModel viewModel;
+        private SfListView ListView;
+        private SearchBar SearchBar;
 
         protected override void OnAttachedTo(ContentView bindable)
         {
-            // The parent may not be set yet when attaching, so the view model can be null here.
-            viewModel = bindable.Parent?.BindingContext as InputEquipmentViewModel;
-
-            // The handler is subscribed here and not removed in the shown code.
-            bindable.BindingContextChanged += OnBindingContextChanged;
+            ListView = bindable.FindByName<SfListView>("lvListInputEquipmentLine");
+            SearchBar = bindable.FindByName<SearchBar>("txtInputEquipmentLineFilter");
+            SearchBar.TextChanged += SearchBar_TextChanged;
             base.OnAttachedTo(bindable);
         }
 
-    }
+        void SearchBar_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (this.ListView.DataSource != null)
+            {
+                this.ListView.DataSource.Filter = FilterInputEquipmentLine;
+                this.ListView.DataSource.RefreshFilter();
+            }
+            this.ListView.RefreshView();
+        }
 
+        private bool FilterInputEquipmentLine(object obj)
+        {
+            if (SearchBar == null || SearchBar.Text == null)
+                return true;
+
+            WebLigneSaisieMateriel ligneEquipement = obj as WebLigneSaisieMateriel;
+
+            return ligneEquipement.Description.ToLower().Contains(SearchBar.Text.ToLower());
+        }
+    }
 }

@@ -33,9 +33,9 @@ namespace WelveRex.Mobile.Fensatro.Behavior
             if (SearchBar == null || SearchBar.Text == null)
                 return true;
             
-            WebLigneSaisieSalarie ligneEquipement = obj as WebLigneSaisieSalarie;
+            WebLigneSaisieSalarie ligneSalarie = obj as WebLigneSaisieSalarie;
 
-            return ligneEquipement.Description.ToLower().Contains(SearchBar.Text.ToLower());
+            return ligneSalarie.Description.ToLower().Contains(SearchBar.Text.ToLower());
         }
     }
 }

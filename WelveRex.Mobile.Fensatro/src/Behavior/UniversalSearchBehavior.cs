@@ -30,13 +30,13 @@ namespace WelveRex.Mobile.Fensatro.Behavior
             {
                 // The filter is reassigned on every keystroke; RefreshFilter re-evaluates it
                 // against the current search text.
-                ListView.DataSource.Filter = FilterSupplier;
+                ListView.DataSource.Filter = FilterItem;
                 ListView.DataSource.RefreshFilter();
                 ListView.RefreshView();
             }
         }
 
-        private bool FilterSupplier(object obj)
+        private bool FilterItem(object obj)
         {
             // Null text keeps every entry, so an empty or cleared box shows the full list.
             if (SearchBar == null || SearchBar.Text == null)
