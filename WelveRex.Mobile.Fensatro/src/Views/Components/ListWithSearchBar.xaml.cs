@@ -133,12 +133,12 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
                 // An item is kept as soon as one listed property matches. For
                 // example, with "Name, City", an item whose City contains the text passes even if
                 // its Name does not.
-                foreach (var item in SearchFilter.Split(','))
+                foreach (var propertyName in SearchFilter.Split(','))
                 {
                     // Each comma-separated name is trimmed and looked up as a public property on
                     // the item's runtime type. A property that the type lacks, or whose value is
                     // null, simply does not match.
-                    var propertyValue = obj.GetType().GetProperty(item.Trim())?.GetValue(obj, null)?.ToString();
+                    var propertyValue = obj.GetType().GetProperty(propertyName.Trim())?.GetValue(obj, null)?.ToString();
 
                     // Both sides are lowered with the current culture, which makes this a
                     // case-insensitive substring test: "ly" matches "Lyon".

@@ -23,7 +23,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
 
         public RubriqueTemplate()
         {
-            Content = ((ViewCell)LoadDataTemplate()).View;
+            Content = CreateViewCell().View;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
         /// in the fixed 100-unit column, of which only the one matching Rubrique.Type is meant
         /// to be visible.
         /// </summary>
-        private object LoadDataTemplate()
+        private ViewCell CreateViewCell()
         {
             var grid = new Grid();
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
@@ -111,8 +111,6 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
             };
             Grid.SetColumn(inputLayout, 1);
             Grid.SetRow(inputLayout, 0);
-            // If the converter is not found, FindConverter returns null and the binding gets
-            // no converter.
             inputLayout.SetBinding(VisualElement.IsVisibleProperty, new Binding("Rubrique.Type", converter: new RubriqueTypeToBooleanConverter(), converterParameter: rubriqueType));
             return inputLayout;
         }

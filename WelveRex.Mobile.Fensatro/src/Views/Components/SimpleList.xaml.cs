@@ -156,13 +156,13 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
             current.listView.DataSource.GroupDescriptors.Add(new GroupDescriptor()
             {
                 PropertyName = (string)current.GetValue(GroupUsingProperty),
-                KeySelector = (obj1) =>
+                KeySelector = (item) =>
                 {
                     // The group key is the upper-cased first character of the named property's
                     // value, e.g. "martin" gives 'M'. The property is looked up on each item's
                     // runtime type, and GroupUsing is read at call time rather than captured. A
                     // null value gives a null key, an empty one the key '\0'.
-                    return (obj1.GetType().GetProperty((string)current.GetValue(GroupUsingProperty)).GetValue(obj1, null))
+                    return (item.GetType().GetProperty((string)current.GetValue(GroupUsingProperty)).GetValue(item, null))
                                             ?.ToString().ToUpper().FirstOrDefault();
                 }
             });
@@ -190,12 +190,10 @@ namespace WelveRex.Mobile.Fensatro.Views.Components
             // are added to or removed from it.
             if (e.PropertyName == "ItemsSource")
             {
-                // isListEmpty is true only when the source yields at least one item, so it decides
-                // that the list shows. A null source compares as false, which hides the list and
-                // shows the empty text.
-                var isListEmpty = (listView.ItemsSource as IEnumerable)?.OfType<object>().ToList().Count > 0;
-                listView.IsVisible = isListEmpty;
-                EmptyText.IsVisible = !isListEmpty;
+                // A null source compares as false, which hides the list and shows the empty text.
+                var hasItems = (listView.ItemsSource as IEnumerable)?.OfType<object>().ToList().Count > 0;
+                listView.IsVisible = hasItems;
+                EmptyText.IsVisible = !hasItems;
             }
         }
     }

@@ -21,11 +21,11 @@ namespace WelveRex.Mobile.Fensatro.Views.Template.TreeListTache
         /// </summary>
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            var viewModel = (item as TreeViewNode)?.Content as Interfaces.IWebTache;
-            if (item == null || viewModel == null)
+            var tache = (item as TreeViewNode)?.Content as Interfaces.IWebTache;
+            if (item == null || tache == null)
                 return null;
 
-            return viewModel.Classe switch
+            return tache.Classe switch
             {
                 "Ouvrage" => _templateOuvrage,
                 "Titre" => _templateTitre,
