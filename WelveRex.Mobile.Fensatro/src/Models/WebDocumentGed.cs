@@ -54,16 +54,16 @@ namespace WelveRex.Mobile.Fensatro.Models
         /// <summary>
         /// Starts at today's local date with the time at midnight, not at the current time.
         /// </summary>
-        private System.DateTime _dateDernierModification = DateTime.Today;
+        private System.DateTime _dateDerniereModification = DateTime.Today;
         public System.DateTime DateDerniereModification
         {
-            get => _dateDernierModification;
+            get => _dateDerniereModification;
             set
             {
                 // Equals compares ticks only, so values that differ just in Kind count as equal
                 // and are not assigned.
-                if (_dateDernierModification.Equals(value)) return;
-                SetProperty(ref _dateDernierModification, value);
+                if (_dateDerniereModification.Equals(value)) return;
+                SetProperty(ref _dateDerniereModification, value);
             }
         }
 
