@@ -215,7 +215,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         /// Returns false when the line is not in the order. The total is re-announced in either
         /// case.
         /// </summary>
-        public bool DeleteLineAsync(LigneBLDto line)
+        public bool DeleteLine(LigneBLDto line)
         {
             var result = this.DeliveryOrder.LignesDetail.Remove(line);
 
@@ -266,9 +266,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         private List<string> GetListeTypeBon()
         {
             List<string> result = new List<string>();
-            List<string> ldics = OutilBonLivraison.DicTypeValueDeliveryOrder.Keys.ToList();
-
-            foreach (var itemDic in ldics)
+            foreach (var itemDic in OutilBonLivraison.DicTypeValueDeliveryOrder.Keys.ToList())
             {
                 if (itemDic == "Bon de livraison" &&
                    this.saisieDepenseUserRightsService.CanCreateBL(GlobaleContext.UserConnected))
@@ -439,10 +437,10 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             if (targetLine != null)
             {
-                var popuFamille = new PopupListFamille();
-                await PopupNavigation.Instance.PushAsync(popuFamille);
+                var popupFamille = new PopupListFamille();
+                await PopupNavigation.Instance.PushAsync(popupFamille);
 
-                if (await popuFamille?.PageClosedTask is KeyDto result &&
+                if (await popupFamille?.PageClosedTask is KeyDto result &&
                     result.Code != targetLine.ClefFamille)
                 {
                     targetLine.ClefFamille = result.Code;
@@ -528,7 +526,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 // A new order is always editable; an existing one keeps the user's rights on it.
                 if (string.IsNullOrEmpty(this.DeliveryOrder.Code))
-                    ((ObjectDto)this.DeliveryOrder).CanBeUpdated = true;
+                    this.DeliveryOrder.CanBeUpdated = true;
                 popupViewModel.DeliveryOrder = this.DeliveryOrder;
                 popupViewModel.Line = ligne;
             }
@@ -550,7 +548,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         public void RecalculTotalFRF()
         {
             this.DeliveryOrder.TotalFRF = 0;
-            foreach (LigneBLDto line in this.DeliveryOrder.LignesDetail.Cast<LigneBLDto>())
+            foreach (LigneBLDto line in this.DeliveryOrder.LignesDetail)
             {
                 this.DeliveryOrder.TotalFRF += line.MontantTotal;
             }

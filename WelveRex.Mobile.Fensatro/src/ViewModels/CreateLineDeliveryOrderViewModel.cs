@@ -71,7 +71,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         public async Task SelectResource()
         {
-            var isDepot = true;
+            var canOpenPopup = true;
             AwaitableRgPopup popup;
             // Delivery note types 2, 3 and 4 take resources from a depot, and the depot code is
             // the note's supplier code. Any other type browses the catalogue.
@@ -86,7 +86,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     // the user gets an alert instead.
                     if(string.IsNullOrEmpty(DeliveryOrder.CodeFournisseur))
                     {
-                        isDepot = false;
+                        canOpenPopup = false;
                     }
                     else
                     {
@@ -115,9 +115,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 }
             }           
 
-            // isDepot stays true on the catalogue path, so only a stock note without a supplier
+            // canOpenPopup stays true on the catalogue path, so only a stock note without a supplier
             // code reaches the alert.
-            if(isDepot)
+            if(canOpenPopup)
             { 
                 await popupNavigation.PushAsync(popup);
 
@@ -145,10 +145,10 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         public async Task SelectFamily()
         {
-            var popuFamille = new PopupListFamille();
-            await popupNavigation.PushAsync(popuFamille);
+            var popupFamille = new PopupListFamille();
+            await popupNavigation.PushAsync(popupFamille);
 
-            var result = await popuFamille?.PageClosedTask as KeyDto;
+            var result = await popupFamille?.PageClosedTask as KeyDto;
 
             // Re-picking the current family assigns nothing.
             if (result != null && result.Code != Line.ClefFamille)

@@ -118,9 +118,9 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             try
             {
-                FileBase strFile = new ReadOnlyFile(strFullPath);
+                FileBase file = new ReadOnlyFile(strFullPath);
 
-                await Launcher.OpenAsync(new OpenFileRequest("Document", strFile));
+                await Launcher.OpenAsync(new OpenFileRequest("Document", file));
             }
             catch (Exception exp)
             {
@@ -208,11 +208,11 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // Integer division runs before the conversion, so the size is truncated to whole
             // megabytes (decimal, 1 MB = 1,000,000 bytes). A file of 16,999,999 bytes gives 16 and
             // is refused, while 15,999,999 bytes gives 15 and is accepted.
-            double decLongueurToDouble = Convert.ToDouble((oLongueur / 1000000));
+            double sizeInMegabytes = oLongueur / 1000000;
 
             // Only files under 16 whole megabytes reach the server; larger ones only show an alert
             // and nothing is sent.
-            if (decLongueurToDouble < 16)
+            if (sizeInMegabytes < 16)
             {
                 BinaryReader oBinaryReader = new BinaryReader(new FileStream(oFile.FullName, FileMode.Open, FileAccess.Read));
                 // The cast to int fits every accepted file, since the limit keeps the length well

@@ -504,7 +504,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     for (int oEquipmentCounter = 0; oEquipmentCounter < iMaterielsCount; oEquipmentCounter++)
                     {
                         MessageBusy = $"Ajout de l'équipement {oEquipmentCounter + 1}/{iMaterielsCount}";
-                        MaterielDto mat = oMateriels[oEquipmentCounter] as MaterielDto;
+                        MaterielDto mat = oMateriels[oEquipmentCounter];
                         if (mat == null) continue;
                         // The new line is attached to the Monday of the current week, matching how
                         // the list is loaded.
@@ -528,8 +528,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             List<string> asListEquipmentCodes = new List<string>();
             // Each selected key is cast to KeyDto. An item of any other type throws
             // InvalidCastException.
-            foreach (KeyDto loop in oIListSelectedEquipment)
-                asListEquipmentCodes.Add(loop.Code);
+            foreach (KeyDto key in oIListSelectedEquipment)
+                asListEquipmentCodes.Add(key.Code);
             return asListEquipmentCodes;
         }
         [BaseViewModel.LoadingIndicator("Ouverture de la saisie des heures...")]
@@ -544,7 +544,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // An index of -1 means no day was chosen, and no popup is opened.
                 if (oSaisieMateriel != null && iJourIndex != -1)
                 {
-                    PopupEquipmentHour = new PopupInputHour(1, iJourIndex, -1, oSaisieMateriel);
+                    PopupEquipmentHour = new PopupInputHour((short)PointageLineType.LINE_TYPE_EQUIPMENT, iJourIndex, -1, oSaisieMateriel);
                     // The title is set only when the popup's binding context is the expected view
                     // model.
                     if (PopupEquipmentHour.BindingContext is PopupInputHourViewModel vm) vm.Title = "Saisie temps matériel";
@@ -618,18 +618,18 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // Every day of the line takes a copy of the chosen day's entry; indexes 5 and 6 keep
                 // their own values, and the week's total at index 7 is summed from the days.
                 WebJour oJourModel = oLineMat.Jours[iDayIndex];
-                for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
-                    if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
+                for (int iLoop = 0; iLoop < 7; iLoop++)
+                    if (iLoop != (int)DiversJoursInfo.DAY_SATURDAY_ID && iLoop != (int)DiversJoursInfo.DAY_SUNDAY_ID) //Pas de samedi-dimanche
                         oLineMat.Jours[iLoop] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(oJourModel));
                 UpdateWeekHour(oLineMat);
                 // Each task sub-line is filled from its own entry for the chosen day, not from the
                 // parent's, so per-task values stay separate.
                 foreach (WebLigneSaisie nextLine in oLineMat.ListeLigne)
                 {
-                    WebJour oJourModelPrestationEtatCommunautaire = nextLine.Jours[iDayIndex];
-                    for (int iLoop = 0, max = 7; iLoop < max; iLoop++)
-                        if (iLoop != 5 && iLoop != 6) //Pas de samedi-dimanche
-                            nextLine.Jours[iLoop] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(oJourModelPrestationEtatCommunautaire));
+                    WebJour oJourModelLigne = nextLine.Jours[iDayIndex];
+                    for (int iLoop = 0; iLoop < 7; iLoop++)
+                        if (iLoop != (int)DiversJoursInfo.DAY_SATURDAY_ID && iLoop != (int)DiversJoursInfo.DAY_SUNDAY_ID) //Pas de samedi-dimanche
+                            nextLine.Jours[iLoop] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(oJourModelLigne));
                     UpdateWeekHour(nextLine);
                 }
                 // Only the parent line is sent. The sub-lines travel inside it through ListeLigne.

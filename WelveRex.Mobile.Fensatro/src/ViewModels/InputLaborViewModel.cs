@@ -268,9 +268,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 return;
 
             // get selected employee
-            var ssp = new SalarieListParameters(GetListEmployeeCodes());
-
-            var getListEmployeeAnswer = await _employeeDataService.GetSalariesAsync(ssp);
+            var getListEmployeeAnswer = await _employeeDataService.GetSalariesAsync(new SalarieListParameters(GetListEmployeeCodes()));
             if (getListEmployeeAnswer.Status == ResponseStatus.Ok)
                 //  récupérer les informations en lecture seule
                 listTargetEmployee = getListEmployeeAnswer.Value;
@@ -298,12 +296,12 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                         // date de début de semaine 
                         DateDebutSemaine = DateTools.GetWeekBeginning(CurrentDate, System.DayOfWeek.Monday),
                     };
-                    AddPointageModel<WebLigneSaisieSalarie> addLigneSaisieLinge = new AddPointageModel<WebLigneSaisieSalarie>()
+                    AddPointageModel<WebLigneSaisieSalarie> addModel = new AddPointageModel<WebLigneSaisieSalarie>()
                     {
                         dossier = GlobaleContext.Dossier.Code,
                         oWebLigneToAdd = ligne
                     };
-                    QueryAnswer<AddPointageModel<WebLigneSaisieSalarie>> addAnswer = await _laborDataService.AddInputLaborLineAsync(addLigneSaisieLinge);
+                    QueryAnswer<AddPointageModel<WebLigneSaisieSalarie>> addAnswer = await _laborDataService.AddInputLaborLineAsync(addModel);
                     if (addAnswer.Status != ResponseStatus.Ok)
                         LastException = addAnswer.Exception;
                 }
@@ -349,13 +347,13 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             {
                 // Requires GlobaleContext.Dossier to be set; unlike the load method, this path
                 // does not check it.
-                DeletePointageModel<WebLigneSaisieSalarie> deleteLigneSaisieLinge = new DeletePointageModel<WebLigneSaisieSalarie>()
+                DeletePointageModel<WebLigneSaisieSalarie> deleteModel = new DeletePointageModel<WebLigneSaisieSalarie>()
                 {
                     dossier = GlobaleContext.Dossier.Code,
                     oWebLigneToDelete = (WebLigneSaisieSalarie)line
                 };
 
-                var answer = await _laborDataService.RemoveInputLaborLineAsync(deleteLigneSaisieLinge);
+                var answer = await _laborDataService.RemoveInputLaborLineAsync(deleteModel);
                 if (answer.Status == ResponseStatus.Ok)
                 {
                     // IsBusy is reset before the removal, presumably leaving the busy indicator to
@@ -400,7 +398,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     // The employee's NatureMO selects the popup's line type, 0 meaning employee
                     // and anything else sub-task, following the NatureMO convention stated on the
                     // property.
-                    short labourType = (short)(ligneSaisieSalarie.Salarie.NatureMO == 0 ? (short)PointageLaborLineType.LIGNE_SAISIE_TYPE_SALARIE : (short)PointageLaborLineType.LIGNE_SAISIE_TYPE_SOUS_TACHE);
+                    short labourType = ligneSaisieSalarie.Salarie.NatureMO == 0 ? (short)PointageLaborLineType.LIGNE_SAISIE_TYPE_SALARIE : (short)PointageLaborLineType.LIGNE_SAISIE_TYPE_SOUS_TACHE;
                     PopupLaborHour = new PopupInputHour((short)PointageLineType.LINE_TYPE_LABOUR, (short)day, labourType, ligneSaisieSalarie);
                     if (PopupLaborHour.BindingContext is PopupInputHourViewModel popupInputHourViewModel)
                         popupInputHourViewModel.Title = "Saisie temps main d'œuvre";
@@ -424,19 +422,19 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             if (PopupLaborHour != null && PopupLaborHour.BindingContext != null && PopupLaborHour.BindingContext is PopupInputHourViewModel popupInputHourViewModel && GlobaleContext.Dossier != null && GlobaleContext.WorkSite != null && GlobaleContext.UserConnected != null)
             {
-                var viewModel = popupInputHourViewModel.TargetLineInput as WebLigneSaisieSalarie;
+                var ligne = popupInputHourViewModel.TargetLineInput as WebLigneSaisieSalarie;
 
                 // actualiser la ligne avec les données saisies 
-                UpdateWeekHour(viewModel);
+                UpdateWeekHour(ligne);
 
                 //ajouter dans la table les informations pour la semaine en question 
-                UpdatePointageModel<WebLigneSaisieSalarie> updateLigneSaisieLinge = new UpdatePointageModel<WebLigneSaisieSalarie>()
+                UpdatePointageModel<WebLigneSaisieSalarie> updateModel = new UpdatePointageModel<WebLigneSaisieSalarie>()
                 {
                     dossier = GlobaleContext.Dossier.Code,
-                    oWebLigneToUpdate = viewModel
+                    oWebLigneToUpdate = ligne
                 };
 
-                var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
+                var answer = await _laborDataService.UpdateInputLaborLineAsync(updateModel);
                 if (answer.Status != ResponseStatus.Ok)
                     LastException = answer.Exception;
                 else
@@ -492,13 +490,13 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 UpdateWeekHour(target);
 
                 //ajouter dans la table les informations pour la semaine en question 
-                UpdatePointageModel<WebLigneSaisieSalarie> updateLigneSaisieLinge = new UpdatePointageModel<WebLigneSaisieSalarie>()
+                UpdatePointageModel<WebLigneSaisieSalarie> updateModel = new UpdatePointageModel<WebLigneSaisieSalarie>()
                 {
                     dossier = GlobaleContext.Dossier.Code,
                     oWebLigneToUpdate = target,
                 };
 
-                var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
+                var answer = await _laborDataService.UpdateInputLaborLineAsync(updateModel);
                 if (answer.Status == ResponseStatus.Ok)
                     await LoadInputLaborLineListAsync(LoadType.LoadFromServer);
                 else
@@ -567,13 +565,13 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                             }
 
                             //ajouter dans la table les informations pour la semaine en question 
-                            UpdatePointageModel<WebLigneSaisieSalarie> updateLigneSaisieLinge = new UpdatePointageModel<WebLigneSaisieSalarie>()
+                            UpdatePointageModel<WebLigneSaisieSalarie> updateModel = new UpdatePointageModel<WebLigneSaisieSalarie>()
                             {
                                 dossier = GlobaleContext.Dossier.Code,
                                 oWebLigneToUpdate = oWebLigne
                             };
 
-                            var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
+                            var answer = await _laborDataService.UpdateInputLaborLineAsync(updateModel);
                             if (answer.Status != ResponseStatus.Ok)
                             {
                                 LastException = answer.Exception;
@@ -617,7 +615,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 // Every day except Saturday and Sunday is overwritten with a copy of the day taken
                 // from index day, so the week slots stay separate. The weekly total at index 7 is
                 // then summed from the days.
-                for (int i = 0, lenght = 7; i < lenght; i++)
+                for (int i = 0; i < 7; i++)
                 {
                     if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
                         target.Jours[i] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(webJour));
@@ -630,7 +628,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 foreach (var webLigne in target.ListeLigne)
                 {
                     var webJourLine = webLigne.Jours[day];
-                    for (int i = 0, lenght = 7; i < lenght; i++)
+                    for (int i = 0; i < 7; i++)
                     {
                         if (i != (int)DiversJoursInfo.DAY_SATURDAY_ID && i != (int)DiversJoursInfo.DAY_SUNDAY_ID)
                             webLigne.Jours[i] = JsonConvert.DeserializeObject<WebJour>(JsonConvert.SerializeObject(webJourLine));
@@ -639,13 +637,13 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 }
 
                 //ajouter dans la table les informations pour la semaine en question 
-                UpdatePointageModel<WebLigneSaisieSalarie> updateLigneSaisieLinge = new UpdatePointageModel<WebLigneSaisieSalarie>()
+                UpdatePointageModel<WebLigneSaisieSalarie> updateModel = new UpdatePointageModel<WebLigneSaisieSalarie>()
                 {
                     dossier = GlobaleContext.Dossier.Code,
                     oWebLigneToUpdate = target
                 };
 
-                var answer = await _laborDataService.UpdateInputLaborLineAsync(updateLigneSaisieLinge);
+                var answer = await _laborDataService.UpdateInputLaborLineAsync(updateModel);
                 if (answer.Status == ResponseStatus.Ok)
                     await LoadInputLaborLineListAsync(LoadType.LoadFromServer);
                 else
@@ -677,7 +675,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                     return;
 
                 // copy to all WebLigne
-                CopyPointageModel<WebLigneSaisieSalarie> copyLigneSaisieLinge = new CopyPointageModel<WebLigneSaisieSalarie>()
+                CopyPointageModel<WebLigneSaisieSalarie> copyModel = new CopyPointageModel<WebLigneSaisieSalarie>()
                 {
                     dossier = GlobaleContext.Dossier.Code,
                     webLigneOrigin = target,
@@ -686,7 +684,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
                 // The copy to the other employees is done by the server from the origin line and
                 // the day, and the list is then reloaded whether or not the copy succeeded.
-                var answer = await _laborDataService.CopyInputLaborLineAsync(copyLigneSaisieLinge);
+                var answer = await _laborDataService.CopyInputLaborLineAsync(copyModel);
                 if (answer.Status != ResponseStatus.Ok)
                     LastException = answer.Exception;
 
@@ -746,16 +744,16 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         private void EnableDayButtons()
         {
             // date du premier jour de la semaine 
-            var today = DateTools.GetWeekBeginning(CurrentDate, DayOfWeek.Monday);
+            var weekBeginning = DateTools.GetWeekBeginning(CurrentDate, DayOfWeek.Monday);
             // A day is enabled when it falls on or after the work-site start, so a week that
             // straddles the start enables only its later days.
-            EnabledDay0 = today.AddDays(0) >= MinDateTime;
-            EnabledDay1 = today.AddDays(1) >= MinDateTime;
-            EnabledDay2 = today.AddDays(2) >= MinDateTime;
-            EnabledDay3 = today.AddDays(3) >= MinDateTime;
-            EnabledDay4 = today.AddDays(4) >= MinDateTime;
-            EnabledDay5 = today.AddDays(5) >= MinDateTime;
-            EnabledDay6 = today.AddDays(6) >= MinDateTime;
+            EnabledDay0 = weekBeginning.AddDays(0) >= MinDateTime;
+            EnabledDay1 = weekBeginning.AddDays(1) >= MinDateTime;
+            EnabledDay2 = weekBeginning.AddDays(2) >= MinDateTime;
+            EnabledDay3 = weekBeginning.AddDays(3) >= MinDateTime;
+            EnabledDay4 = weekBeginning.AddDays(4) >= MinDateTime;
+            EnabledDay5 = weekBeginning.AddDays(5) >= MinDateTime;
+            EnabledDay6 = weekBeginning.AddDays(6) >= MinDateTime;
         }
     }
 }

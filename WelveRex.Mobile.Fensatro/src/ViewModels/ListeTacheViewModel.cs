@@ -50,7 +50,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
 
         #endregion Commands
 
-        #region Test
+        #region Entry line
 
         private WebLigneSaisie _ligneSaisie = new();
         /// <summary>
@@ -204,7 +204,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
                 OnPropertyChanged(nameof(EnabledDay6));
             }
         }
-        #endregion Test
+        #endregion Entry line
 
         #endregion General Input
 

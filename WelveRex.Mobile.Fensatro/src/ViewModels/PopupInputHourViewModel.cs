@@ -435,8 +435,8 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // Both lists are rebuilt from the newly selected day's stored entries, which replaces
             // whatever was on screen.
             Task oTaskActivity = LoadListActivite(LoadType.UseCache);
-            Task oTaskRubricity = LoadListRubriques(LoadType.UseCache);
-            await Task.WhenAll(oTaskActivity, oTaskRubricity);
+            Task oTaskRubriques = LoadListRubriques(LoadType.UseCache);
+            await Task.WhenAll(oTaskActivity, oTaskRubriques);
         }
 
         [LoadingIndicator()]

@@ -22,16 +22,16 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         /// Change notification fires only on an actual flip, so accepting twice raises one event.
         /// </summary>
         public bool MustSaveEntry {
-            get => art;
+            get => mustSaveEntry;
             set {
-                if (art == value) { return; }
+                if (mustSaveEntry == value) { return; }
 
-                art = value;
+                mustSaveEntry = value;
                 OnPropertyChanged(nameof(MustSaveEntry));
             }
         }
 
-        private bool art= false;
+        private bool mustSaveEntry= false;
         private string textEntry = "";
         private string placeHolderTextEntry = "";
         #endregion

@@ -57,8 +57,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             // CodeUtilisateur must be set before loading, as it is the only filter sent with the
             // request.
-            var ep = new KeyDossierParameters(CodeUtilisateur);
-            var result = await dossierService.GetKeysByUser(ep, loadType);
+            var result = await dossierService.GetKeysByUser(new KeyDossierParameters(CodeUtilisateur), loadType);
             if (result.Status == ResponseStatus.Ok)
             {
                 ListEntities = result.Value;

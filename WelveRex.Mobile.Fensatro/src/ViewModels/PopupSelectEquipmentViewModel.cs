@@ -90,8 +90,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // Without a current dossier no query runs and the list keeps its previous content.
             if (GlobaleContext.Dossier != null)
             {
-                var ep = new KeyMaterielNatureParameters(NatureML);
-                QueryAnswer<ObservableCollection<KeyDto>> result = await equipmentDataService.GetKeysByNatureAsync(ep, loadType);
+                QueryAnswer<ObservableCollection<KeyDto>> result = await equipmentDataService.GetKeysByNatureAsync(new KeyMaterielNatureParameters(NatureML), loadType);
 
                 if (result.Status == ResponseStatus.Ok)
                 {

@@ -46,8 +46,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             // GlobaleContext.Dossier must be set before calling, since its Code is read without a
             // null check.
-            var ep = new KeyFamilleParameters(GlobaleContext.Dossier.Code);
-            QueryAnswer<ObservableCollection<KeyDto>> result = await familyService.GetFamilyKeysAsync(ep, loadType);
+            QueryAnswer<ObservableCollection<KeyDto>> result = await familyService.GetFamilyKeysAsync(new KeyFamilleParameters(GlobaleContext.Dossier.Code), loadType);
             if (result.Status == ResponseStatus.Ok)
             {
                 ListElement = result.Value;

@@ -91,8 +91,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         {
             // TypeBon must be set before this runs, since it is passed as the filter with the
             // current dossier and site codes.
-            KeyFournisseurRapprochementParameters KeyFournisseurRapprochementParameters = new KeyFournisseurRapprochementParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code, TypeBon);
-            QueryAnswer<ObservableCollection<KeyDto>> answer = await _supplierService.GetSupplierForRapprochementKeysAsync(KeyFournisseurRapprochementParameters, loadType);
+            QueryAnswer<ObservableCollection<KeyDto>> answer = await _supplierService.GetSupplierForRapprochementKeysAsync(new KeyFournisseurRapprochementParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code, TypeBon), loadType);
 
             if (answer.Status == (ResponseStatus.Ok))
             {

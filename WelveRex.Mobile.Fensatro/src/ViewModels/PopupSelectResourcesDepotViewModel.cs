@@ -119,8 +119,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             
             // CodeDepot is expected to be set before loading; it scopes the key list to that
             // depot.
-            KeyRessourceDepotParameters KeyRessourceParameters = new KeyRessourceDepotParameters(GlobaleContext.Dossier.Code, CodeDepot);
-            QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourceDepotAsync(KeyRessourceParameters, loadType);
+            QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourceDepotAsync(new KeyRessourceDepotParameters(GlobaleContext.Dossier.Code, CodeDepot), loadType);
             if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesDepot = answer.Value;
@@ -139,8 +138,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         /// </summary>
         public async Task LoadRessource(KeyDto key)
         {
-            RessourceDepotParameters RessourceParameters = new RessourceDepotParameters(GlobaleContext.Dossier.Code, CodeDepot, key.Code);
-            QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceDepotAsync(RessourceParameters);
+            QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceDepotAsync(new RessourceDepotParameters(GlobaleContext.Dossier.Code, CodeDepot, key.Code));
             if (answer.Status == (ResponseStatus.Ok))
             {
                 Ressource = answer.Value;

@@ -243,8 +243,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             LoadingResourcesBase = true;
             
             // The base catalogue depends only on the dossier, not on the current site.
-            KeyRessourceParameters KeyRessourceParameters = new KeyRessourceParameters(GlobaleContext.Dossier.Code);
-            QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourcesBBaseAsync(KeyRessourceParameters, loadType);
+            QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourcesBBaseAsync(new KeyRessourceParameters(GlobaleContext.Dossier.Code), loadType);
             if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesBase = answer.Value;
@@ -265,8 +264,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             LoadingResourcesSite = true;
             
             // Site resources are filtered by both dossier and current work site.
-            RessourceChantierParameters ressourcesChantiersParameters = new RessourceChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code);
-            QueryAnswer<ObservableCollection<RessourceDto>> answer = await serviceRessources.GetResourcesListChantierAsync(ressourcesChantiersParameters, loadType);
+            QueryAnswer<ObservableCollection<RessourceDto>> answer = await serviceRessources.GetResourcesListChantierAsync(new RessourceChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code), loadType);
             if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesSite = answer.Value;
@@ -286,8 +284,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             
             // The library uses the same dossier-only parameters as the base catalogue but a
             // different service call.
-            KeyRessourceParameters KeyRessourceParameters = new KeyRessourceParameters(GlobaleContext.Dossier.Code);
-            QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourcesBUAsync(KeyRessourceParameters, loadType);
+            QueryAnswer<ObservableCollection<KeyDto>> answer = await serviceRessources.GetKeysRessourcesBUAsync(new KeyRessourceParameters(GlobaleContext.Dossier.Code), loadType);
             if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesLibrary = answer.Value;
@@ -307,8 +304,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             
             // EmplacementBudget narrows the budget list and should be set before this command
             // runs.
-            RessourceBudgetChantierParameters ressourcesChantiersParameters = new RessourceBudgetChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code, EmplacementBudget);
-            QueryAnswer<ObservableCollection<RessourceDto>> answer = await serviceRessources.GetResourcesListBudgetAsync(ressourcesChantiersParameters, loadType);
+            QueryAnswer<ObservableCollection<RessourceDto>> answer = await serviceRessources.GetResourcesListBudgetAsync(new RessourceBudgetChantierParameters(GlobaleContext.Dossier.Code, GlobaleContext.WorkSite.Code, EmplacementBudget), loadType);
             if (answer.Status == (ResponseStatus.Ok))
             {
                 ListResourcesBudget = answer.Value;
@@ -328,8 +324,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         /// </summary>
         public async Task LoadRessourceBBase(KeyDto key)
         {
-            RessourceParameters RessourceParameters = new RessourceParameters(GlobaleContext.Dossier.Code, key.Code);
-            QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceBBaseAsync(RessourceParameters);
+            QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceBBaseAsync(new RessourceParameters(GlobaleContext.Dossier.Code, key.Code));
             if (answer.Status == (ResponseStatus.Ok))
             {
                 Ressource = answer.Value;
@@ -342,8 +337,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
         
         public async Task LoadRessourceBU(KeyDto key)
         {
-            RessourceParameters RessourceParameters = new RessourceParameters(GlobaleContext.Dossier.Code, key.Code);
-            QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceBUAsync(RessourceParameters);
+            QueryAnswer<RessourceDto> answer = await serviceRessources.GetRessourceBUAsync(new RessourceParameters(GlobaleContext.Dossier.Code, key.Code));
             if (answer.Status == (ResponseStatus.Ok))
             {
                 Ressource = answer.Value;

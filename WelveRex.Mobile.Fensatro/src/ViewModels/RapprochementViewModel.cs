@@ -371,7 +371,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             };
             // The tree can check document nodes as well as line nodes, so only LigneBLDto items
             // become lines of the new document.
-            List<LigneBLDto> lignesDuBonCommande = CheckedItems.Where(x => x is LigneBLDto).ToList().Cast<LigneBLDto>().ToList();
+            List<LigneBLDto> lignesDuBonCommande = CheckedItems.Where(x => x is LigneBLDto).Cast<LigneBLDto>().ToList();
             foreach (LigneBLDto ligneSource in lignesDuBonCommande)
             {
                 // The new document gets a copy, so the line shown in the tree stays as it is when
@@ -465,7 +465,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels
             // An empty list yields an empty string, and no source type is selected.
             if(typeBon.Count > 0)
             {
-                string selectedType = typeBon.Find(x => x.ToString() == "Bon de commande");
+                string selectedType = typeBon.Find(x => x == "Bon de commande");
                 if (string.IsNullOrEmpty(selectedType))
                 {
                     return typeBon[0];

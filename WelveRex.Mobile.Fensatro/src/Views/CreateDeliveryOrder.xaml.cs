@@ -75,7 +75,7 @@ namespace WelveRex.Mobile.Fensatro.Views
             {
                 if (await DisplayAlert("Suppression", "Etes-vous sûr(e) de vouloir supprimer cette ligne BL ?", "Oui", "Non"))
                 {
-                    if (!viewModel.DeleteLineAsync(e.RowData as LigneBLDto))
+                    if (!viewModel.DeleteLine(e.RowData as LigneBLDto))
                     {
                         await DisplayAlert("Erreur", $"Impossible de supprimer la ligne", "OK");
                     }

@@ -85,7 +85,7 @@ namespace WelveRex.Mobile.Fensatro.Views
 
                     if (isSuccess)
                     {
-                        if (!viewModel.DeleteLineAsync(e.RowData as LigneBLDto))
+                        if (!viewModel.DeleteLine(e.RowData as LigneBLDto))
                         {
                             await Xamarin.Forms.Device.InvokeOnMainThreadAsync(async () =>
                             {

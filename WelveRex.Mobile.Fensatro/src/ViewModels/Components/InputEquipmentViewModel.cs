@@ -9,15 +9,11 @@ namespace WelveRex.Mobile.Fensatro.ViewModels.Components
 {
     public partial class InputEquipmentViewModel
     {
-        /// <summary>
-        /// The equipment service is stored in a field named for non-conformity notices; every call
-        /// below goes through it.
-        /// </summary>
         public InputEquipmentViewModel(
-            IInputEquipmentService inputNonConformityNoticeService
+            IInputEquipmentService inputEquipmentService
         )
         {
-            _inputNonConformityNoticeService = inputNonConformityNoticeService;
+            _inputEquipmentService = inputEquipmentService;
             // Starts with an empty grouped collection so the list binding never sees null before
             // the first refresh.
             listInputEquipmentLines = new ObservableRangeCollection<InputEquipmentLineGroup>();
@@ -25,7 +21,7 @@ namespace WelveRex.Mobile.Fensatro.ViewModels.Components
 
         public async Task RefreshEquipmentLineList()
         {
-            await _inputNonConformityNoticeService.RefreshEquipmentLineList();
+            await _inputEquipmentService.RefreshEquipmentLineList();
         }
     }
 }
