@@ -29,7 +29,7 @@ namespace WelveRex.Mobile.Fensatro.Views
 
             if (mainTabView.SelectedIndex == 0)
             {
-                ((mainTabView.Items[mainTabView.SelectedIndex].Content as FensatroContentView)).LoadTab();
+                (mainTabView.Items[mainTabView.SelectedIndex].Content as FensatroContentView).LoadTab();
             }
         }
 

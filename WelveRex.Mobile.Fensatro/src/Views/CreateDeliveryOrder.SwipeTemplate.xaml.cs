@@ -21,12 +21,12 @@ namespace WelveRex.Mobile.Fensatro.Views
                     HeightRequest = 35d,
                     WidthRequest = 35d,
                     BackgroundColor = Color.Transparent,
-                    Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension
+                    Source = (ImageSource)new ImageResourceExtension
                     {
                         // ProvideValue gets no service provider, so this works only while the
                         // extension does not use one.
                         Source = "WelveRex.Mobile.Fensatro.Resources.Images.Delete.png"
-                    }).ProvideValue(null)
+                    }.ProvideValue(null)
                 };
                 Grid.SetColumn(deleteImage, 0);
                 Grid.SetRow(deleteImage, 0);

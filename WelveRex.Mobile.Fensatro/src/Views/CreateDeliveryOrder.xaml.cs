@@ -56,9 +56,8 @@ namespace WelveRex.Mobile.Fensatro.Views
 
         private async void DataGrid_GridTapped(object sender, GridTappedEventArgs e)
         {
-            if (e.RowData is LigneBLDto)
+            if (e.RowData is LigneBLDto row)
             {
-                var row = e.RowData as LigneBLDto;
                 await viewModel.OpenModifyLigneBL(row);
                 dataGrid.UpdateDataRow(e.RowColumnIndex.RowIndex);
                 // Editing a line can change its sort position, so the whole view is refreshed and

@@ -47,7 +47,7 @@ namespace WelveRex.Mobile.Fensatro.Views
         {
             // Loads from cache off the UI thread without awaiting, so the tab shows at once; the
             // discarded task means its exceptions are never observed here.
-            var _ = Task.Run(() => viewModel?.RefreshList(LoadType.UseCache));
+            _ = Task.Run(() => viewModel?.RefreshList(LoadType.UseCache));
             base.LoadTab();
         }
 

@@ -20,10 +20,10 @@ namespace WelveRex.Mobile.Fensatro.Views
                 // ProvideValue is called with a null service provider, so the extension must
                 // resolve the embedded resource from the Source path alone; the path has to match
                 // the resource's full manifest name.
-                deleteImage.Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension
+                deleteImage.Source = (ImageSource)new ImageResourceExtension
                 {
                     Source = "WelveRex.Mobile.Fensatro.Resources.Images.Delete.png"
-                }).ProvideValue(null);
+                }.ProvideValue(null);
 
                 var imageGrid = new Grid
                 {

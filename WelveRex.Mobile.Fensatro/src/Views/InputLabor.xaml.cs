@@ -52,7 +52,7 @@ namespace WelveRex.Mobile.Fensatro.Views
             await viewModel.LoadInputLaborLineListAsync(LoadType.UseCache);
         }
         
-        private async void OnTapGestureTapped(object sender, EventArgs e)
+        private async void OnAddEmployeeClicked(object sender, EventArgs e)
         {
             await viewModel.ShowPopupEmployee();
         }

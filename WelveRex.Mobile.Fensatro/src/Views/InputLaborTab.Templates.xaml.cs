@@ -23,10 +23,10 @@ namespace WelveRex.Mobile.Fensatro.Views
                     HeightRequest = 35d,
                     WidthRequest = 35d,
                     BackgroundColor = Color.Transparent,
-                    Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension
+                    Source = (ImageSource)new ImageResourceExtension
                     {
                         Source = "WelveRex.Mobile.Fensatro.Resources.Images.Delete.png"
-                    }).ProvideValue(null)
+                    }.ProvideValue(null)
                 };
                 Grid.SetColumn(deleteImage, 0);
                 Grid.SetRow(deleteImage, 0);

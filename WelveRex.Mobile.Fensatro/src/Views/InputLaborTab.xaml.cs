@@ -32,7 +32,7 @@ namespace WelveRex.Mobile.Fensatro.Views
                 PropertyName = "Description",
                 KeySelector = (object obj) =>
                 {
-                    var item = (obj as WebLigneSaisieSalarie);
+                    var item = obj as WebLigneSaisieSalarie;
                     if (item != null && !string.IsNullOrEmpty(item.Description))
                         return item.Description[0];
 

@@ -74,10 +74,8 @@ namespace WelveRex.Mobile.Fensatro.Views
             // popup returns true.
             var result = await popupServerSettings.PageClosedTask;
 
-            if (result is bool)
+            if (result is bool isSelected)
             {
-                var isSelected = (bool)result;
-
                 if (isSelected)
                 {
                     viewModel.GetWebServiceVersion();

@@ -34,7 +34,7 @@ public partial class ModifyDeliveryOrder
 	/// <summary>
 	/// Builds in code the red panel shown behind a swiped row.
 	/// </summary>
-	DataTemplate LoadDataTemplate()
+	DataTemplate CreateLeftSwipeTemplate()
         {
             // The factory runs each time the template is instantiated, so each row gets its own
             // view tree rather than sharing one.
@@ -53,8 +53,8 @@ public partial class ModifyDeliveryOrder
                 };
                 var img = new Image()
                 {
-                    Source = (ImageSource)((IMarkupExtension)new ImageResourceExtension
-                        {Source = "WelveRex.Mobile.Fensatro.Resources.Images.Delete.png"}).ProvideValue(null),
+                    Source = (ImageSource)new ImageResourceExtension
+                        {Source = "WelveRex.Mobile.Fensatro.Resources.Images.Delete.png"}.ProvideValue(null),
                     HeightRequest = 35,
                     WidthRequest = 35,
                     BackgroundColor = Color.Transparent,

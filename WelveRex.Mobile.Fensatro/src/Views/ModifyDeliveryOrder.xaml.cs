@@ -60,9 +60,9 @@ namespace WelveRex.Mobile.Fensatro.Views
         {
             var query = await viewModel.GetBonFromCode(codeBon);
 
-            // Any non-default Status counts as a failure, and the popup is then closed without
+            // Any status but Ok counts as a failure, and the popup is then closed without
             // loading the voucher.
-            if (query.Status != default)
+            if (query.Status != Models.ResponseStatus.Ok)
             {
                 await DisplayAlert("Erreur", $"Impossible de récupérer le bon {codeBon}: {query.Exception.Message}", "OK");
                 await PopupNavigation.Instance.RemovePageAsync(this, true);
@@ -153,10 +153,9 @@ namespace WelveRex.Mobile.Fensatro.Views
 
         private async void DataGrid_GridTapped(object sender, Syncfusion.SfDataGrid.XForms.GridTappedEventArgs e)
         {
-            if (e.RowData is LigneBLDto)
+            if (e.RowData is LigneBLDto line)
             {
-                LigneBLDto newLine = e.RowData as LigneBLDto;
-                await viewModel.OpenModifyLigneBL(newLine);
+                await viewModel.OpenModifyLigneBL(line);
                 dataGrid.UpdateDataRow(e.RowColumnIndex.RowIndex);
                 dataGrid.View.Refresh();
             }

@@ -44,12 +44,12 @@ namespace WelveRex.Mobile.Fensatro.Views
                 PropertyName = "Description",
                 KeySelector = ((obj) =>
                     {
-                        var test = obj as KeyDto;
-                        if (test != null && !string.IsNullOrEmpty(test.Description))
+                        var keyDto = obj as KeyDto;
+                        if (keyDto != null && !string.IsNullOrEmpty(keyDto.Description))
                         {
                             // Groups by the first char of Description, e.g. "Martin" goes under
                             // 'M'; empty or non-KeyDto items share the "" group.
-                            return test.Description[0];
+                            return keyDto.Description[0];
                         }
                         return "";
                     })

@@ -38,11 +38,11 @@ namespace WelveRex.Mobile.Fensatro.Views
         {
             if (e.AddedItems != null)
             {
-                var x = e.AddedItems.FirstOrDefault() as KeyDto;
+                var famille = e.AddedItems.FirstOrDefault() as KeyDto;
 
-                // The result is set before popping so it is in place when the popup closes. x is
+                // The result is set before popping so it is in place when the popup closes. famille is
                 // null if AddedItems is empty or the first item isn't a KeyDto.
-                SetResultPopup(x);
+                SetResultPopup(famille);
                 await PopupNavigation.Instance.PopAsync();
             }
         }

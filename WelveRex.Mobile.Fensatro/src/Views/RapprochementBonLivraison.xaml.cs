@@ -16,7 +16,7 @@ namespace WelveRex.Mobile.Fensatro.Views
         {
             InitializeComponent();
             BindingContext = viewModel = Dependencies.ServiceProvider.GetService<RapprochementViewModel>();
-            sfTreeViewLigne.QueryNodeSize += QueryNodeSizeAsync;
+            sfTreeViewLigne.QueryNodeSize += OnQueryNodeSize;
             SetTreeViewSize();
         }
 
@@ -30,7 +30,7 @@ namespace WelveRex.Mobile.Fensatro.Views
             });
         }
 
-        void QueryNodeSizeAsync(object sender, QueryNodeSizeEventArgs e)
+        void OnQueryNodeSize(object sender, QueryNodeSizeEventArgs e)
         {
             // Only child rows get their measured height. Root rows keep the tree's default size.
             if (e.Node.Level != 0)

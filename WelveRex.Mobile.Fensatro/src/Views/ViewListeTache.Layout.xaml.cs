@@ -110,7 +110,7 @@ namespace WelveRex.Mobile.Fensatro.Views {
             taskList.ItemsLayout = itemsLayout;
 
             var itemTemplate = new DataTemplate();
-            var templateLoader = new fm();
+            var templateLoader = new TaskRowTemplate();
             templateLoader.parentValues = new object[] {
                         itemTemplate,
                         taskList,

@@ -13,7 +13,7 @@ namespace WelveRex.Mobile.Fensatro.Views
     /// </summary>
     public partial class ViewListeTache : AwaitableRgPopup
     {
-        private sealed partial class fm
+        private sealed partial class TaskRowTemplate
         {
             internal object[] parentValues;
             internal ViewListeTache root;
@@ -73,7 +73,7 @@ namespace WelveRex.Mobile.Fensatro.Views
                     BackgroundColor = Color.FromRgb(220, 89, 95)
                 };
                 var deleteIcon = new ImageResourceExtension { Source = "WelveRex.Mobile.Fensatro.Resources.Images.Delete.png" };
-                deleteItem.IconImageSource = (ImageSource)((IMarkupExtension)deleteIcon).ProvideValue(null);
+                deleteItem.IconImageSource = (ImageSource)deleteIcon.ProvideValue(null);
                 // The handler is on the page, so the deleted task must come from the swiped item's
                 // binding context.
                 deleteItem.Invoked += root.DeleteItem;
